@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using SpeciesALRE.World;
+using SpeciesALRE.World.Creatures;
+
+namespace SpeciesALRE.BehaviorTree
+{
+    public class ClearOptimalFoodSource : Leaf
+    {
+        /// <summary>
+        /// Drops the stored food target so that a later search starts clean. The cast assumes that
+        /// the entity is a creature.
+        /// </summary>
+        protected override void On_Act(Entity entity, World.World world, ref List<Routine> routineTree)
+        {
+            Creature cRef = entity as Creature;
+            cRef.Context.OptimalFoodSource = null;
+            
+            Succeed();
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using SpeciesALRE.Simulation;
+using SpeciesALRE.World.Creatures;
+using System.Collections.Generic;
+
+namespace SpeciesALRE.UI
+{
+    public class NurseryGeneticDistanceBar : GroupBox
+    {
+        float maxDistance;
+        List<float> currentDistances;
+        SpriteBatch spriteBatch;
+        Texture2D fossilIcon; 
+
+        public NurseryGeneticDistanceBar(Texture2D fossilIcon, SpriteBatch spriteBatch)
+        {
+            this.spriteBatch = spriteBatch;
+            this.fossilIcon = fossilIcon;
+            currentDistances = new List<float>();
+        }
+
+        /// <summary>
+        /// The maximum distance is never reset, so it only grows over the bar's lifetime.
+        /// </summary>
+        public void Update(List<Creature> nurseryCreatures, Genome nurseryTargetGenome, bool[] activeGenePressures)
+        {
+            currentDistances.Clear();
+
+            float newDistance;
+
+            foreach (Creature cre in nurseryCreatures)
+            {
+                newDistance = cre.Genome.GetGeneticDifference(nurseryTargetGenome.GeneticValues, activeGenePressures);
+                currentDistances.Add(newDistance);
+
+                if (maxDistance < newDistance)
+                    maxDistance = newDistance;
+            }
+        }
+
+        public override void Draw()
+        {
+            base.Draw();
+
+            float dist;
+            float alpha;
+
+            foreach (float distance in currentDistances)
+            {
+                dist = (float)distance;
+                // An exact match (distance 0) gives 1, placing the icon at the full width.
+                // Squaring pulls distant creatures toward the left edge. If every distance is 0,
+                // maxDistance is 0 and the division yields NaN.
+                alpha = 1 - (dist / maxDistance);
+                alpha = alpha * alpha;
+                spriteBatch.Draw(fossilIcon, new Vector2(ToScreenPosition.X + (sizeWidth * alpha), ToScreenPosition.Y), Color.White);
+            }
+
+            
+        }
+    }
+}

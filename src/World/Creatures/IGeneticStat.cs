@@ -1,0 +1,26 @@
+namespace SpeciesALRE.World.Creatures
+{
+    /// <summary>
+    /// Defines an applicable stat as one that can be changed externally (via genetics, mutations, neural networks, etc)
+    /// </summary>
+    public interface IGeneticStat
+    {
+        /// <summary>
+        /// Mirrors the first members of IStat, but identifies the gene by GeneIndex.
+        /// </summary>
+        float FloatValue { get; }
+        string Name { get; }
+        string PrintableName { get; }
+        string Description { get; }
+        /// <summary>
+        /// Position of this stat's gene in the genome.
+        /// </summary>
+        int GeneIndex { get; }
+
+        /// <summary>
+        /// Returns the value rounded to the given number of decimal places.
+        /// </summary>
+        float GetValue(int roundingDecimals);
+        string GetNameAndValue(int roundingDecimals);
+    }
+}
