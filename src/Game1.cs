@@ -118,7 +118,7 @@ namespace SpeciesALRE
 
         //Mass Extinction
         public bool MassExtinctionNoted = false;
-        public bool RestartOnMassExtinction = false;
+        public bool RestartOnMassExtinction { get { return ProfileOptions.RestartOnMassExtinction; } }
 
         //SpeciesList
         public int selectedSpeciesIndex = -1;
@@ -220,7 +220,7 @@ namespace SpeciesALRE
         public Game1()
         {
             graphics = new GraphicsDeviceManager(this);
-            Content.RootDirectory = "Content";
+            Content.RootDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content");
             IsMouseVisible = true;
         }
 
@@ -388,7 +388,7 @@ namespace SpeciesALRE
                 newfile.Write(fileContent.Substring(fileContent.IndexOf("Autodetect") + 10));
                 newfile.Close();
             }
-
+            BackwardsCompatibleShader.UsingShaderModel3 = ProfileOptions.ShaderFormat != "2.0";
         }
 
         private bool SupportsShaderModel3()

@@ -1,5 +1,4 @@
 using SpeciesALRE.World.Creatures;
-using SpeciesALRE.World.Creatures.AI.Senses;
 using SpeciesALRE.World.Ecosystem;
 
 namespace SpeciesALRE

@@ -8,14 +8,10 @@ using SpeciesALRE.World;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Speciation;
 using System.Security.Cryptography;
-using SpeciesALRE.World.Creatures.AI.Senses;
 using SpeciesALRE.World.Ecosystem;
-using SpeciesALRE.Simulation;
-using SpeciesALRE.Environment;
 using SpeciesALRE.Instancing;
 using SpeciesALRE.World.Artificial;
 using Microsoft.Xna.Framework.Media;
-using System.Windows.Forms;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace SpeciesALRE

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FSMTest2.BehaviorTreeBuilder.LeafRoutines;
 using Microsoft.Xna.Framework;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Ecosystem;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SpeciesALRE.World;
 using SpeciesALRE.World.Creatures;
-using SpeciesALRE.World.Species;
 using SpeciesALRE.World.Ecosystem;
 using SpeciesALRE.World.Genes;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FSMTest2.BehaviorTreeBuilder.LeafRoutines;
 using SpeciesALRE.World;
 using SpeciesALRE.World.Creatures;
 

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using PerceptionCulling;
-using FSMTest2.BehaviorTreeBuilder.LeafRoutines;
-using FSMTest2.BehaviorTreeBuilder.ControlRoutines;
-using FSMTest2.BehaviorTreeBuilder;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Ecosystem;
 using SpeciesALRE.World;

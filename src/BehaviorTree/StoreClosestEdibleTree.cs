@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using SpeciesALRE.Environment;
 using SpeciesALRE.World;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Ecosystem;

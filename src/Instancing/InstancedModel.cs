@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using SpeciesALRE;
 
-using Skinned_Model;
-using SpeciesALRE.Extensions;
 using SpeciesALRE.World.Creatures;
 
 namespace SpeciesALRE.Instancing

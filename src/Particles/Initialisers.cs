@@ -1,23 +1,9 @@
 using System;
 using Particles;
 using Microsoft.Xna.Framework.Audio;
-using XNAInputHelper;
-using SpeciesALRE.Messages;
-using BEPUphysics.Collidables;
-using BEPUphysics.CollisionTests.CollisionAlgorithms.ConvexPairHandlers;
-using BEPUphysics.CollisionTests;
-using BEPUphysics.MathExtensions;
-using BEPUphysics.CollisionRuleManagement;
-using Render;
-using UI;
 using SpeciesALRE.World.Ecosystem;
-using SpeciesALRE.SpeciesALRE_Shaders;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World;
-using SpeciesALRE.World.Species;
-using SpeciesALRE.World.Defenders;
-using SpeciesALRE.World.Scavengers;
-using SpeciesALRE.World.Carrion;
 
 namespace Particles
 {

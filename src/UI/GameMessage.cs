@@ -1,8 +1,6 @@
-using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using SpeciesALRE.UI.ItemWrappers;
 
 namespace SpeciesALRE.UI
 {

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SpeciesALRE.Simulation;
 using SpeciesALRE.World.Creatures;
 using System.Collections.Generic;
 

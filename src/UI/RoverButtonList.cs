@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using SpeciesALRE.World;
 using SpeciesALRE.World.Artificial;
 using SpeciesALRE.World.Creatures;
-using SpeciesALRE.World.Creatures.Native;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using SpeciesALRE.World;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Ecosystem;
 using SpeciesALRE.World.Artificial;
-using SpeciesALRE.VisualControls;
 
 namespace SpeciesALRE.UI
 {

@@ -41,7 +41,7 @@ namespace SpeciesALRE.UI
                     //Some keys have just been pressed
                     foreach (Keys X in pressedKeys)
                     {
-                        string charStr = ConvertKeyToChar(X, kState.IsKeyDown(Keys.LeftShift) || kState.IsKeyDown(Keys.RightShift));
+                        string charStr = TextInputController.ConvertKeyToChar(X, kState.IsKeyDown(Keys.LeftShift) || kState.IsKeyDown(Keys.RightShift));
                         
                         // Enter is dropped unless it is allowed, and the characters that are
                         // invalid in Windows file names are dropped unless symbols are allowed.

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input;
 
 using SpeciesALRE.World;
 using SpeciesALRE.World.Creatures;
-using SpeciesALRE.World.Creatures.PlantSystem;
 
 namespace SpeciesALRE.UI
 {

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using SpeciesALRE.World.Species;
-using SpeciesALRE.Save;
-using SpeciesALRE.World.Species.NeuralGenetics;
 
 namespace SpeciesALRE.UI
 {

@@ -8,11 +8,9 @@ using SpeciesALRE.UI;
 using SpeciesALRE.World;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Artificial;
-using SpeciesALRE.Graphics;
 using SpeciesALRE.World.Speciation;
 using System.Globalization;
 using Microsoft.Xna.Framework.Input;
-using System.Windows.Forms;
 
 namespace SpeciesALRE.UI
 {
@@ -267,7 +265,7 @@ namespace SpeciesALRE.UI
 
                     // The path of the first (and only) file in the collection of selected files
                     world.roverList[(int)game.selectedRoverIndex].AI.TargetPrioritiser.TargetGenome = importedGenome;
-                    ((Button)ControlAccess["roverTargetButton" + game.selectedRoverIndex]).Text = importedGenome.name;
+                    ((Button)ControlAccess["roverTargetButton" + game.selectedRoverIndex]).Text = importedGenome.name.ToString();
 
                     game.GameState = GameStateMode.Game;
                     ActiveUIView = UIViews["Rovers"];
@@ -769,7 +767,7 @@ namespace SpeciesALRE.UI
             {
                 MakeCladeLegYellow(cd.CladeLegSpeciesIcon.SemiActiveParent);
 
-                if (cd.CladeLegSpeciesIcon.SemiActiveParent.state == CladeLegState.Species || cd.CladeLegSpeciesIcon.SemiActiveParent.state == CladeLegState.Ancestor)
+                if (cd.CladeLegSpeciesIcon.SemiActiveParent.state == CladeLegState.Active || cd.CladeLegSpeciesIcon.SemiActiveParent.state == CladeLegState.Ancestor)
                 {
                     game.selectedSpecies = cd.CladeLegSpeciesIcon.SemiActiveParent.mySpecies;
                     // The index is kept alongside the selected species so the species list can

@@ -8,13 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 using SpeciesALRE.World;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Speciation;
-using SpeciesALRE.World.Food;
-using SpeciesALRE.World.Weather;
-using SpeciesALRE.World.Statistics;
 using SpeciesALRE.Drawables;
-using SpeciesALRE.WorldBuilder;
-using System.Windows.Forms;
-using SkinnedModel;
 using System.Resources;
 
 namespace SpeciesALRE.UI

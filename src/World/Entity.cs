@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SpeciesALRE.World.Ecosystem;
-using SpeciesALRE.World.Displays;
-using MonoGameUtilityLibrary.UI;
 using SpeciesALRE.World.Creatures;
 using Microsoft.Xna.Framework;
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Windows.Forms;
 
 namespace SpeciesALRE.World
 {
@@ -78,6 +77,10 @@ namespace SpeciesALRE.World
         /// The number of parents required for each creature during creature creation. 0 = one, 1= many
         /// </summary>
         public static int ReproductionMode = 0;
+        /// <summary>
+        /// Values of ReproductionMode: Asexual (0) lets a virgin clone itself; Individual (1) needs a mate before a pregnancy can form
+        /// </summary>
+        public enum Reproduction { Asexual = 0, Individual = 1 }
         #endregion
     }
 }

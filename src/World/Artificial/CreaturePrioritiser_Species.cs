@@ -1,10 +1,8 @@
 using Microsoft.Xna.Framework;
 
 using SpeciesALRE.World.Creatures;
-using SpeciesALRE.Environment;
 using SpeciesALRE.World.Creatures.AI;
 
-using SpeciesALRE.World.Artificial.RoverTasks;
 using SpeciesALRE.World.Speciation;
 using SpeciesALRE;
 

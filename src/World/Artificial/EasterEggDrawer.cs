@@ -1,4 +1,3 @@
-using SpeciesALRE.Environment;
 using SpeciesALRE.World.Ecosystem;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;

@@ -5,19 +5,9 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 
 using SpeciesALRE.World.Creatures;
-using SpeciesALRE.Environment;
-using SpeciesALRE.World.Artificial.RoverTasks;
 using SpeciesALRE;
 using SpeciesALRE.World.Creatures.AI;
-using SpeciesALRE.World.Creatures.AI.Senses;
-using SpeciesALRE.World.Creatures.AI.Synapse;
-using SpeciesALRE.World.Creatures.AI.Synapse.InputLayers;
-using SpeciesALRE.World.Creatures.AI.Synapse.Inputs;
 using Microsoft.Xna.Framework.Graphics;
-using SpeciesALRE.Extensions;
-using SpeciesALRE.Simulation;
-using SpeciesALRE.Evolution;
-using SpeciesALRE.World.Powerups;
 
 namespace SpeciesALRE.World.Artificial
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Ecosystem;
-using SpeciesCommon;
 
 namespace SpeciesALRE.World.Artificial
 {

@@ -6,13 +6,11 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
-using SkinnedModel;
 using SpeciesALRE.Instancing;
 using System.IO;
 using SpeciesALRE.UI;
 using System.Xml;
 using SpeciesALRE.World.Creatures;
-using SpeciesALRE.Collections;
 
 namespace SpeciesALRE.World.Artificial
 {
@@ -486,7 +484,7 @@ namespace SpeciesALRE.World.Artificial
         internal static void InitialiseNameLibrary()
         {
             // Must run before any Rover is constructed.
-            StreamReader preImport = new StreamReader("Content\\Libraries\\RoverNames.txt");
+            StreamReader preImport = new StreamReader(AppDomain.CurrentDomain.BaseDirectory + "Content\\Libraries\\RoverNames.txt");
             string postImport = preImport.ReadToEnd();
             // Each CRLF-separated line becomes a name. A trailing CRLF yields an empty last entry,
             // and it can be picked like any other.
@@ -695,8 +693,8 @@ namespace SpeciesALRE.World.Artificial
                 // D holds the water height, so the rover can drive over frozen water. Throughout
                 // this class D is compared directly against Y as a height, and D == 0 means "no
                 // ice".
-                float fertility = world.vegeGrid.GetFertilityTemperatureAtLocation(paintPosition, world.terrain.AbsoluteTerrainWidth).ToVector2().X;
-                if (fertility < 0.21f) // glacier baby! biome, yeah!
+                float temperature = world.vegeGrid.GetFertilityTemperatureAtLocation(paintPosition, world.terrain.AbsoluteTerrainWidth).ToVector2().X;
+                if (temperature < 0.21f) // glacier baby! biome, yeah!
                 {
                     // In the ice caps, there is a fictional icey Y-zero plane. This is a clutch, but it should be okay.
                     icePlane = new Plane(0, 1, 0, world.waterPlane.waterHeight);

@@ -3,7 +3,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using SpeciesALRE.Modelling;
 using SpeciesALRE.Instancing;
 
 namespace SpeciesALRE.World.Creatures

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Microsoft.Xna.Framework.Input;
 using SpeciesALRE;
-using SpeciesALRE.AssetLoader;
 using SpeciesALRE.BehaviorTree;
 using SpeciesALRE.UI;
 
@@ -356,7 +355,7 @@ namespace SpeciesALRE.World.Creatures
         /// </summary>
         public Microsoft.Xna.Framework.Vector3 SecondaryColour
         {
-            get { return this.bodyPlan.BodyCovering.PrimaryColour.RGBVector; }
+            get { return this.bodyPlan.BodyCovering.SecondaryColour.RGBVector; }
         }
 
         /// <summary>
@@ -1085,7 +1084,7 @@ namespace SpeciesALRE.World.Creatures
                
                 MoveInDirection(distanceToTarget, world, false);
 
-                if (LOD.LODLevel < LevelOfDetail.Level._20)
+                if (LOD.LODLevel < LODLevel.NotRendered)
                 {
                     bodyPlan.Torso.Wriggle(bodyPlan.Limbs, 30f * world.totalSimulationTime / phenotype.adultSize * phenotype.WalkSpeed);
 
@@ -1130,7 +1129,7 @@ namespace SpeciesALRE.World.Creatures
             
             MoveInDirection(distanceToTarget, world, true);
 
-            if (LOD.LODLevel < LevelOfDetail.Level._20)
+            if (LOD.LODLevel < LODLevel.NotRendered)
             {
                 bodyPlan.Torso.Wriggle(bodyPlan.Limbs, 50f * world.totalSimulationTime / phenotype.adultSize * phenotype.WalkSpeed);
 
@@ -1162,7 +1161,7 @@ namespace SpeciesALRE.World.Creatures
             distanceToTarget = VectorMath.GetAngleToTarget(_position, _location) - (float)Math.PI;
             MoveInDirection(distanceToTarget, world,true);
 
-            if (LOD.LODLevel < LevelOfDetail.Level._20)
+            if (LOD.LODLevel < LODLevel.NotRendered)
             {
                 bodyPlan.Torso.Wriggle(bodyPlan.Limbs, 50f * world.totalSimulationTime/phenotype.adultSize* phenotype.WalkSpeed);
 
@@ -1481,10 +1480,10 @@ namespace SpeciesALRE.World.Creatures
                     }
                 }
                 //Check if the creature was in our nursery, remove it.
-                if (this.Owner == SpeciesALRE.World.Speciation.Ownership.Computer)
+                if (this.Owner == SpeciesALRE.World.Speciation.Ownership.PlayerOwned)
                 {
-                    // Only creatures owned by the computer are checked against the nursery on
-                    // death; when one is found, it is removed and its owner reverts to Wild.
+                    // Only player-owned creatures are checked against the nursery on death; when
+                    // one is found, it is removed and its owner reverts to Wild.
                     if (world.Nursery.Creatures.Contains(this))
                     {
                         world.Nursery.RemoveCreature(this);

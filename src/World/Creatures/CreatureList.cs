@@ -13,7 +13,6 @@ using SpeciesALRE.BehaviorTree;
 using SpeciesALRE.World.Ecosystem;
 using SpeciesALRE.World.Speciation;
 using SpeciesALRE.World.Artificial;
-using SpeciesALRE.Structs;
 using SpeciesALRE.UI;
 
 namespace SpeciesALRE.World.Creatures
@@ -265,7 +264,7 @@ namespace SpeciesALRE.World.Creatures
 
 
                 if (creature.GeneticValues.Count == 0)
-                    creature = null;
+                    continue;
 
                 creature.UpdateBehaviorals(gameTime, world, ref hittingCreatureCap);
 

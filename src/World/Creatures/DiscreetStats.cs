@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SpeciesALRE.NameGenerator;
 using System.Xml.Serialization;
 
 namespace SpeciesALRE.World.Creatures

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SpeciesALRE.Evolution;
 
 namespace SpeciesALRE.World.Creatures
 {

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using SpeciesCommon;
 
 namespace SpeciesALRE.World.Creatures
 {

@@ -4,12 +4,12 @@ using System.Linq;
 using System.IO;
 using System.Text;
 using SpeciesALRE.World.Creatures;
-using MonoGameUtilityLibrary;
 using System.Xml;
 using System.Globalization;
 using Microsoft.Xna.Framework;
 using SpeciesALRE.World.Ecosystem;
 using SpeciesALRE.World.Speciation;
+using SpeciesALRE.World.Genes;
 
 namespace SpeciesALRE.World.Creatures
 {
@@ -474,9 +474,12 @@ namespace SpeciesALRE.World.Creatures
             numberOfFeatures.Mutate(mutationRate);
             numberOfFeatures.Clamp();
 
-            // Features are mutated but not clamped here, unlike the other genes.
+            // Features are clamped after mutating too, like the other genes (their scale would
+            // otherwise drift below its minimum).
             foreach (GeneticFeature feature in features)
                 feature.Mutate(mutationRate);      
+            foreach (GeneticFeature feature in features)
+                feature.Clamp();
             personality.Mutate(mutationRate);
             personality.Clamp();
             
@@ -691,7 +694,7 @@ namespace SpeciesALRE.World.Creatures
 
     public class PerceptionDisplayCircle
     {
-        public void Update(Vector3 Position, float Size, bool Visible, bool isCross)
+        public void Update(Vector3 Position, float Size, bool Visible = true, bool isCross = false)
         {
             position = Position;
             size = Size;

@@ -1,6 +1,4 @@
 using Microsoft.Xna.Framework;
-using SpeciesALRE.NeatGenes;
-using SpeciesALRE.Environment;
 using SpeciesALRE.World.Ecosystem;
 
 using Microsoft.Xna.Framework.Graphics.PackedVector;

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using SpeciesALRE.World;
 using SpeciesALRE.Instancing;
 using SpeciesALRE.Drawables;
-using SkinnedModel;
 
 namespace SpeciesALRE.World.Creatures
 {

@@ -4,8 +4,6 @@ using Microsoft.Xna.Framework;
 using SpeciesALRE.Drawables;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using ExtensionMethods;
-using SpeciesALRE.Genetics;
 
 namespace SpeciesALRE.World.Creatures
 

@@ -7,9 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 
 using SpeciesALRE;
-using SpeciesALRE.Evolution;
-using SpeciesALRE.Environment;
-using SpeciesALRE.Simulation;
 
 namespace SpeciesALRE.World.Creatures
 {

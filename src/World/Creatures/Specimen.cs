@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 #if WINDOWS || XBOX
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 #endif
-using SpeciesALRE.Main;
 using SpeciesALRE.World.Ecosystem;
 
 #if WINDOWS || XBOX

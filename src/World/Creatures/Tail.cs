@@ -4,10 +4,8 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using SpeciesALRE.Drawables;
-using SpeciesALRE.Genetics;
 
 using Microsoft.Xna.Framework.Content;
-using ExtensionMethods;
 
 namespace SpeciesALRE.World.Creatures
 {

@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 using SpeciesALRE.Drawables;
-using LilyPath;
 using n_SkinnedModel;
 
 #endregion

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
-using SpeciesALRE.World.Objects;
 using System.Xml;
 using SpeciesALRE.Instancing;
 // ReSharper disable InconsistentNaming
@@ -481,8 +480,8 @@ namespace SpeciesALRE.World.Ecosystem
         public int GetBiomeFromFertTemp(Rg32 fertTemp)
         {
             Vector2 temp = fertTemp.ToVector2();
-            // Temperature picks the biome map column and inverted fertility the row; both are
-            // clamped to 0.9..10.9, so only pixels 0..10 are read.
+            // Fertility (Y) picks the biome map column and inverted temperature (X) the row; both
+            // are clamped to 0.9..10.9, so only pixels 0..10 are read.
             Vector2 biomeColourPixel = new Vector2(MathHelper.Clamp(((float)temp.Y * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f),
                                               MathHelper.Clamp(((float)(1 - temp.X) * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f));
             Color biome = (eData.biomeMapStorage[(int)(biomeColourPixel.X) + (int)(biomeColourPixel.Y) * eData.biomeMap.Width]);

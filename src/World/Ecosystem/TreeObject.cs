@@ -11,12 +11,7 @@ using SpeciesALRE.World;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.Drawables;
 using SpeciesALRE.Instancing;
-using SpeciesALRE.WorldUpgrades;
-using SpeciesALRE.MovementTrees;
-using SpeciesALRE.World.Genetics;
 using SpeciesALRE.World.Ecosystem;
-using SpeciesALRE.World.Structures;
-using SkinnedModel;
 #endregion
 namespace SpeciesALRE.World.Ecosystem
 {

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using SpeciesALRE;  // Included to give shared methods.
-using Render;  // Included to give custom engine code.
 
 
 namespace SpeciesALRE.World.Ecosystem

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Forms;
 using SpeciesALRE.World.Creatures;
 namespace SpeciesALRE.World.Speciation
 {

@@ -176,8 +176,9 @@ using System.Xml;
                 if( globalAverage != null )
                 {
                     // Reads indices 1 to 3 of the genetic average as hue, lightness and
-                    // saturation, so that list must hold at least 4 entries.
-                    this.tempC.SetHLS(globalAverage[1], globalAverage[2], globalAverage[3]);
+                    // saturation, so that list must hold at least 4 entries. The 0..1 hue gene
+                    // is scaled to degrees, as BodyCovering does.
+                    this.tempC.SetHLS(globalAverage[1] * 360f, globalAverage[2], globalAverage[3]);
                     // One row high, creatures.Count pixels wide, centred on _xposition.
                     spriteBatch.Draw(blankSprite, new Rectangle(this._xposition - this.creatures.Count / 2, 0, this.creatures.Count, 1), new Color(this.tempC.RGBVector));
                 }
@@ -368,8 +369,8 @@ using System.Xml;
                     this.Owner = Ownership.Wild;
                 else
                 {
-                    this.Owner = Ownership.Mixed;
-                    this.Owner = Ownership.Mixed;
+                    this.Owner = Ownership.PartiallyPlayerOwned;
+                    this.Owner = Ownership.PartiallyPlayerOwned;
                 }
             }
 

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using SpeciesALRE.SubAtomics;
 using SpeciesALRE.BehaviorTree;
 
 namespace SpeciesALRE.World.Creatures.AI

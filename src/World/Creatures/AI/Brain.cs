@@ -13,7 +13,7 @@ namespace SpeciesALRE.World.Creatures.AI
     {
         public EmotionController emotionController;
 
-        public Dictionary<string, SpeciesALRE.BehaviorTree.Emotion> emotions
+        public Dictionary<string, Emotion> emotions
         {
             get
             {

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using SpeciesALRE.Sensing;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.BehaviorTree;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SpeciesALRE.BehaviorTree;
-using SpeciesALRE.SubAtomics;
 using Microsoft.Xna.Framework;
 
 namespace SpeciesALRE.World.Creatures.AI
@@ -80,6 +79,16 @@ namespace SpeciesALRE.World.Creatures.AI
         public void ResetChild()
         {
             Child.Reset();
+        }
+
+        /// <summary>
+        /// Marks this emotion for the brain report like Routine.Reportable, but returns it as an
+        /// Emotion, so the controller can keep it in its emotion dictionary.
+        /// </summary>
+        public new Emotion Reportable()
+        {
+            base.Reportable();
+            return this;
         }
 
         /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
-using SpeciesALRE.Sensing;
 using SpeciesALRE.World.Creatures.AI;
-using SpeciesALRE.Simulation;
 using SpeciesALRE.BehaviorTree;
 
 

@@ -1,0 +1,16 @@
+using System;
+
+namespace SpeciesALRE
+{
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            using (Game1 game = new Game1())
+            {
+                game.Run();
+            }
+        }
+    }
+}

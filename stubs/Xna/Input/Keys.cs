@@ -1,0 +1,43 @@
+// Stand-in for XNA 3.1 (Keys): written from the game's calls; the keys the game names, valued as Win32 virtual-key codes (as System.Windows.Forms.Keys).
+namespace Microsoft.Xna.Framework.Input
+{
+    public enum Keys
+    {
+        None = 0,
+        Back = 8,
+        Tab = 9,
+        Enter = 13,
+        Escape = 27,
+        Space = 32,
+        PageUp = 33,
+        PageDown = 34,
+        Left = 37,
+        Up = 38,
+        Right = 39,
+        Down = 40,
+        D0 = 48, D1, D2, D3, D4, D5, D6, D7, D8, D9,
+        A = 65, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        NumPad0 = 96, NumPad1, NumPad2, NumPad3, NumPad4, NumPad5, NumPad6, NumPad7, NumPad8, NumPad9,
+        Multiply = 106,
+        Add = 107,
+        Subtract = 109,
+        Decimal = 110,
+        Divide = 111,
+        F1 = 112,
+        F2 = 113,
+        LeftShift = 160,
+        RightShift = 161,
+        LeftControl = 162,
+        OemSemicolon = 186,
+        OemPlus = 187,
+        OemComma = 188,
+        OemMinus = 189,
+        OemPeriod = 190,
+        OemQuestion = 191,
+        OemTilde = 192,
+        OemOpenBrackets = 219,
+        OemPipe = 220,
+        OemCloseBrackets = 221,
+        OemQuotes = 222,
+    }
+}
