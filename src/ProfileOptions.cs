@@ -21,8 +21,7 @@ namespace SpeciesALRE
             allSettings.Add(ProfileOptionsEnum.IsFullScreen, new ControlBoundBool());
             allSettings.Add(ProfileOptionsEnum.VSync, new ControlBoundBool());
 
-            // The two arguments look like a default and an upper bound or range. The behaviour of
-            // these types is not shown here, so their exact meaning is not stated.
+            // The two arguments are the setting's minimum and maximum.
             allSettings.Add(ProfileOptionsEnum.TerrainLODLevel, new ControlBoundFloat(3.5f, float.MaxValue));
             allSettings.Add(ProfileOptionsEnum.CreatureDrawCap, new ControlBoundInt(150, int.MaxValue));
             allSettings.Add(ProfileOptionsEnum.CreatureLODDetailCap, new ControlBoundInt(20, int.MaxValue));

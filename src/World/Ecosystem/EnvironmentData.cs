@@ -4,15 +4,16 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using SpeciesALRE.Instancing;
 using SpeciesALRE.World.Creatures;
 
 namespace SpeciesALRE.World.Ecosystem
 {
     /// <summary>
     /// The environment's game data: tree types, biomes and the biome map, read from
-    /// Content\Environment and then again from the same files in the Mods folder. A mod entry with
-    /// the name of a shipped entry replaces it; any other mod entry is added. A mod biome map
-    /// replaces the shipped one.
+    /// Content\Environment and then from the Mods folder: an Environment.txt there (or in a folder
+    /// under it) replaces entries of the same kind and name and adds the others; a BiomeMap.txt
+    /// there replaces the shipped map.
     /// </summary>
     public class EnvironmentData
     {
@@ -34,29 +35,62 @@ namespace SpeciesALRE.World.Ecosystem
         public Texture2D biomeMap;
         public Color[] biomeMapStorage;
 
-        const string treeTypeFile = @"\Environment\TreeTypes.txt";
-        const string biomeFile = @"\Environment\Biomes.txt";
-        const string biomeMapFile = @"\Environment\BiomeMap.txt";
+        const string environmentFile = "Environment.txt";
+        const string biomeMapFile = "BiomeMap.txt";
 
         public EnvironmentData(ContentManager Content, string modPath)
         {
             currentInstance = this;
+            string contentFolder = Content.RootDirectory + @"\Environment\";
 
-            // Biomes name their trees, so the tree types are read first.
-            foreach (Dictionary<string, string> block in ReadBlocks(Content.RootDirectory + treeTypeFile, modPath + treeTypeFile))
+            List<KeyValuePair<string, Dictionary<string, string>>> blocks = ImportedAsset.ReadBlocks(contentFolder + environmentFile);
+            foreach (string modFile in ModFiles(modPath, environmentFile))
+                MergeBlocks(blocks, ImportedAsset.ReadBlocks(modFile));
+
+            // Biomes name their trees, so every tree type is made before the first biome.
+            foreach (KeyValuePair<string, Dictionary<string, string>> block in blocks)
             {
-                TreeType treeType = new TreeType(new ImportedAsset(Content, block["name"], AssetType.InstancedModel, block["model"], block));
+                if (block.Key != "treetype")
+                    continue;
+                Dictionary<string, string> variables = block.Value;
+                TreeType treeType = new TreeType(new ImportedAsset(variables["name"], AssetType.InstancedModel, Content.Load<InstancedModel>(variables["model"]), variables));
                 treeTypes[treeType.index] = treeType;
             }
-
-            foreach (Dictionary<string, string> block in ReadBlocks(Content.RootDirectory + biomeFile, modPath + biomeFile))
+            foreach (KeyValuePair<string, Dictionary<string, string>> block in blocks)
             {
-                Biome biome = new Biome(new ImportedAsset(Content, block["name"], AssetType.Texture2D, block["texture"], block), this);
+                if (block.Key != "biome")
+                    continue;
+                Dictionary<string, string> variables = block.Value;
+                Biome biome = new Biome(new ImportedAsset(variables["name"], AssetType.Texture2D, Content.Load<Texture2D>(variables["texture"]), variables), this);
                 Biomes[biome.mapIndex] = biome;
             }
 
-            string mapPath = File.Exists(modPath + biomeMapFile) ? modPath + biomeMapFile : Content.RootDirectory + biomeMapFile;
-            LoadBiomeMap(Content, mapPath);
+            string[] modMaps = ModFiles(modPath, biomeMapFile);
+            LoadBiomeMap(Content, modMaps.Length > 0 ? modMaps[0] : contentFolder + biomeMapFile);
+        }
+
+        static string[] ModFiles(string modPath, string fileName)
+        {
+            if (!Directory.Exists(modPath))
+                return new string[0];
+            string[] files = Directory.GetFiles(modPath, fileName, SearchOption.AllDirectories);
+            Array.Sort(files, StringComparer.Ordinal);
+            return files;
+        }
+
+        /// <summary>
+        /// A mod block replaces the block of the same kind and name, in its place; others are added.
+        /// </summary>
+        static void MergeBlocks(List<KeyValuePair<string, Dictionary<string, string>>> blocks, List<KeyValuePair<string, Dictionary<string, string>>> modBlocks)
+        {
+            foreach (KeyValuePair<string, Dictionary<string, string>> modBlock in modBlocks)
+            {
+                int existing = blocks.FindIndex(b => b.Key == modBlock.Key && b.Value["name"] == modBlock.Value["name"]);
+                if (existing >= 0)
+                    blocks[existing] = modBlock;
+                else
+                    blocks.Add(modBlock);
+            }
         }
 
         /// <summary>
@@ -99,54 +133,6 @@ namespace SpeciesALRE.World.Ecosystem
             int x = (int)MathHelper.Clamp(fertTemp.Y * biomeMap.Width - 0.5f, 0.9f, 10.9f);
             int y = (int)MathHelper.Clamp((1 - fertTemp.X) * biomeMap.Width - 0.5f, 0.9f, 10.9f);
             return (int)(biomeMapStorage[x + y * biomeMap.Width].R * 0.1f);
-        }
-
-        /// <summary>
-        /// Reads the "key = value" blocks of the shipped file, then those of the mod file if it
-        /// exists; a mod block replaces the shipped block of the same name, in its place.
-        /// </summary>
-        static List<Dictionary<string, string>> ReadBlocks(string contentPath, string modFilePath)
-        {
-            List<Dictionary<string, string>> blocks = ReadBlockFile(contentPath);
-            if (File.Exists(modFilePath))
-            {
-                foreach (Dictionary<string, string> modBlock in ReadBlockFile(modFilePath))
-                {
-                    int existing = blocks.FindIndex(b => b["name"] == modBlock["name"]);
-                    if (existing >= 0)
-                        blocks[existing] = modBlock;
-                    else
-                        blocks.Add(modBlock);
-                }
-            }
-            return blocks;
-        }
-
-        static List<Dictionary<string, string>> ReadBlockFile(string path)
-        {
-            List<Dictionary<string, string>> blocks = new List<Dictionary<string, string>>();
-            Dictionary<string, string> current = null;
-            foreach (string rawLine in File.ReadAllLines(path))
-            {
-                string line = rawLine.Trim();
-                if (line.StartsWith("#"))
-                    continue;
-                if (line.Length == 0)
-                {
-                    current = null;
-                    continue;
-                }
-                int equals = line.IndexOf('=');
-                if (equals < 0)
-                    throw new FormatException(path + ": expected \"key = value\" but found \"" + line + "\"");
-                if (current == null)
-                {
-                    current = new Dictionary<string, string>();
-                    blocks.Add(current);
-                }
-                current[line.Substring(0, equals).Trim()] = line.Substring(equals + 1).Trim();
-            }
-            return blocks;
         }
     }
 }

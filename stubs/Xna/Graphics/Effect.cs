@@ -56,6 +56,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetValue(Vector4 value) { this.value = value; }
         public void SetValue(Vector4[] value) { this.value = (Vector4[])value.Clone(); }
         public void SetValue(Matrix value) { this.value = value; }
+        public void SetValue(Matrix[] value) { this.value = (Matrix[])value.Clone(); }
         public void SetValue(Texture value) { this.value = value; }
 
         public bool GetValueBoolean() { return (bool)value; }
@@ -68,6 +69,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public Vector4 GetValueVector4() { return (Vector4)value; }
         public Vector4[] GetValueVector4Array(int count) { return Take((Vector4[])value, count); }
         public Matrix GetValueMatrix() { return (Matrix)value; }
+        public Matrix[] GetValueMatrixArray(int count) { return Take((Matrix[])value, count); }
         public Texture2D GetValueTexture2D() { return (Texture2D)value; }
 
         private static T[] Take<T>(T[] values, int count)

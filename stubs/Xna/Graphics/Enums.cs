@@ -38,7 +38,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum SpriteEffects { None }
 
-    public enum VertexElementFormat { Vector2, Vector3, Color }
+    public enum VertexElementFormat { Vector2, Vector3, Vector4, Color }
 
     public enum VertexElementMethod { Default }
 
