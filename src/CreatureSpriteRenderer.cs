@@ -56,7 +56,7 @@ namespace SpeciesALRE
 
             Vector3 cameraOffset = CameraAngle;
             if (cameraOffset.LengthSquared() == 0)
-                cameraOffset = Vector3.Backward;
+                cameraOffset = Vector3.UnitZ;
             Vector3 cameraPosition = centre + Vector3.TransformNormal(cameraOffset, bodyPlan.orientation);
             float distance = cameraOffset.Length();
             // The view angle that just holds a sphere of the body's radius at this distance.
@@ -69,7 +69,7 @@ namespace SpeciesALRE
             creature.PrepareDraw(cameraPosition, creature._position.Y, 0f, 0f, false);
 
             device.SetRenderTarget(0, renderTarget);
-            device.Clear(new Color(Vector4.Zero));
+            device.Clear(new Color(Color.Black, 0f));
             bodyPlan.DrawWithoutStateBatching(device, cameraMatrices, showHighlight ? creature.highlightTint.FinalTint : Vector3.Zero);
             device.SetRenderTarget(0, null);
 

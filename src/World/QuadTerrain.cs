@@ -53,7 +53,7 @@ namespace SpeciesALRE.World
         /// The selected creature's perception circle as (x, z, radius, visible 0 or 1), drawn on
         /// the ground and on instanced models.
         /// </summary>
-        public Vector4 visionDisplayParameters = Vector4.Zero;
+        public Vector4 visionDisplayParameters = new Vector4();
 
         Effect terrainEffect;
         VertexDeclaration vertexDeclaration;

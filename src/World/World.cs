@@ -142,6 +142,8 @@ namespace SpeciesALRE.World
             terrainEffect = Content.Load<Effect>(@"Terrain\terrainShader");
             easterEggDrawer.LoadContent(Content);
             creatureList.LoadContent(GraphicsDevice, Content, speciesList);
+            fenceList.LoadContent(Content);
+            deviceList.LoadContent(Content);
 
             iceTexture = SolidTexture(GraphicsDevice, new Color(225, 235, 250));
             sulphurTexture = SolidTexture(GraphicsDevice, new Color(205, 190, 70));
@@ -266,7 +268,7 @@ namespace SpeciesALRE.World
 
             Vector3 nurseryPosition = new Vector3(nurseryLocation.X * width, 0, (1 - nurseryLocation.Y) * width);
             nurseryPosition.Y = terrain.getHeight(nurseryPosition.X, nurseryPosition.Z);
-            Nursery = new Nursery(GraphicsDevice, content, nurseryPosition);
+            Nursery = new Nursery(GraphicsDevice, content, nurseryPosition, this);
 
             easterEggDrawer.GeneratePositions(terrain);
         }
@@ -417,7 +419,7 @@ namespace SpeciesALRE.World
                 terrain.visionDisplayParameters = new Vector4(selectedCreature.PerceptionCircle.position.X, selectedCreature.PerceptionCircle.position.Z,
                     selectedCreature.PerceptionCircle.size, selectedCreature.PerceptionCircle.visible ? 1 : 0);
             else
-                terrain.visionDisplayParameters = Vector4.Zero;
+                terrain.visionDisplayParameters = new Vector4();
         }
 
         public void Draw(GraphicsDevice GraphicsDevice)
@@ -643,8 +645,10 @@ namespace SpeciesALRE.World
                 fossilList.Add(fossil);
             }
 
-            // The grid's trees before the creatures, so both register with the finished grid.
+            // The grid's trees before the creatures, so both register with the finished grid;
+            // the nursery before the creatures that come back into it.
             vegeGrid.Load(save["EntityGrid"]);
+            Nursery.Load(save["Nursery"], GraphicsDevice, terrain);
 
             float width = terrain.AbsoluteTerrainWidth;
             foreach (XmlNode node in save["Creatures"].ChildNodes)
@@ -675,7 +679,6 @@ namespace SpeciesALRE.World
 
             fenceList.Load(save["Fences"], GraphicsDevice, terrain);
             deviceList.Load(save["ClimateDevices"], GraphicsDevice, terrain);
-            Nursery.Load(save["Nursery"], GraphicsDevice, terrain);
 
             foreach (XmlNode node in save["Rovers"].ChildNodes)
             {

@@ -170,9 +170,9 @@ namespace SpeciesALRE.World.Artificial
             float i = (a.Z * d.X + d.Z * c.X - c.Z * d.X - d.Z * a.X) / (b.X * d.Z - b.Z * d.X);
             if (i >= 0 && i <= 1)
             {
-                // This divides by d.X, so a fence aligned with the Z axis yields an infinite or
-                // NaN result here.
-                float j = (a.X + b.X * i - c.X) / d.X;
+                // Solved along the fence's larger axis, so a fence aligned with the Z axis (d.X
+                // of 0) does not divide by zero.
+                float j = Math.Abs(d.X) >= Math.Abs(d.Z) ? (a.X + b.X * i - c.X) / d.X : (a.Z + b.Z * i - c.Z) / d.Z;
 
                 if (j >= 0 && j <= 1)
                 {

@@ -1796,11 +1796,11 @@ namespace SpeciesALRE.World.Creatures
             writer.WriteAttribute("Owner", (int)Owner);
             writer.WriteAttribute("InNursery", inNursery);
 
+            //Save genome (before the brain: loading the genome resets the brain)
+            Genome.Save(writer);
+
             //Save brain
             brain.Save(writer);
-
-            //Save genome
-            Genome.Save(writer);
 
             //Save index of the species
             writer.WriteStartElement("SpeciesIndex");

@@ -60,7 +60,7 @@ namespace SpeciesALRE.World.Creatures
             {
                 Matrix local = Matrix.CreateScale(Scale) * Matrix.CreateWorld(Normal, Normal, Vector3.Up);
                 model.DrawWithoutStateBatching(local * headWorld, cameraMatrices.viewMatrix, cameraMatrices.projectionMatrix, texture, colour, highlightTint);
-                model.DrawWithoutStateBatching(local * Matrix.CreateScale(-1f, 1f, 1f) * headWorld, cameraMatrices.viewMatrix, cameraMatrices.projectionMatrix, texture, colour, highlightTint);
+                model.DrawWithoutStateBatching(local * Matrix.CreateScale(new Vector3(-1f, 1f, 1f)) * headWorld, cameraMatrices.viewMatrix, cameraMatrices.projectionMatrix, texture, colour, highlightTint);
             }
         }
     }

@@ -121,7 +121,7 @@ namespace SpeciesALRE.World.Ecosystem
             {
                 for (int column = minX; column <= maxX; column++)
                 {
-                    float distance = Vector2.Distance(new Vector2(column + 0.5f, row + 0.5f), new Vector2(centreX, centreRow));
+                    float distance = (new Vector2(column + 0.5f, row + 0.5f) - new Vector2(centreX, centreRow)).Length();
                     if (distance >= radius)
                         continue;
                     int i = column + row * MapSize;

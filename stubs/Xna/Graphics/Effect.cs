@@ -225,9 +225,18 @@ namespace Microsoft.Xna.Framework.Graphics
             DirectionalLight2 = new BasicDirectionalLight();
         }
 
+        /// <summary>
+        /// The public 3.1 constructor; the pool of shared parameters is not used.
+        /// </summary>
+        public BasicEffect(GraphicsDevice graphicsDevice, EffectPool effectPool)
+            : this(graphicsDevice)
+        {
+        }
+
         public Matrix World { get; set; }
         public Matrix View { get; set; }
         public Matrix Projection { get; set; }
+        public bool VertexColorEnabled { get; set; }
         public Vector3 DiffuseColor { get; set; }
         public Vector3 AmbientLightColor { get; set; }
         public bool FogEnabled { get; set; }
@@ -247,6 +256,13 @@ namespace Microsoft.Xna.Framework.Graphics
             LightingEnabled = true;
             DirectionalLight0.Enabled = DirectionalLight1.Enabled = DirectionalLight2.Enabled = true;
         }
+    }
+
+    /// <summary>
+    /// Parameters shared between effects; nothing is shared here.
+    /// </summary>
+    public class EffectPool
+    {
     }
 
     public class BasicDirectionalLight

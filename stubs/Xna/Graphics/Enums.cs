@@ -26,7 +26,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum TextureFilter { Anisotropic }
 
-    public enum ImageFileFormat { Jpg }
+    public enum ImageFileFormat { Jpg, Png }
 
     public enum ShaderProfile { PS_3_0, VS_3_0 }
 

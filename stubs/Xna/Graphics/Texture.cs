@@ -151,7 +151,7 @@ namespace Microsoft.Xna.Framework.Graphics
                         bitmap.SetPixel(x, y, System.Drawing.Color.FromArgb(c.A, c.R, c.G, c.B));
                     }
                 using (FileStream stream = File.Create(filename))
-                    bitmap.Save(stream, ImageFormat.Jpeg);
+                    bitmap.Save(stream, format == ImageFileFormat.Png ? ImageFormat.Png : ImageFormat.Jpeg);
             }
         }
     }

@@ -109,11 +109,13 @@ namespace SpeciesALRE.World.Creatures.AI
         public void Save(XmlWriter writer)
         {
             writer.WriteStartElement("Brain");
-            foreach (Emotion emotion in emotions.Values)
+            // Elements are named by the emotions' keys: an emotion's Name can change as it runs
+            // (Discomfort becomes "Hot" or "Cold") and would not be found again on load.
+            foreach (KeyValuePair<string, Emotion> entry in emotions)
             {
-                writer.WriteStartElement(emotion.Name);
-                writer.WriteAttribute("base", emotion.baselineValue);
-                writer.WriteAttribute("float", emotion.floatingValue);
+                writer.WriteStartElement(entry.Key);
+                writer.WriteAttribute("base", entry.Value.baselineValue);
+                writer.WriteAttribute("float", entry.Value.floatingValue);
                 writer.WriteEndElement();
             }
             writer.WriteEndElement();
@@ -121,10 +123,11 @@ namespace SpeciesALRE.World.Creatures.AI
 
         public void Load(XmlNode brainNode)
         {
-            foreach (Emotion emotion in emotions.Values)
+            foreach (KeyValuePair<string, Emotion> entry in emotions)
             {
+                Emotion emotion = entry.Value;
                 foreach (XmlNode node in brainNode.ChildNodes)
-                    if (node.LocalName == emotion.Name)
+                    if (node.LocalName == entry.Key)
                     {
                         // Values are parsed with the invariant culture so saves load the same
                         // under any locale; a missing attribute throws.
