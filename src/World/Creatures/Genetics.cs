@@ -29,10 +29,10 @@ namespace SpeciesALRE.World.Creatures
                     this.Volume += bone.Shape.Volume;
                     this.SurfaceArea += bone.Shape.SurfaceArea;
                 }
-
-                // For example, a total bone volume of 2 gives a mass of 1.8392.
-                this.Mass = this.Density * this.Volume;
             }
+
+            // For example, a total bone volume of 2 gives a mass of 1.8392.
+            this.Mass = this.Density * this.Volume;
         }
     }
 

@@ -94,8 +94,10 @@ namespace Microsoft.Xna.Framework.Content
         }
 
         /// <summary>
-        /// Each bone sits one unit below its parent (along -Y, so a limb's chain hangs down), and
-        /// the clip holds that bind pose at time 0 over a one-second duration.
+        /// Each bone runs along its own X axis, as the game reads a segment's direction from
+        /// Right: bone 0 turns X to point down, and every later bone sits one unit along its
+        /// parent's X, so the chain hangs down. The clip holds that bind pose at time 0 over a
+        /// one-second duration.
         /// </summary>
         private static Model CreateBoneChainModel()
         {
@@ -104,11 +106,11 @@ namespace Microsoft.Xna.Framework.Content
             List<Matrix> inverseBindPose = new List<Matrix>();
             List<int> skeletonHierarchy = new List<int>();
             List<Keyframe> keyframes = new List<Keyframe>();
-            Matrix offset = Matrix.CreateTranslation(0f, -1f, 0f);
             Matrix absolute = Matrix.Identity;
 
             for (int i = 0; i < PlaceholderBoneCount; i++)
             {
+                Matrix offset = i == 0 ? Matrix.CreateRotationZ(-MathHelper.PiOver2) * Matrix.CreateTranslation(0f, -1f, 0f) : Matrix.CreateTranslation(1f, 0f, 0f);
                 absolute = offset * absolute;
                 bones.Add(new ModelBone("Bone" + i, i, i == 0 ? null : bones[i - 1], offset));
                 bindPose.Add(offset);
