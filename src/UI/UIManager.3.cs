@@ -127,7 +127,8 @@ namespace SpeciesALRE.UI
                     ((MapPreview)control).IsMouseDown = isMouseDown;
                     ((MapPreview)control).Update();
                 }
-                if (control is NurseryGeneticDistanceBar)
+                // The nursery exists only once a world has been built.
+                if (control is NurseryGeneticDistanceBar && world.Nursery != null)
                 {
                     ((NurseryGeneticDistanceBar)control).Update(world.Nursery.Creatures, world.Nursery.TargetGenome, ActiveGenePressures);
                 }
@@ -173,6 +174,7 @@ namespace SpeciesALRE.UI
                     ((Button)ControlAccess["TimeAccelWarpButton"]).Press();
 
                 ((Label)ControlAccess["TimeAccelLabel"]).Text = "x" + Math.Round((double)world.gameSpeedMultiplier).ToString();
+                UltraTimeButton_Update();
 
                 // Creature selection
                 if (((SideBarButton)ControlAccess["SharedCreatureButton"]).OnRelease() || ((SideBarButton)ControlAccess["SharedCreature2Button"]).OnRelease())
@@ -622,7 +624,9 @@ namespace SpeciesALRE.UI
             }
 
             // Extreme climate messages
-            if (world.climate.globalTemperature > 0.4f)
+            // The climate exists only once a world has been built; before that, as on the main
+            // menu, nothing is counted.
+            if (world.climate != null && world.climate.globalTemperature > 0.4f)
             {
                 // Counts simulated frames spent above 0.4 by adding the speed multiplier, so
                 // higher speeds reach the limit sooner in real time. Pausing adds 0. The count
@@ -639,7 +643,7 @@ namespace SpeciesALRE.UI
             {
                 heatTemperatureWarnings = 0;
             }
-            if (world.climate.globalTemperature < -0.9f)
+            if (world.climate != null && world.climate.globalTemperature < -0.9f)
             {
                 // Same one-shot scheme for prolonged cold below -0.9, with a limit of 25000
                 // simulated frames.

@@ -65,6 +65,8 @@ namespace Microsoft.Xna.Framework
         public static Vector2 operator *(Vector2 v, float s) { return new Vector2(v.X * s, v.Y * s); }
         public static Vector2 operator *(float s, Vector2 v) { return new Vector2(v.X * s, v.Y * s); }
         public static Vector2 operator /(Vector2 v, float s) { return new Vector2(v.X / s, v.Y / s); }
+        public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.X * b.X, a.Y * b.Y); }
+        public static Vector2 operator /(Vector2 a, Vector2 b) { return new Vector2(a.X / b.X, a.Y / b.Y); }
         public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
