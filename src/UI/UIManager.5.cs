@@ -71,6 +71,10 @@ namespace SpeciesALRE.UI
         /// Seconds of simulation time per row of the species history graph.
         /// </summary>
         const float speciesHistoryInterval = 1f;
+        /// <summary>
+        /// The terrain of the world the graph shows; every built or loaded world has a new one.
+        /// </summary>
+        QuadTerrain speciesHistoryTerrain;
 
         // Energy samples (health, energy, biomass) of the creature shown by the energy graph.
         List<Vector3> creatureEnergySamples = new List<Vector3>();
@@ -706,9 +710,9 @@ namespace SpeciesALRE.UI
             ControlActives.Add(name);
             NewFileExplorer(panel, "ExportFileExplorer", "Exported Creatures", new Vector2(0.02f, 0.1f), new Vector2(0.22f, 0.5f));
             NewPictureBox(panel, "ExportScreenshotPicBox", new Vector2(0.26f, 0.1f), Square(0.2f));
-            NewLabel(panel, null, "This creature", new Vector2(0.42f, 0.1f));
+            NewLabel(panel, null, "Creature", new Vector2(0.42f, 0.1f));
             NewPictureBox(panel, "ExportOldScreenshotPicBox", new Vector2(0.26f, 0.36f), Square(0.2f));
-            NewLabel(panel, null, "Existing file", new Vector2(0.42f, 0.36f));
+            NewLabel(panel, null, "Existing", new Vector2(0.42f, 0.36f));
             NewButton(panel, "ExportNewSaveButton", "EXPORT", new Vector2(0.02f, 0.64f), new Vector2(0.1f, 0.045f));
             NewButton(panel, "ExportBackButton", "BACK", new Vector2(0.13f, 0.64f), new Vector2(0.1f, 0.045f));
         }
@@ -730,10 +734,10 @@ namespace SpeciesALRE.UI
 
         /// <summary>
         /// The preview fills the left of the screen (dragging there turns it); the genes are listed
-        /// on the right, one spinner per gene. CreatureEditorGeneLabels gets the genes' spinners in
-        /// gene order, so spinner i is gene i and pairs with ActiveGenePressures[i]; the facial
-        /// features' genes are shown by the facial feature list, which follows the number of
-        /// features, so their spinners here are kept but not shown.
+        /// on the right, one spinner per gene. CreatureEditorGeneLabels gets the spinners in gene
+        /// order, so spinner i is gene i and pairs with ActiveGenePressures[i]. The facial
+        /// features' genes, the genome's last, get theirs from the editor, which fills the facial
+        /// feature list as the number of features changes and appends them in the same order.
         /// </summary>
         private void InitialiseEditor(Creature blankCreature)
         {
@@ -786,12 +790,6 @@ namespace SpeciesALRE.UI
                 {
                     list.AddLabelListItem(statOfGene[gene].PrintableName, 0.005f, true);
                     list.AddInputGeneLabelListItem(CreatureEditorGeneLabels, gene, 0.18f, false);
-                }
-                else
-                {
-                    GeneValueSpinner hidden = new GeneValueSpinner(game);
-                    hidden.GeneIndex = gene;
-                    CreatureEditorGeneLabels.Add(hidden);
                 }
             }
             ControlActives.AddRange(CreatureEditorGeneLabels.ToArray());
@@ -1131,11 +1129,12 @@ namespace SpeciesALRE.UI
         /// <summary>
         /// Adds a row to the population history once per second of simulation time: the old graph
         /// moves down a pixel and each living species draws its bar (as wide as its population) in
-        /// the top row. A new world (the time went back) starts an empty graph.
+        /// the top row. A new or loaded world starts an empty graph.
         /// </summary>
         public void DrawRenderTarget_SpeciesHistoryGraph(SpeciesList speciesList)
         {
-            bool newWorld = world.totalSimulationTime < lastSpeciesHistoryUpdate;
+            bool newWorld = world.terrain != speciesHistoryTerrain || world.totalSimulationTime < lastSpeciesHistoryUpdate;
+            speciesHistoryTerrain = world.terrain;
             if (!newWorld && speciesHistoryGraph != null && world.totalSimulationTime - lastSpeciesHistoryUpdate < speciesHistoryInterval)
                 return;
             lastSpeciesHistoryUpdate = world.totalSimulationTime;
@@ -1452,8 +1451,7 @@ namespace SpeciesALRE.UI
                 selectingRoverTarget = false;
                 selectingNurseryTarget = false;
                 PopulateFileExplorer("ImportFileExplorer", saveCreaturesDirectory, ".txt");
-                // -1 makes the import view read the first file's picture and type.
-                ((FileExplorer)ControlAccess["ImportFileExplorer"]).OldSelectedIndex = -1;
+                ShowFirstImportFile();
                 ActiveUIView = UIViews["Import"];
             }
 
@@ -1497,7 +1495,9 @@ namespace SpeciesALRE.UI
 
         /// <summary>
         /// The HUD's ultra time button switches between the ultra time view, in which the world runs
-        /// without being drawn, and the compact view.
+        /// without being drawn, and the compact view. Opening another panel also ends ultra time, so
+        /// the flag and the view stay together (None, shown while the UI is hidden or an autosave
+        /// captures the screen, leaves it as it is).
         /// </summary>
         private void UltraTimeButton_Update()
         {
@@ -1509,6 +1509,8 @@ namespace SpeciesALRE.UI
                 else
                     ActiveUIView = UIViews["Compact"];
             }
+            else if (game.ultraTime && ActiveUIView != UIViews["UltraTime"] && ActiveUIView != UIViews["None"])
+                game.ultraTime = false;
         }
 
         private void Creature_Update()
@@ -1564,6 +1566,37 @@ namespace SpeciesALRE.UI
             ((PictureBox)ControlAccess["SpeciesHistoryPictureBox"]).Image = speciesHistoryGraph;
 
             UseMouseToRotateCreatureDisplaySpriteCamera(gameMouse, new Rectangle((int)preview.ToScreenPosition.X, (int)preview.ToScreenPosition.Y, (int)(preview.Size.X * screenWidth), (int)(preview.Size.Y * screenHeight)), MousePosition, isMouseDown);
+        }
+
+        /// <summary>
+        /// Shows the selected file's picture and whether it can be imported, as the import view
+        /// does when the selection changes: the explorer's Draw sets OldSelectedIndex to
+        /// SelectedIndex before the import view's first update, so that update sees no change.
+        /// With no file there is nothing to import.
+        /// </summary>
+        private void ShowFirstImportFile()
+        {
+            FileExplorer files = (FileExplorer)ControlAccess["ImportFileExplorer"];
+            Button load = (Button)ControlAccess["ImportLoadButton"];
+            ((PictureBox)ControlAccess["ImportScreenshotPicBox"]).Image = null;
+            ((Label)ControlAccess["importStatLabel"]).Text = "";
+            load.Visible = files.FilePaths.Count > 0;
+            if (files.FilePaths.Count == 0)
+                return;
+
+            string file = files.FilePaths[files.SelectedIndex];
+            string screen = file.Substring(0, file.Length - 4) + "_Thumb.png";
+            if (File.Exists(screen))
+                ((PictureBox)ControlAccess["ImportScreenshotPicBox"]).Image = Texture2D.FromFile(GraphicsDevice, screen);
+
+            // A genome made in the editor cannot be placed as specimens.
+            if (ExtractExportedCreatureStatsFromFile(file) == 0)
+            {
+                load.Visible = false;
+                ((Label)ControlAccess["importStatLabel"]).Text = "Synthetic Genome \r\n\r\nCannot be imported";
+            }
+            else
+                ((Label)ControlAccess["importStatLabel"]).Text = "Specimens Available";
         }
 
         /// <summary>

@@ -362,6 +362,10 @@ namespace SpeciesALRE.World
         void UpdateWaterHeight()
         {
             waterPlane.CalculateWaterHeight(terrain.MaximumHeight / 255f, currentBackgroundSetting.WaterType);
+            // On flat land the level would equal the ground, which the "above the water" tests
+            // (trees feeding the ground, grazing) take as under water; it goes just below instead.
+            if (terrain.MaximumHeight <= 0)
+                waterPlane.waterHeight = -1;
         }
 
         /// <summary>

@@ -484,7 +484,7 @@ namespace SpeciesALRE.World.Artificial
         internal static void InitialiseNameLibrary()
         {
             // Must run before any Rover is constructed.
-            StreamReader preImport = new StreamReader(AppDomain.CurrentDomain.BaseDirectory + "Content\\Libraries\\RoverNames.txt");
+            StreamReader preImport = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content\\Libraries\\RoverNames.txt"));
             string postImport = preImport.ReadToEnd();
             // Each CRLF-separated line becomes a name. A trailing CRLF yields an empty last entry,
             // and it can be picked like any other.

@@ -32,7 +32,8 @@ namespace SpeciesALRE.World.Artificial
         /// FeedAndHeal and FeedHealAndGrow also restore health and bring a child to adult age, and
         /// Irradiate raises the mutation rate by the background rate. On a tree, Kill empties it
         /// and every other type fills it to its full energy. A creature task lapses once the
-        /// creature is dead or gone, a tree task once the tree is inactive.
+        /// creature is dead or gone, a tree task once the tree is inactive, and a task with no
+        /// target (a nurse bot finding no creature) at once.
         /// </summary>
         public RoverTask(Entity target, RoverTaskType taskType)
             : this(target, null, null)
@@ -51,7 +52,7 @@ namespace SpeciesALRE.World.Artificial
             if (tree != null)
                 return !tree.isActive;
 
-            return false;
+            return entity == null;
         }
 
         private static void Perform(Entity entity, RoverTaskType taskType)
@@ -74,8 +75,11 @@ namespace SpeciesALRE.World.Artificial
             {
                 case RoverTaskType.Kill:
                     // More than the whole health, so the healing queued on the creature's next
-                    // update cannot keep it alive.
+                    // update cannot keep it alive. The damage beyond its health would pass on to
+                    // its biomass; it is given back there, as the Kill tool does, so the body
+                    // stays as a corpse.
                     creature.Health.QueueChange(HealthDeltaType.Damage, -(creature.Health.Value + creature.MaximumHealth));
+                    creature.Biomass.QueueChange(BiomassDeltaType.Damage, creature.Health.Value + creature.MaximumHealth);
                     creature.CurrentAction = ActionType.OW;
                     creature.highlightTint.ApplyHighlight(HighlightCause.TakingDamage, true);
                     break;

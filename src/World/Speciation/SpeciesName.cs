@@ -134,7 +134,7 @@ namespace SpeciesALRE.World.Speciation
             StreamReader fileRead;
 
             // The path is taken from the program's folder, wherever the game is started from.
-            fileRead = new StreamReader(AppDomain.CurrentDomain.BaseDirectory + "Content\\Libraries\\syllableDictionary1.txt");
+            fileRead = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content\\Libraries\\syllableDictionary1.txt"));
             line = fileRead.ReadToEnd();
 
             // Splitting only on CRLF means files with LF line endings give a single entry, and a
@@ -143,21 +143,21 @@ namespace SpeciesALRE.World.Speciation
 
             fileRead.Close();
 
-            fileRead = new StreamReader(AppDomain.CurrentDomain.BaseDirectory + "Content\\Libraries\\syllableDictionary2.txt");
+            fileRead = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content\\Libraries\\syllableDictionary2.txt"));
             line = fileRead.ReadToEnd();
 
             familyEnd = line.Split(new string[] { "\r\n" }, StringSplitOptions.None);
 
             fileRead.Close();
 
-            fileRead = new StreamReader(AppDomain.CurrentDomain.BaseDirectory + "Content\\Libraries\\syllableDictionary3.txt");
+            fileRead = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content\\Libraries\\syllableDictionary3.txt"));
             line = fileRead.ReadToEnd();
 
             specStart = line.Split(new string[] { "\r\n" }, StringSplitOptions.None);
 
             fileRead.Close();
 
-            fileRead = new StreamReader(AppDomain.CurrentDomain.BaseDirectory + "Content\\Libraries\\syllableDictionary4.txt");
+            fileRead = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content\\Libraries\\syllableDictionary4.txt"));
             line = fileRead.ReadToEnd();
 
             specEnd = line.Split(new string[] { "\r\n" }, StringSplitOptions.None);

@@ -7,7 +7,7 @@ namespace Microsoft.Xna.Framework.Input
     {
         readonly Keys[] pressedKeys;
 
-        internal KeyboardState(Keys[] pressedKeys)
+        public KeyboardState(params Keys[] pressedKeys)
         {
             this.pressedKeys = pressedKeys;
         }

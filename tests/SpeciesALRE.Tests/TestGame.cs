@@ -1,0 +1,56 @@
+using System;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace SpeciesALRE.Tests
+{
+    /// <summary>
+    /// The game as Program.Main starts it, with its frames driven by the tests instead of by Run.
+    /// </summary>
+    public class TestGame : Game1
+    {
+        TimeSpan total;
+
+        public void Start() { Initialize(); }
+
+        public void Frames(int count)
+        {
+            TimeSpan step = TimeSpan.FromTicks(166667);
+            for (int i = 0; i < count; i++)
+            {
+                total += step;
+                GameTime time = new GameTime(total, step, total, step);
+                Update(time);
+                Draw(time);
+            }
+        }
+
+        /// <summary>
+        /// Builds a new world from the seed through the loading screen, or loads a save.
+        /// </summary>
+        public void LoadWorld(int seed, string path = "")
+        {
+            worldSeed = seed;
+            loadGameFilePath = path;
+            GameState = GameStateMode.LoadingGame;
+            Frames(3);
+        }
+    }
+
+    public class GameFixture : IDisposable
+    {
+        public readonly TestGame Game = new TestGame();
+        public readonly bool StartedAtMainMenu;
+
+        public GameFixture()
+        {
+            Game.Start();
+            Game.Frames(2);
+            StartedAtMainMenu = Game.GameState == GameStateMode.MainMenu && UI.UIManager.ActiveUIView == UI.UIManager.CurrentInstance.UIViews["MainMenu"];
+        }
+        public void Dispose() { Game.Dispose(); }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+}
