@@ -14,7 +14,7 @@ namespace SpeciesALRE.World.Creatures
 
         /// <summary>
         /// Area and volume are reset before summing so repeated calls don't accumulate. When not
-        /// expressed, both stay zero and Mass is not recomputed.
+        /// expressed, all three (Mass too) come out zero.
         /// </summary>
         public void CalculateSolids( bool expressed )
         {
