@@ -26,10 +26,12 @@ namespace SpeciesALRE.Tests
         }
 
         /// <summary>
-        /// Builds a new world from the seed through the loading screen, or loads a save.
+        /// Builds a new world from the seed through the loading screen, or loads a save. A new
+        /// world takes the new-world screen's options, as its Go button gives them.
         /// </summary>
         public void LoadWorld(int seed, string path = "")
         {
+            if (path == "") UI.UIManager.CurrentInstance.PushInputValuesToWorldOptions();
             worldSeed = seed;
             loadGameFilePath = path;
             GameState = GameStateMode.LoadingGame;
