@@ -520,8 +520,6 @@ namespace SpeciesALRE
 
             #endregion
 
-            uIManager.Update(gMouse, keyboard.KeyboardState);
-
             #region Screenshot Handling
 
             if (keyboard[Keys.F1].BeingPressed)
@@ -622,6 +620,8 @@ namespace SpeciesALRE
                     break;
 
             }
+            // After the game update, so the buttons HandleHotkeys fakes are read before Draw redraws them.
+            uIManager.Update(gMouse, keyboard.KeyboardState);
             if (quitGame) this.Exit();
         }
 

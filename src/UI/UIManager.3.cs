@@ -150,18 +150,20 @@ namespace SpeciesALRE.UI
                 // through to the last branches, which re-press the button for the current speed.
                 // That keeps the button row showing the real multiplier even when the speed was
                 // set by keyboard or elsewhere. Pause can be reached by the button, by "0" or by
-                // the tilde key.
-                if ((((Button)ControlAccess["TimeAccelPauseButton"]).State == ButtonState.Down && speed != 0f)
+                // the tilde key. A re-pressed button stays Down frame after frame (OldState Down
+                // too), so only a fresh Down counts as a click; otherwise the button left pressed
+                // would undo a speed set elsewhere, such as a new world's x1.
+                if ((((Button)ControlAccess["TimeAccelPauseButton"]).State == ButtonState.Down && ((Button)ControlAccess["TimeAccelPauseButton"]).OldState != ButtonState.Down && speed != 0f)
                     || (kState.IsKeyDown(Keys.D0) && speed != 0f)
                     || (kState.IsKeyDown(Keys.OemTilde) && speed != 0f))
                     world.gameSpeedMultiplier = 0f;
-                else if ((((Button)ControlAccess["TimeAccelPlayButton"]).State == ButtonState.Down && speed != 1f)
+                else if ((((Button)ControlAccess["TimeAccelPlayButton"]).State == ButtonState.Down && ((Button)ControlAccess["TimeAccelPlayButton"]).OldState != ButtonState.Down && speed != 1f)
                     || (kState.IsKeyDown(Keys.D1) && speed != 1f))
                     world.gameSpeedMultiplier = 1f;
-                else if ((((Button)ControlAccess["TimeAccelFFWButton"]).State == ButtonState.Down && speed != 3f)
+                else if ((((Button)ControlAccess["TimeAccelFFWButton"]).State == ButtonState.Down && ((Button)ControlAccess["TimeAccelFFWButton"]).OldState != ButtonState.Down && speed != 3f)
                     || (kState.IsKeyDown(Keys.D2) && speed != 3f))
                     world.gameSpeedMultiplier = 3f;
-                else if ((((Button)ControlAccess["TimeAccelWarpButton"]).State == ButtonState.Down && speed != 10f)
+                else if ((((Button)ControlAccess["TimeAccelWarpButton"]).State == ButtonState.Down && ((Button)ControlAccess["TimeAccelWarpButton"]).OldState != ButtonState.Down && speed != 10f)
                     || (kState.IsKeyDown(Keys.D3) && speed != 10f))
                     world.gameSpeedMultiplier = 10f;
                 else if (speed == 0f)
@@ -322,6 +324,8 @@ namespace SpeciesALRE.UI
                 if (((Button)ControlAccess["NurseryButton"]).OnRelease())
                 {
                     ActiveUIView = UIViews["Nursery"];
+                    // The view copies its spinner into the nursery, so the spinner starts at its value.
+                    ((ValueSpinner)ControlAccess["NurseryRadiationSpinner"]).Value = world.Nursery.AppliedRadiation;
                     ((Button)ControlAccess["NurseryButton"]).State = ButtonState.Up;
                 }
                 if (((Button)ControlAccess["cladeogramButton"]).OnRelease())

@@ -76,6 +76,8 @@ namespace SpeciesALRE.UI
             // Update the feature list as the number of features changes
             if (game.editableCreature.Genome.NumberOfFeatures.NumberOfFeatures != oldNumberOfFeatures)
             {
+                // The old feature spinners leave the editor's list with the facial feature list's.
+                CreatureEditorGeneLabels.RemoveAll(gvl => gvl.Parent == FacialFeatureList);
                 FacialFeatureList.Reset();
                 // Each feature owns four consecutive gene values, so the list gets
                 // NumberOfFeatures * 4 spinners. For example, 3 features give 12 spinners, read
@@ -183,7 +185,7 @@ namespace SpeciesALRE.UI
             }
 
             bool updateFileExplorer = false;
-            if (((Button)ControlAccess["ImportDeleteFileButton"]).OnRelease())
+            if (((Button)ControlAccess["ImportDeleteFileButton"]).OnRelease() && ((FileExplorer)ControlAccess["ImportFileExplorer"]).FilePaths.Count > 0)
             {
                 // Delete the seleced file.
                 FileExplorer feIMPORT = (FileExplorer)ControlAccess["ImportFileExplorer"];
@@ -210,12 +212,12 @@ namespace SpeciesALRE.UI
 
 
                 // If the selected index is now illegal...
-                if (!(feIMPORT.SelectedIndex < feIMPORT.FilePaths.Count))
+                if (!(feIMPORT.SelectedIndex < feIMPORT.FilePaths.Count) && feIMPORT.SelectedIndex > 0)
                     feIMPORT.SelectedIndex--;
             }
 
 
-            if (((Button)ControlAccess["ImportLoadButton"]).OnRelease())
+            if (((Button)ControlAccess["ImportLoadButton"]).OnRelease() && ((FileExplorer)ControlAccess["ImportFileExplorer"]).FilePaths.Count > 0)
             {
 
                 if (selectingRoverTarget == false && selectingNurseryTarget == false)

@@ -2,6 +2,7 @@ using Microsoft.Xna.Framework;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SpeciesALRE.World.Artificial
 {
@@ -13,6 +14,13 @@ namespace SpeciesALRE.World.Artificial
     {
 
         Queue<RoverTask> taskQueue = new Queue<RoverTask>();
+
+        /// <summary>
+        /// A target (or a start) walled in by fences has no way round, and the search for one
+        /// would detour for ever; it gives up after this many calls.
+        /// </summary>
+        const int MaximumRoutingCalls = 100;
+        int routingCalls;
 
         /// <summary>
         /// Drops the head task without running its action. Dequeue throws InvalidOperationException
@@ -34,8 +42,14 @@ namespace SpeciesALRE.World.Artificial
         /// </summary>
         public void AddTask(RoverTask task, FenceList fenceList, Vector3 startPosition)
         {
+            int queued = taskQueue.Count;
+            routingCalls = 0;
             if(fenceList != null)
                 CreateFenceWaypoints(startPosition, task.Target._position, fenceList, true);
+            // With no way round, the detours found so far are dropped: the rover heads straight
+            // for the target.
+            if (routingCalls > MaximumRoutingCalls)
+                taskQueue = new Queue<RoverTask>(taskQueue.Take(queued));
             taskQueue.Enqueue(task);
 
         }
@@ -43,10 +57,14 @@ namespace SpeciesALRE.World.Artificial
         /// <summary>
         /// Returns true only when a detour waypoint was enqueued. A detour is committed only if the
         /// leg from the detour point to the end crosses no fence; earlier legs are routed by the
-        /// inner call first, keeping queue order start to end.
+        /// inner call first, keeping queue order start to end. Also true once the search has given
+        /// up (MaximumRoutingCalls).
         /// </summary>
         public bool CreateFenceWaypoints(Vector3 startPosition, Vector3 endPosition, FenceList fenceList, bool spinLeft)
         {
+            // Once the search has given up, every leg counts as routed, so no caller adds a detour.
+            if (++routingCalls > MaximumRoutingCalls)
+                return true;
             bool useFence = false;
             foreach (Fence fence in fenceList.Fences)
             {

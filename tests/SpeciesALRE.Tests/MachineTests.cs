@@ -1,0 +1,210 @@
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using SpeciesALRE.UI;
+using SpeciesALRE.World;
+using SpeciesALRE.World.Artificial;
+using SpeciesALRE.World.Creatures;
+using Xunit;
+
+namespace SpeciesALRE.Tests
+{
+    // The player's machines, as the running game updates them: rovers, fences, climate devices,
+    // the nursery and its nurse bots.
+    [Collection("Game")]
+    public class MachineTests
+    {
+        readonly TestGame game;
+        readonly KeyboardListener keyboard = new KeyboardListener();
+        readonly GameMouse mouse = new GameMouse();
+        public MachineTests(GameFixture fixture) { game = fixture.Game; }
+
+        static Ray Above(float x, float z) { return new Ray(new Vector3(x, 5000, z), Vector3.Down); }
+
+        // A fresh left click on the world (no control under the mouse), then the button let go.
+        void Click(System.Action update)
+        {
+            UIManager.ActiveFocus = null;
+            mouse.leftButtonDown = true;
+            mouse.leftButtonWasDown = false;
+            update();
+            mouse.leftButtonDown = false;
+            mouse.leftButtonWasDown = true;
+        }
+
+        // Lifted over any fence, as the Move tool carries a creature.
+        static void Carry(Creature creature, Vector3 to)
+        {
+            creature._position = to;
+            creature.beingLifted = 1;
+        }
+
+        static float Mass(Creature c) { return c.GetStat("mass").GetValue(0x05); }
+
+        Vector2 Climate(float x, float z)
+        {
+            return game.world.vegeGrid.GetFertilityTemperatureAtLocation(new Vector2(x, z), game.world.terrain.AbsoluteTerrainWidth).ToVector2();
+        }
+
+        [Fact]
+        public void RoverSetToKillTheLowestOfAStatisticKillsThatCreatureAndNoOther()
+        {
+            game.LoadWorld(1);
+            var world = game.world;
+            List<Creature> byMass = world.creatureList.OrderBy(Mass).ToList();
+            // The lightest is carried into the nursery, whose creatures rovers leave alone.
+            CarryIn(world.Nursery, byMass.Take(1).ToList());
+
+            // The next lightest is carried near where the Rovers view adds a rover; the rover is set
+            // down on the ground there rather than dropped from the sky.
+            Carry(byMass[1], new Vector3(5500, 0, 5300));
+            Rover rover = new Rover(Rover.DefaultChassis, Rover.DefaultWheel, Rover.DefaultSuspension, new Vector3(5500, 40, 5500));
+            world.roverList.Add(rover);
+            rover.AI.ArtificialSelectionMode = RoverTaskType.Kill;
+            rover.AI.StatPrioritiser.TargetStatistic = "mass";
+            rover.AI.StatPrioritiser.HighLowTargetMode = TargetMode.Low;
+            rover.AI.Prioritiser = rover.AI.StatPrioritiser;
+
+            for (int i = 0; i < 200 && byMass[1].FiniteStateMachine != CreatureFSM.Dead; i++)
+                game.Frames(1);
+            Assert.Equal(CreatureFSM.Dead, byMass[1].FiniteStateMachine);
+            Assert.Equal(1, world.creatureList.Count(c => c.FiniteStateMachine == CreatureFSM.Dead));
+        }
+
+        [Fact]
+        public void AFencePlacedWithTheMouseStandsBetweenPointsAcrossItButNotBesideIt()
+        {
+            game.LoadWorld(1);
+            var world = game.world;
+            FenceList fences = world.fenceList;
+            int walls = fences.Fences.Count;
+
+            // A fence along the Z axis: one click for each post.
+            fences.BuildFence(game.GraphicsDevice, world.terrain, FenceType.BarbedWire);
+            Click(() => fences.Update(keyboard, mouse, Above(4000, 3000), world.cCamera));
+            fences.Update(keyboard, mouse, Above(4000, 3800), world.cCamera);
+            Assert.Equal(walls, fences.Fences.Count);
+            Click(() => fences.Update(keyboard, mouse, Above(4000, 3800), world.cCamera));
+            Assert.Equal(walls + 1, fences.Fences.Count);
+
+            Vector3 west = new Vector3(3800, 0, 3400), east = new Vector3(4200, 0, 3400);
+            Assert.True(fences.FenceBetween(west, east));
+            Assert.False(fences.FenceBetween(new Vector3(3800, 0, 3900), new Vector3(4200, 0, 3900)));
+            Assert.False(fences.FenceBetween(west, new Vector3(3900, 0, 3900)));
+
+            // A rover's route to a target across the fence goes round its end first.
+            RoverTaskQueue route = new RoverTaskQueue();
+            Waypoint goal = new Waypoint();
+            goal._position = east;
+            route.AddTask(new RoverTask(goal, RoverTaskType.Feed), fences, west);
+            Assert.Equal(2, route.Count);
+            Vector3 detour = route.Peek().Target._position;
+            Assert.False(fences.FenceBetween(west, detour));
+            Assert.False(fences.FenceBetween(detour, east));
+
+            // The nursery's walls (two of them along Z) stand between it and the world outside.
+            Vector3 centre = world.Nursery._position;
+            Assert.True(fences.FenceBetween(centre, centre + new Vector3(-400, 0, 0)));
+            Assert.True(fences.FenceBetween(centre, centre + new Vector3(0, 0, 400)));
+            Assert.True(world.Nursery.WithinNursery(centre + new Vector3(250, 0, -250)));
+
+            // Walled in, a target has no way round (the search for one used to recurse until the
+            // stack overflowed): the route heads straight for it.
+            RoverTaskQueue penned = new RoverTaskQueue();
+            Waypoint inside = new Waypoint();
+            inside._position = centre;
+            penned.AddTask(new RoverTask(inside, RoverTaskType.Feed), fences, centre + new Vector3(-400, 0, 0));
+            Assert.Same(inside, penned.Peek().Target);
+        }
+
+        [Fact]
+        public void AFertilityDeviceSetDownWithTheMouseMovesTheGroundAroundItTowardsItsTarget()
+        {
+            game.LoadWorld(1);
+            var world = game.world;
+            Vector2 before = Climate(7000, 7000), elsewhere = Climate(3000, 7000);
+
+            // The device follows the cursor until a click sets it down.
+            world.deviceList.BuildDevice(ClimateDeviceType.Fertility, 0f);
+            world.deviceList.Update(world.climate, game.GraphicsDevice, keyboard, mouse, Above(6000, 6000), world.terrain, world.cCamera, world, 1f);
+            Assert.Empty(world.deviceList);
+            Click(() => world.deviceList.Update(world.climate, game.GraphicsDevice, keyboard, mouse, Above(7000, 7000), world.terrain, world.cCamera, world, 1f));
+            Assert.True(Vector3.Distance(new Vector3(7000, world.terrain.getHeight(7000, 7000), 7000), world.deviceList.Single()._position) < 0.1f);
+
+            game.Frames(70);
+            Assert.True(Climate(7000, 7000).Y < before.Y - 0.02f);
+            Assert.Equal(elsewhere, Climate(3000, 7000));
+        }
+
+        // Carries creatures into the nursery as the Move tool puts them down there.
+        static void CarryIn(Nursery nursery, IList<Creature> creatures)
+        {
+            for (int i = 0; i < creatures.Count; i++)
+            {
+                float angle = MathHelper.TwoPi * i / creatures.Count;
+                Carry(creatures[i], nursery._position + new Vector3((float)System.Math.Cos(angle), 0, (float)System.Math.Sin(angle)) * 180);
+                nursery.AddCreature(creatures[i], null);
+            }
+        }
+
+        Genome CopyOf(Creature creature)
+        {
+            Genome genome = new Genome(game.world.cData, game.world.sData);
+            genome.CopyFrom(creature.Genome, 0f, game.world.cData);
+            return genome;
+        }
+
+        [Fact]
+        public void NurseBotsCullTheCreatureFurthestFromTheTargetAndRaiseTheNearest()
+        {
+            game.LoadWorld(1);
+            var world = game.world;
+            Nursery nursery = world.Nursery;
+            List<Creature> ten = world.creatureList.Take(10).ToList();
+
+            // A target chosen while the nursery is still empty: the bots wait for creatures.
+            nursery.TargetGenome = CopyOf(ten[3]);
+            game.Frames(2);
+            Assert.True(nursery.TargetCreatureIsActive);
+
+            CarryIn(nursery, ten);
+            nursery.AppliedRadiation = WorldOptions.globalMutationRate * 3;
+            Creature furthest = ten.OrderBy(c => nursery.Prioritiser.GetOptimalityValue(c)).Last();
+            for (int i = 0; i < 200 && (furthest.FiniteStateMachine != CreatureFSM.Dead || ten[3].Specimen.isChild); i++)
+                game.Frames(1);
+            Assert.Equal(CreatureFSM.Dead, furthest.FiniteStateMachine);
+            Assert.Equal(1, ten.Count(c => c.FiniteStateMachine == CreatureFSM.Dead));
+            Assert.Equal(9, nursery.Creatures.Count);
+            Assert.False(ten[3].Specimen.isChild);
+            Assert.All(nursery.Creatures, c => Assert.True(c.MutationRate >= nursery.AppliedRadiation));
+        }
+
+        [Fact]
+        public void TheNurseryRanksTheCreatureNearestItsTargetFirstOnTheGenesUnderPressure()
+        {
+            game.LoadWorld(1);
+            var world = game.world;
+            Nursery nursery = world.Nursery;
+            List<Creature> three = world.creatureList.Take(3).ToList();
+            CarryIn(nursery, three);
+            Creature a = three[0], b = three[1];
+
+            // The target is b's genome with one gene, which only a has, taken from a.
+            int gene = Enumerable.Range(0, a.GeneticValues.Count).First(i => !Genome.indexIsDiscreet(i) && a.GeneticValues[i] != -1
+                && b.GeneticValues[i] != -1 && three.All(c => c == a || c.GeneticValues[i] != a.GeneticValues[i]));
+            Genome target = CopyOf(b);
+            target.GeneticValues[gene] = a.GeneticValues[gene];
+            nursery.TargetGenome = target;
+            Assert.Same(b, nursery.Prioritiser.DeterminePriorityTarget(nursery.Creatures, nursery._position, null));
+
+            // With that gene alone under pressure, as the editor sets it for the bots, a is nearest:
+            // the help bot sets out for it.
+            NurseBot helper = nursery.NurseBots.First(bot => bot.AI.ArtificialSelectionMode == RoverTaskType.FeedHealAndGrow);
+            bool[] pressures = new bool[a.GeneticValues.Count];
+            pressures[gene] = true;
+            helper.AI.ActiveGenePressures = pressures;
+            game.Frames(1);
+            Assert.Same(a, helper.AI.Target);
+        }
+    }
+}
