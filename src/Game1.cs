@@ -696,11 +696,12 @@ namespace SpeciesALRE
 
         /// <summary>
         /// Takes object and casts to GameTime; passing anything else throws InvalidCastException.
-        /// An empty creature list skips everything, including the extinction check.
+        /// An empty creature list skips everything, unless a species has died out: then the last
+        /// corpses have rotted away and the extinction check must still run.
         /// </summary>
         public void updateAllCreatures(object input)
         {
-            if (world.creatureList.Count > 0)
+            if (world.creatureList.Count > 0 || world.speciesList.Extinct.Count > 0)
             {
                 GameTime gameTime = (GameTime)input;
 

@@ -411,10 +411,10 @@ namespace SpeciesALRE
 
             if (cameraType == CameraType.RoverChase)
             {
-                if (world.roverList.Count > 0)
+                // selectedRoverIndex can be past the list's end (a rover deleted, a new world) until
+                // the rover panel sets it again; the camera then waits.
+                if (selectedRoverIndex < world.roverList.Count)
                 {
-                    // selectedRoverIndex must be a valid index into roverList. Only an empty list
-                    // is checked here.
                     orbitTarget = world.roverList[selectedRoverIndex].Chassis.position + Vector3.Up * 55;
 
                     if(ProfileOptions.directRoverControl == "Direct")
@@ -448,7 +448,7 @@ namespace SpeciesALRE
 
                     FOV = 40 + (FOVSmoothing * 2);
                 }
-                else
+                else if (world.roverList.Count == 0)
                 {
                     // Orbit and RoverChase are not valid fallbacks when there are no rovers, so in
                     // that case the camera drops to RTS.

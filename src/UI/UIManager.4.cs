@@ -574,7 +574,8 @@ namespace SpeciesALRE.UI
             }
 
             ((RoverButtonList)ControlAccess["RoverButtonList"]).RoverList = world.roverList;
-            ((RoverButtonList)ControlAccess["RoverButtonList"]).SelectedRoverIndex = game.selectedRoverIndex;
+            // The rover last chosen in the list (its row or Drive button) is the one the game drives.
+            game.selectedRoverIndex = ((RoverButtonList)ControlAccess["RoverButtonList"]).SelectedRoverIndex;
             ((RoverButtonList)ControlAccess["RoverButtonList"]).cCamera = world.cCamera;
 
 
