@@ -1534,6 +1534,7 @@ namespace SpeciesALRE
                                     Species oldestAncestorThatIsntExtinctThatILoveToCallLifeKiller = selectedCreature.species;
                                     oldestAncestorThatIsntExtinctThatILoveToCallLifeKiller.timeExtinction = 0;
                                     world.speciesList.Add(oldestAncestorThatIsntExtinctThatILoveToCallLifeKiller);
+                                    world.speciesList.Extinct.Remove(oldestAncestorThatIsntExtinctThatILoveToCallLifeKiller);
                                     for(; oldestAncestorThatIsntExtinctThatILoveToCallLifeKiller != null; oldestAncestorThatIsntExtinctThatILoveToCallLifeKiller = oldestAncestorThatIsntExtinctThatILoveToCallLifeKiller.Parent)
                                     {
                                         oldestAncestorThatIsntExtinctThatILoveToCallLifeKiller.isExtinct = false;
