@@ -88,7 +88,8 @@ namespace SpeciesALRE.UI
                     IGeneticStat Stat = gstat[i];
 
                     FacialFeatureList.AddInputGeneLabelListItem(CreatureEditorGeneLabels, Stat.GeneIndex, 0.02f, true);
-                    // Set up as Edit Target sets up the others, so in the nursery's editor they keep their gene pressures.
+                    // Set up as Edit Target sets up the others, so the nursery's editor keeps their
+                    // gene pressures.
                     CreatureEditorGeneLabels[CreatureEditorGeneLabels.Count - 1].CheckboxVisible = selectingNurseryTarget;
                     CreatureEditorGeneLabels[CreatureEditorGeneLabels.Count - 1].Checked = ActiveGenePressures[Stat.GeneIndex];
                 }

@@ -205,7 +205,7 @@ namespace SpeciesALRE.World.Creatures
                     float stat = parent.GetStat(highlightFilter.CurrentHighlightStat).GetValue(0x05);
                     if (stat < highlightFilter.minHighlight)
                         highlightFilter.minHighlight = stat;
-                    else if (stat > highlightFilter.maxHighlight)
+                    if (stat > highlightFilter.maxHighlight)
                         highlightFilter.maxHighlight = stat;
 
                     // If the previous range is empty, the division gives infinity or NaN, and the
