@@ -7,11 +7,17 @@ namespace SpeciesALRE.BehaviorTree
     /// Runs its children in order. It fails at the first child that fails and succeeds once the
     /// last child has succeeded. A child that finishes is followed by the next one in the same
     /// tick, so a run of instant leaves completes at once, while a child that keeps running holds
-    /// the sequence until a later tick.
+    /// the sequence until a later tick. A Selector runs the same way with the outcomes swapped.
     /// </summary>
     public class Sequence : Composite
     {
         private int currentChild = 0;
+
+        /// <summary>
+        /// The outcome of a child that ends the run: failure for a sequence, success for a
+        /// selector. The other outcome moves on to the next child.
+        /// </summary>
+        private readonly bool endsOnSuccess;
 
         /// <summary>
         /// Set at construction and by Reset, so the next act starts again from the first child
@@ -20,8 +26,19 @@ namespace SpeciesALRE.BehaviorTree
         private bool restartPending = true;
 
         public Sequence(params Routine[] routines)
+            : this(false, routines)
         {
+        }
+
+        protected Sequence(bool endsOnSuccess, Routine[] routines)
+        {
+            this.endsOnSuccess = endsOnSuccess;
             Children = routines;
+        }
+
+        private void Finish(bool success)
+        {
+            if (success) Succeed(); else Fail();
         }
 
         public override void Start()
@@ -49,10 +66,10 @@ namespace SpeciesALRE.BehaviorTree
             if (!IsRunning())
                 return;
 
-            // An empty sequence has nothing that can fail.
+            // An empty sequence has nothing that can fail, an empty selector nothing that can succeed.
             if (Children.Length == 0)
             {
-                Succeed();
+                Finish(!endsOnSuccess);
                 return;
             }
 
@@ -67,16 +84,16 @@ namespace SpeciesALRE.BehaviorTree
                 if (child.IsRunning())
                     return;
 
-                if (child.HasFailed())
+                if (endsOnSuccess ? child.HasSucceeded() : child.HasFailed())
                 {
-                    Fail();
+                    Finish(endsOnSuccess);
                     return;
                 }
 
                 currentChild++;
                 if (currentChild >= Children.Length)
                 {
-                    Succeed();
+                    Finish(!endsOnSuccess);
                     return;
                 }
 
