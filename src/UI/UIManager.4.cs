@@ -602,6 +602,10 @@ namespace SpeciesALRE.UI
                         {
                             inputFile = ((FileExplorer)ControlAccess["ImportFileExplorer"]).FilePaths[((FileExplorer)ControlAccess["ImportFileExplorer"]).SelectedIndex];
                             string screen = inputFile.Substring(0, inputFile.Length - 4) + "_Thumb.png";
+                            // The explorer's Draw resets OldSelectedIndex before the import view's
+                            // update sees the -1, so a Load hidden by a synthetic genome is shown here.
+                            ((Button)ControlAccess["ImportLoadButton"]).Visible = true;
+                            ((Label)ControlAccess["importStatLabel"]).Text = "Genome Available";
 
 
                             if (File.Exists(screen))
@@ -638,6 +642,9 @@ namespace SpeciesALRE.UI
                 {
                     inputFile = ((FileExplorer)ControlAccess["ImportFileExplorer"]).FilePaths[((FileExplorer)ControlAccess["ImportFileExplorer"]).SelectedIndex];
                     string screen = inputFile.Substring(0, inputFile.Length - 4) + "_Thumb.png";
+                    // As for a rover's target: a Load hidden by a synthetic genome is shown here.
+                    ((Button)ControlAccess["ImportLoadButton"]).Visible = true;
+                    ((Label)ControlAccess["importStatLabel"]).Text = "Genome Available";
 
 
                     if (File.Exists(screen))
