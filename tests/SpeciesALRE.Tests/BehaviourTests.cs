@@ -20,9 +20,7 @@ namespace SpeciesALRE.Tests
     {
         public static World.World NewWorld(TestGame game, int seed, WorldCreaturesOption creatures, int count)
         {
-            game.world.creaturesOption = creatures;
-            game.world.startingCreatureCount = count;
-            game.LoadWorld(seed);
+            game.LoadWorld(seed, creatures, count);
             return game.world;
         }
 
@@ -48,23 +46,13 @@ namespace SpeciesALRE.Tests
     }
 
     [Collection("Game")]
-    public class BehaviourTests : IDisposable
+    public class BehaviourTests
     {
         readonly TestGame game;
-        readonly WorldCreaturesOption oldOption;
-        readonly int oldCount;
 
         public BehaviourTests(GameFixture fixture)
         {
             game = fixture.Game;
-            oldOption = game.world.creaturesOption;
-            oldCount = game.world.startingCreatureCount;
-        }
-
-        public void Dispose()
-        {
-            game.world.creaturesOption = oldOption;
-            game.world.startingCreatureCount = oldCount;
         }
 
         [Fact]

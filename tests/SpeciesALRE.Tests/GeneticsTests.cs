@@ -120,11 +120,7 @@ namespace SpeciesALRE.Tests
         [Fact]
         public void SpeciesGeneticRangeDecidesSpeciation()
         {
-            WorldCreaturesOption option = game.world.creaturesOption;
-            game.world.creaturesOption = WorldCreaturesOption.Initialise_Blank_Slate;
-            UIManager.CurrentInstance.PushInputValuesToWorldOptions();
-            try { game.LoadWorld(11); }
-            finally { game.world.creaturesOption = option; }
+            game.LoadWorld(11, WorldCreaturesOption.Initialise_Blank_Slate);
             World.World world = game.world;
             Species founders = Assert.Single(world.speciesList);
             int members = founders.creatures.Count;

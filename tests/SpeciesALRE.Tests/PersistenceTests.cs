@@ -20,12 +20,12 @@ namespace SpeciesALRE.Tests
     public class PersistenceTests : IDisposable
     {
         readonly TestGame game;
-        readonly int oldCount, oldX = Game1.gMouse.mousePositionX, oldY = Game1.gMouse.mousePositionY;
+        readonly int oldX = Game1.gMouse.mousePositionX, oldY = Game1.gMouse.mousePositionY;
         static UIManager UI { get { return UIManager.CurrentInstance; } }
 
-        public PersistenceTests(GameFixture fixture) { game = fixture.Game; oldCount = game.world.startingCreatureCount; }
+        public PersistenceTests(GameFixture fixture) { game = fixture.Game; }
 
-        // The game is left with the mouse, the tool and the new-world count it had.
+        // The game is left with the mouse and the tool it had.
         public void Dispose()
         {
             Game1.gMouse.leftButtonDown = false;
@@ -34,7 +34,6 @@ namespace SpeciesALRE.Tests
             game.CurrentInteractionTool = InteractionTool.None;
             Get<SideBarButton>("PlayerInteractionCursorButton").Press();
             Get<ValueSpinner>("importSpinner").Value = 1;
-            game.world.startingCreatureCount = oldCount;
             foreach (string file in Directory.GetFiles(UI.saveCreaturesDirectory, "PersistenceTests*"))
                 File.Delete(file);
         }
@@ -65,9 +64,7 @@ namespace SpeciesALRE.Tests
 
         void NewWorld(int seed)
         {
-            game.world.creaturesOption = WorldCreaturesOption.Initialise_Random;
-            game.world.startingCreatureCount = 6;
-            game.LoadWorld(seed);
+            game.LoadWorld(seed, WorldCreaturesOption.Initialise_Random, 6);
             UIManager.ActiveUIView = UI.UIViews["Compact"];
             game.SelectionMode = SelectionMode.Creature;
         }

@@ -48,9 +48,7 @@ namespace SpeciesALRE.Tests
         {
             if (fresh || game.world.terrain == null || game.world.creatureList.liveCreatures < 2)
             {
-                game.world.creaturesOption = WorldCreaturesOption.Initialise_Random;
-                game.world.startingCreatureCount = 8;
-                game.LoadWorld(13);
+                game.LoadWorld(13, WorldCreaturesOption.Initialise_Random, 8);
             }
             game.GameState = GameStateMode.Game;
             UIManager.ActiveUIView = UI.UIViews["Compact"];

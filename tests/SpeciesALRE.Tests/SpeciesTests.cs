@@ -9,23 +9,13 @@ using Xunit;
 namespace SpeciesALRE.Tests
 {
     [Collection("Game")]
-    public class SpeciesTests : IDisposable
+    public class SpeciesTests
     {
         readonly TestGame game;
-        readonly WorldCreaturesOption oldOption;
-        readonly int oldCount;
 
         public SpeciesTests(GameFixture fixture)
         {
             game = fixture.Game;
-            oldOption = game.world.creaturesOption;
-            oldCount = game.world.startingCreatureCount;
-        }
-
-        public void Dispose()
-        {
-            game.world.creaturesOption = oldOption;
-            game.world.startingCreatureCount = oldCount;
         }
 
         /// <summary>

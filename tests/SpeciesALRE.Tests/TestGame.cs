@@ -26,14 +26,16 @@ namespace SpeciesALRE.Tests
         }
 
         /// <summary>
-        /// Builds a new world from the seed through the loading screen, or loads a save. A new
-        /// world takes the new-world screen's options, as its Go button gives them.
+        /// Builds a new world from the seed, with the first creatures given, through the loading
+        /// screen. The world takes the new-world screen's options, as its Go button gives them.
         /// </summary>
-        public void LoadWorld(int seed, string path = "")
+        public void LoadWorld(int seed, WorldCreaturesOption creatures = WorldCreaturesOption.Initialise_Random, int count = 30)
         {
-            if (path == "") UI.UIManager.CurrentInstance.PushInputValuesToWorldOptions();
+            UI.UIManager.CurrentInstance.PushInputValuesToWorldOptions();
+            world.creaturesOption = creatures;
+            world.startingCreatureCount = count;
             worldSeed = seed;
-            loadGameFilePath = path;
+            loadGameFilePath = "";
             GameState = GameStateMode.LoadingGame;
             Frames(3);
         }

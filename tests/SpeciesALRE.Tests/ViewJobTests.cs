@@ -69,9 +69,7 @@ namespace SpeciesALRE.Tests
 
         void NewWorld(int seed)
         {
-            game.world.creaturesOption = WorldCreaturesOption.Initialise_Random;
-            game.world.startingCreatureCount = 6;
-            game.LoadWorld(seed);
+            game.LoadWorld(seed, WorldCreaturesOption.Initialise_Random, 6);
             UIManager.ActiveUIView = UI.UIViews["Compact"];
             game.SelectionMode = SelectionMode.Creature;
         }

@@ -19,9 +19,7 @@ namespace SpeciesALRE.Tests
 
         GameWorld NewWorld(int seed, int creatures)
         {
-            game.world.creaturesOption = WorldCreaturesOption.Initialise_Random;
-            game.world.startingCreatureCount = creatures;
-            game.LoadWorld(seed);
+            game.LoadWorld(seed, WorldCreaturesOption.Initialise_Random, creatures);
             Assert.Equal(GameStateMode.Game, game.GameState);
             return game.world;
         }
