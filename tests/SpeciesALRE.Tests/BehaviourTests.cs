@@ -18,12 +18,6 @@ namespace SpeciesALRE.Tests
     /// </summary>
     static class WorldSetup
     {
-        public static World.World NewWorld(TestGame game, int seed, WorldCreaturesOption creatures, int count)
-        {
-            game.LoadWorld(seed, creatures, count);
-            return game.world;
-        }
-
         /// <summary>Move tool: a lifted creature is carried over fences.</summary>
         public static void Carry(World.World world, Creature creature, Vector3 to)
         {
@@ -99,7 +93,7 @@ namespace SpeciesALRE.Tests
         [Fact]
         public void HungryMeatEaterNextToCorpseEatsIt()
         {
-            World.World world = WorldSetup.NewWorld(game, 5, WorldCreaturesOption.Initialise_Random, 8);
+            World.World world = game.LoadWorld(5, WorldCreaturesOption.Initialise_Random, 8);
             Creature eater = world.creatureList.First(c => c.Phenotype.meatDiet.Value == 1 && WorldSetup.Strongest(c) is Hunger);
             Creature corpse = world.creatureList.First(c => c != eater);
             WorldSetup.Kill(corpse);
@@ -117,7 +111,7 @@ namespace SpeciesALRE.Tests
         [Fact]
         public void FrightenedCreatureRunsFromWhatItFears()
         {
-            World.World world = WorldSetup.NewWorld(game, 5, WorldCreaturesOption.Initialise_Random, 8);
+            World.World world = game.LoadWorld(5, WorldCreaturesOption.Initialise_Random, 8);
             Creature coward = world.creatureList.First(c => c.Personality.Cowardice * 0.05f > c.Personality.Aggression * 0.04f);
             Creature threat = world.creatureList.First(c => c != coward);
             WorldSetup.Carry(world, threat, coward._position + new Vector3(30, 0, 0));
@@ -138,7 +132,7 @@ namespace SpeciesALRE.Tests
         [Fact]
         public void TiredCreatureSleepsThenWakesAsFatigueFades()
         {
-            World.World world = WorldSetup.NewWorld(game, 5, WorldCreaturesOption.Initialise_Random, 8);
+            World.World world = game.LoadWorld(5, WorldCreaturesOption.Initialise_Random, 8);
             Creature sleeper = world.creatureList.First(c => WorldSetup.Strongest(c).Value < 0.8f);
             // A save restores a tired creature's emotions this way.
             XmlDocument save = new XmlDocument();

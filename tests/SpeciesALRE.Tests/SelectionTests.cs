@@ -23,7 +23,6 @@ namespace SpeciesALRE.Tests
         readonly TestGame game;
         static UIManager UI { get { return UIManager.CurrentInstance; } }
         GameCamera Camera { get { return game.world.cCamera; } }
-        KeyboardListener Keyboard { get { return (KeyboardListener)typeof(Game1).GetField("keyboard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game); } }
 
         public SelectionTests(GameFixture fixture) { game = fixture.Game; }
 
@@ -33,8 +32,8 @@ namespace SpeciesALRE.Tests
         {
             Game1.gMouse.leftButtonDown = false;
             if (game.GameState == GameStateMode.Game)
-                Press(Keys.D1);
-            Keyboard.Update(new KeyboardState());
+                game.Press(Keys.D1);
+            game.Keyboard.Update(new KeyboardState());
             game.highlightFilter.CurrentHighlightFilter = HighlightFilterType.Default;
             game.highlightFilter.CurrentHighlightStat = null;
         }
@@ -58,7 +57,7 @@ namespace SpeciesALRE.Tests
             game.selectedFossil = null;
             Camera.cameraType = CameraType.RTS;
             MoveMouse(new Vector2(Game1.screenWidth / 2, Game1.screenHeight / 2));
-            Press(Keys.D0);
+            game.Press(Keys.D0);
         }
 
         static void MoveMouse(Vector2 point)
@@ -82,7 +81,7 @@ namespace SpeciesALRE.Tests
         {
             for (int i = 0; i < frames; i++)
             {
-                Keyboard.Update(new KeyboardState(keys));
+                game.Keyboard.Update(new KeyboardState(keys));
                 game.Frames(1);
             }
         }
@@ -90,16 +89,7 @@ namespace SpeciesALRE.Tests
         void Release()
         {
             Hold(1);
-            Keyboard.Update(new KeyboardState());
-        }
-
-        void Press(params Keys[] keys)
-        {
-            foreach (Keys key in keys)
-            {
-                Hold(1, key);
-                Release();
-            }
+            game.Keyboard.Update(new KeyboardState());
         }
 
         Vector2 OnScreen(Vector3 point)
@@ -146,28 +136,28 @@ namespace SpeciesALRE.Tests
             Creature creature = LiveCreature();
             Select(creature);
 
-            Press(Keys.C, Keys.Tab);
+            game.Press(Keys.C, Keys.Tab);
             Assert.Same(UI.UIViews["Creature"], UIManager.ActiveUIView);
             Assert.Equal(CameraType.Orbit, Camera.cameraType);
             Assert.Same(creature, UIManager.selectedCreature);
             Assert.StartsWith(creature.species.Name.ToString() + " (generation ", Get<Label>("CreatureNameLabel").Text);
-            Press(Keys.Tab);
+            game.Press(Keys.Tab);
             Assert.Same(UI.UIViews["Compact"], UIManager.ActiveUIView);
 
             // The species panel shows the species' average creature.
-            Press(Keys.X, Keys.Tab);
+            game.Press(Keys.X, Keys.Tab);
             Assert.Equal(SelectionMode.Species, game.SelectionMode);
             Assert.Same(UI.UIViews["Species"], UIManager.ActiveUIView);
             Assert.Equal(creature.species.Name.ToString(), Get<Label>("SpeciesNameLabel").Text);
             Assert.StartsWith("Population: " + creature.species.creatures.Count, Get<Label>("SpeciesInfoLabel").Text);
             Assert.Same(game.speciesAverageCreature, UIManager.selectedCreature);
 
-            Press(Keys.Z, Keys.Tab);
+            game.Press(Keys.Z, Keys.Tab);
             Assert.Equal(SelectionMode.Ecosystem, game.SelectionMode);
             Assert.Same(UI.UIViews["Ecosystem"], UIManager.ActiveUIView);
-            Press(Keys.R);
+            game.Press(Keys.R);
             Assert.Same(UI.UIViews["Rovers"], UIManager.ActiveUIView);
-            Press(Keys.N);
+            game.Press(Keys.N);
             Assert.Same(UI.UIViews["Nursery"], UIManager.ActiveUIView);
         }
 
@@ -218,7 +208,7 @@ namespace SpeciesALRE.Tests
         public void SatelliteMapSelectsTheCreatureUnderTheMouseAndMovesTheCamera()
         {
             InGame();
-            Press(Keys.M);
+            game.Press(Keys.M);
             TabControl tabs = Get<TabControl>("ecosystemTabControl");
             Assert.Same(UI.UIViews["Ecosystem"], UIManager.ActiveUIView);
             Assert.True(tabs.TabPages[3].isActive && !tabs.TabPages[1].isActive);
@@ -244,7 +234,7 @@ namespace SpeciesALRE.Tests
         public void CladeDiagramSelectsTheSpeciesOrTheFossilUnderTheMouse()
         {
             InGame();
-            Press(Keys.L);
+            game.Press(Keys.L);
             TabControl tabs = Get<TabControl>("ecosystemTabControl");
             Assert.Same(UI.UIViews["Ecosystem"], UIManager.ActiveUIView);
             Assert.True(tabs.TabPages[1].isActive && !tabs.TabPages[3].isActive);
@@ -286,14 +276,14 @@ namespace SpeciesALRE.Tests
         public void CameraModesTurnWithVMoveWithTheKeysAndZoomWithTheWheel()
         {
             InGame();
-            Press(Keys.V);
+            game.Press(Keys.V);
             Assert.Equal(CameraType.FPS, Camera.cameraType);
             Vector3 start = Camera._position;
             Hold(10, Keys.D);
             Release();
             Assert.True(Vector3.Dot(Camera._position - start, Camera.RotationMatrix.Right) > 1f);
 
-            Press(Keys.V);
+            game.Press(Keys.V);
             Assert.Equal(CameraType.RTS, Camera.cameraType);
             float height = Camera.rtsTargetHeight;
             // One notch away from you, as the form's wheel event would leave the mouse.
@@ -310,12 +300,12 @@ namespace SpeciesALRE.Tests
             InGame();
             string folder = Path.Combine(Path.GetDirectoryName(game.Content.RootDirectory), "Screenshots");
             int shots = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.jpg").Length : 0;
-            Press(Keys.F1);
+            game.Press(Keys.F1);
             Assert.Equal(shots + 1, Directory.GetFiles(folder, "*.jpg").Length);
 
-            Press(Keys.F2);
+            game.Press(Keys.F2);
             Assert.Same(UI.UIViews["None"], UIManager.ActiveUIView);
-            Press(Keys.F2);
+            game.Press(Keys.F2);
             Assert.Same(UI.UIViews["Compact"], UIManager.ActiveUIView);
 
             // The camera goes back to where I was pressed and creeps towards where O was.
@@ -327,12 +317,12 @@ namespace SpeciesALRE.Tests
             Hold(1, Keys.O);
             Vector3 end = Camera._position;
             Release();
-            Press(Keys.P);
+            game.Press(Keys.P);
             Vector3 early = Camera._position;
             Assert.True(Vector3.Distance(early, start) < 5f);
             game.Frames(20);
             Assert.True(Vector3.Distance(Camera._position, end) < Vector3.Distance(early, end));
-            Press(Keys.P);
+            game.Press(Keys.P);
         }
     }
 }

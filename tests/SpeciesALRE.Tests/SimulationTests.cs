@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using SpeciesALRE.UI;
 using SpeciesALRE.World.Creatures;
@@ -19,7 +18,6 @@ namespace SpeciesALRE.Tests
         readonly bool oldRestart = ProfileOptions.RestartOnMassExtinction;
 
         static UIManager UI { get { return UIManager.CurrentInstance; } }
-        KeyboardListener Keyboard { get { return (KeyboardListener)typeof(Game1).GetField("keyboard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game); } }
 
         // As the options screen sets it: its menu, then the setting takes the menu's choice.
         static void SetRestart(bool restart)
@@ -36,17 +34,10 @@ namespace SpeciesALRE.Tests
         public void Dispose()
         {
             SetRestart(oldRestart);
-            Keyboard.Update(new KeyboardState());
-            Keyboard.Update(new KeyboardState());
+            game.Keyboard.Update(new KeyboardState());
+            game.Keyboard.Update(new KeyboardState());
             game.ultraTime = false;
             Game1.gMouse.leftButtonDown = false;
-        }
-
-        GameWorld NewWorld(int seed, WorldCreaturesOption creatures, int count)
-        {
-            game.LoadWorld(seed, creatures, count);
-            Assert.Equal(GameStateMode.Game, game.GameState);
-            return game.world;
         }
 
         // The mouse goes down over the control for one frame (Draw lets it go again) and rests
@@ -59,14 +50,6 @@ namespace SpeciesALRE.Tests
             Game1.gMouse.leftButtonDown = true;
             game.Frames(1);
             game.Frames(2);
-        }
-
-        void Press(Keys key)
-        {
-            Keyboard.Update(new KeyboardState(key));
-            game.Frames(1);
-            Keyboard.Update(new KeyboardState());
-            game.Frames(1);
         }
 
         // Frames until the test holds, at most the given number.
@@ -103,7 +86,7 @@ namespace SpeciesALRE.Tests
         [Fact]
         public void SpeedButtonsKeysAndUltraTimeRunTheClockAndANewWorldStartsAtNormalSpeed()
         {
-            GameWorld world = NewWorld(3, WorldCreaturesOption.Initialise_Random, 3);
+            GameWorld world = game.LoadWorld(3, WorldCreaturesOption.Initialise_Random, 3);
             Assert.Equal(1f, world.gameSpeedMultiplier);
             Label label = (Label)UI.ControlAccess["TimeAccelLabel"];
 
@@ -121,7 +104,7 @@ namespace SpeciesALRE.Tests
             float[] keySpeeds = { 10, 0, 3, 1, 0, 1 };
             for (int i = 0; i < keys.Length; i++)
             {
-                Press(keys[i]);
+                game.Press(keys[i]);
                 Assert.Equal(keySpeeds[i], world.gameSpeedMultiplier);
             }
 
@@ -139,18 +122,18 @@ namespace SpeciesALRE.Tests
             Assert.False(game.ultraTime);
             Assert.Same(UI.UIViews["Compact"], UIManager.ActiveUIView);
             Click("UltraTimeButton");
-            Press(Keys.Escape);
+            game.Press(Keys.Escape);
             Assert.Equal(GameStateMode.Paused, game.GameState);
             Assert.False(game.ultraTime);
-            Press(Keys.Escape);
+            game.Press(Keys.Escape);
             Assert.Equal(GameStateMode.Game, game.GameState);
             Assert.Same(UI.UIViews["Compact"], UIManager.ActiveUIView);
 
             // The row keeps pressing the button of the current speed; that must not undo a speed
             // set elsewhere, as the x1 a new world starts at.
-            Press(Keys.D0);
+            game.Press(Keys.D0);
             game.Frames(3);
-            world = NewWorld(3, WorldCreaturesOption.Initialise_Random, 3);
+            world = game.LoadWorld(3, WorldCreaturesOption.Initialise_Random, 3);
             game.Frames(3);
             Assert.Equal(1f, world.gameSpeedMultiplier);
             Assert.Equal(0.1f, ClockOverSixFrames(world), 3);
@@ -159,7 +142,7 @@ namespace SpeciesALRE.Tests
         [Fact]
         public void BirthsCarryMutatedGenomesAndDriftedYoungSplitOffIntoANewSpecies()
         {
-            GameWorld world = NewWorld(11, WorldCreaturesOption.Initialise_Blank_Slate, 4);
+            GameWorld world = game.LoadWorld(11, WorldCreaturesOption.Initialise_Blank_Slate, 4);
             Species founders = world.speciesList.Single();
             Creature[] mothers = world.creatureList.ToArray();
             foreach (Creature mother in mothers)
@@ -188,7 +171,7 @@ namespace SpeciesALRE.Tests
             // leave as a species descended from the founders' one.
             var start = world.creatureList.ToDictionary(c => c, c => c._position);
             Func<Creature, bool> fed = c => c.grassEnergyConsumed + c.treeEnergyConsumed > 0;
-            Press(Keys.D3);
+            game.Press(Keys.D3);
             RunUntil(() => world.speciesList.Count > 1 && world.creatureList.Any(fed), 2 * SpeciesCheckFrames);
             Assert.True(world.speciesList.Count > 1);
             Assert.All(world.speciesList.Where(x => x != founders), x => Assert.Same(founders, x.Parent));
@@ -200,7 +183,7 @@ namespace SpeciesALRE.Tests
         public void TheOldDieTheLastOfASpeciesLeavesAFossilAndWhenAllAreDeadTheGameIsOver()
         {
             SetRestart(false);
-            GameWorld world = NewWorld(5, WorldCreaturesOption.Initialise_Random, 2);
+            GameWorld world = game.LoadWorld(5, WorldCreaturesOption.Initialise_Random, 2);
             Click("UltraTimeButton");
             // Random founders are too far apart for one species: the first check splits them.
             RunUntil(() => world.speciesList.Count == 2, SpeciesCheckFrames);
@@ -208,7 +191,7 @@ namespace SpeciesALRE.Tests
             Assert.NotSame(first.species, last.species);
             Species gone = first.species;
 
-            Press(Keys.D3);
+            game.Press(Keys.D3);
             MakeOld(first, 2);
             RunUntil(() => gone.fossils.Count > 0, SpeciesCheckFrames + 30);
             Assert.Equal(CreatureFSM.Dead, first.FiniteStateMachine);
@@ -231,7 +214,7 @@ namespace SpeciesALRE.Tests
         public void GameOverResumesTheDeadWorldOrWithRestartOnMassExtinctionANewOneIsBuilt()
         {
             SetRestart(false);
-            GameWorld world = NewWorld(5, WorldCreaturesOption.Initialise_Random, 1);
+            GameWorld world = game.LoadWorld(5, WorldCreaturesOption.Initialise_Random, 1);
             Creature only = world.creatureList.Single();
             Click("UltraTimeButton");
             // So old that nothing is left of its body well before the species list is checked.
@@ -246,8 +229,8 @@ namespace SpeciesALRE.Tests
             // Leaving the game over behind (a pause) lets the next check end the game again,
             // this time with a new world.
             SetRestart(true);
-            Press(Keys.Escape);
-            Press(Keys.Escape);
+            game.Press(Keys.Escape);
+            game.Press(Keys.Escape);
             RunUntil(() => game.GameState != GameStateMode.Game, SpeciesCheckFrames);
             Assert.Equal(GameStateMode.LoadingGame, game.GameState);
             game.Frames(2);

@@ -37,7 +37,7 @@ namespace SpeciesALRE.Tests
         [Fact]
         public void DriftedMembersSplitIntoChildSpeciesOfTheOldOne()
         {
-            World.World world = WorldSetup.NewWorld(game, 7, WorldCreaturesOption.Initialise_Blank_Slate, 6);
+            World.World world = game.LoadWorld(7, WorldCreaturesOption.Initialise_Blank_Slate, 6);
             Species founders = world.speciesList.Single();
             Creature[] blanks = founders.creatures.ToArray();
             Creature[] drifters = { BirthOfDrifter(world, blanks[0]), BirthOfDrifter(world, blanks[0]) };
@@ -66,7 +66,7 @@ namespace SpeciesALRE.Tests
         [Fact]
         public void SpeciesWhoseLastMemberDiesIsExtinctAndFossilisedOnce()
         {
-            World.World world = WorldSetup.NewWorld(game, 7, WorldCreaturesOption.Initialise_Blank_Slate, 3);
+            World.World world = game.LoadWorld(7, WorldCreaturesOption.Initialise_Blank_Slate, 3);
             Species founders = world.speciesList.Single();
             Creature drifter = BirthOfDrifter(world, founders.creatures[0]);
             world.speciesList.CheckSingleSpeciesForSpeciation(world.totalSimulationTime);

@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace SpeciesALRE.Tests
@@ -29,7 +31,7 @@ namespace SpeciesALRE.Tests
         /// Builds a new world from the seed, with the first creatures given, through the loading
         /// screen. The world takes the new-world screen's options, as its Go button gives them.
         /// </summary>
-        public void LoadWorld(int seed, WorldCreaturesOption creatures = WorldCreaturesOption.Initialise_Random, int count = 30)
+        public World.World LoadWorld(int seed, WorldCreaturesOption creatures = WorldCreaturesOption.Initialise_Random, int count = 30)
         {
             UI.UIManager.CurrentInstance.PushInputValuesToWorldOptions();
             world.creaturesOption = creatures;
@@ -38,6 +40,26 @@ namespace SpeciesALRE.Tests
             loadGameFilePath = "";
             GameState = GameStateMode.LoadingGame;
             Frames(3);
+            Assert.Equal(GameStateMode.Game, GameState);
+            return world;
+        }
+
+        /// <summary>The listener that Game1.Update fills with the form's keys.</summary>
+        public KeyboardListener Keyboard { get { return (KeyboardListener)typeof(Game1).GetField("keyboard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this); } }
+
+        /// <summary>
+        /// Each key goes down for one frame and up in the next, after which its release is over.
+        /// </summary>
+        public void Press(params Keys[] keys)
+        {
+            foreach (Keys key in keys)
+            {
+                Keyboard.Update(new KeyboardState(key));
+                Frames(1);
+                Keyboard.Update(new KeyboardState());
+                Frames(1);
+                Keyboard.Update(new KeyboardState());
+            }
         }
     }
 

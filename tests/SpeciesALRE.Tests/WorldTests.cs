@@ -19,9 +19,7 @@ namespace SpeciesALRE.Tests
 
         GameWorld NewWorld(int seed, int creatures)
         {
-            game.LoadWorld(seed, WorldCreaturesOption.Initialise_Random, creatures);
-            Assert.Equal(GameStateMode.Game, game.GameState);
-            return game.world;
+            return game.LoadWorld(seed, WorldCreaturesOption.Initialise_Random, creatures);
         }
 
         // The climate map at a world position as creatures, trees and devices read it: X is the
