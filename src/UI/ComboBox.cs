@@ -65,6 +65,13 @@ namespace SpeciesALRE.UI
         bool justPicked = false;
 
         /// <summary>
+        /// Whether any list was drawn open this frame, and in the frame before (UIManager.Draw moves
+        /// one to the other). A release opens a box only when no list was open before it, so the
+        /// release that picks a row or closes a list opens no box that lies under it.
+        /// </summary>
+        internal static bool listOpenThisFrame, listOpenLastFrame;
+
+        /// <summary>
         /// True while the list is open, and until the next Draw after an option was picked, so an
         /// Update between two Draws sees the pick.
         /// </summary>
@@ -113,6 +120,8 @@ namespace SpeciesALRE.UI
             }
 
             // Everything happens on release, so a press that opened the list cannot also pick.
+            if (isOpen)
+                listOpenThisFrame = true;
             if (wasMouseDown && !isMouseDown)
             {
                 if (isOpen)
@@ -124,7 +133,7 @@ namespace SpeciesALRE.UI
                     }
                     isOpen = false;
                 }
-                else if (overBox)
+                else if (overBox && !listOpenLastFrame)
                 {
                     isOpen = true;
                 }

@@ -1094,6 +1094,8 @@ namespace SpeciesALRE.UI
             ActiveFocus = null;
             ActiveStatLabel = null;
             displaySpecificCreature = false;
+            ComboBox.listOpenLastFrame = ComboBox.listOpenThisFrame;
+            ComboBox.listOpenThisFrame = false;
 
             if (ActiveUIView == UIViews["None"])
                 return;

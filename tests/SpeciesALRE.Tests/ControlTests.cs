@@ -134,18 +134,6 @@ namespace SpeciesALRE.Tests
         }
 
         [Fact]
-        public void ComboBoxSelectsByTextAndByIndex()
-        {
-            ComboBox combo = YesNoMaybe();
-            combo.SelectedItem = "Maybe";
-            Assert.Equal(2, combo.SelectedIndex);
-            combo.SelectedItem = "Nope";
-            Assert.Equal(2, combo.SelectedIndex);
-            combo.SelectedIndex = 1;
-            Assert.Equal("No", combo.SelectedItem);
-        }
-
-        [Fact]
         public void ComboBoxOpensOnReleaseAndPicksTheOptionUnderTheMouse()
         {
             ComboBox combo = YesNoMaybe();

@@ -136,10 +136,18 @@ namespace SpeciesALRE.Tests
 
             Creature far1 = AddShiftedCopy(first, neck, step * 2);
             Creature far2 = AddShiftedCopy(first, neck, step * 2);
+            far1.Owner = far2.Owner = near.Owner = Ownership.PlayerOwned;
             game.Frames(120);
             Assert.Equal(2, world.speciesList.Count);
             Species split = world.speciesList[1];
             Assert.Same(founders, split.Parent);
+            // A child species is named by changing one syllable of its parent's name, and is owned
+            // as its members are.
+            int[] mine = { split.Name.syllable1, split.Name.syllable2, split.Name.syllable3, split.Name.syllable4, split.Name.syllable5 };
+            int[] theirs = { founders.Name.syllable1, founders.Name.syllable2, founders.Name.syllable3, founders.Name.syllable4, founders.Name.syllable5 };
+            Assert.Equal(1, mine.Where((s, i) => s != theirs[i]).Count());
+            Assert.Equal(Ownership.PlayerOwned, split.Owner);
+            Assert.Equal(Ownership.PartiallyPlayerOwned, founders.Owner);
             Assert.Equal(new[] { far1, far2 }, split.creatures.OrderBy(c => c.ID));
             Assert.Equal(members + 1, founders.creatures.Count);
             Assert.Same(founders, near.species);

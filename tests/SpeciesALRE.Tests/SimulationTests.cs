@@ -191,14 +191,18 @@ namespace SpeciesALRE.Tests
             Assert.NotSame(first.species, last.species);
             Species gone = first.species;
 
+            // At x10 its body is gone before the next species check: it dies out between two.
             game.Press(Keys.D3);
-            MakeOld(first, 2);
-            RunUntil(() => gone.fossils.Count > 0, SpeciesCheckFrames + 30);
-            Assert.Equal(CreatureFSM.Dead, first.FiniteStateMachine);
-            Assert.True(gone.isExtinct);
+            AfterSpeciesCheck();
+            float[] genes = first.GeneticValues.ToArray();
+            MakeOld(first, 10);
+            RunUntil(() => !world.creatureList.Contains(first), SpeciesCheckFrames);
+            Assert.DoesNotContain(first, world.creatureList);
+            Assert.True(gone.isExtinct && gone.timeExtinction > 0);
             Assert.Contains(gone, world.speciesList.Extinct);
             Assert.DoesNotContain(gone, world.speciesList);
-            Assert.Equal(first.GeneticValues, gone.fossils.Single().Genome.GeneticValues);
+            Assert.Same(world.fossilList.Single(), gone.fossils.Single());
+            Assert.Equal(genes, gone.fossils.Single().Genome.GeneticValues);
             Assert.Equal(GameStateMode.Game, game.GameState);
 
             MakeOld(last, 2);

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using SpeciesALRE.World;
-using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Speciation;
 using Xunit;
 
@@ -16,83 +14,6 @@ namespace SpeciesALRE.Tests
         public SpeciesTests(GameFixture fixture)
         {
             game = fixture.Game;
-        }
-
-        /// <summary>
-        /// A player-owned founder irradiated to the highest mutation rate gives birth the way
-        /// Creature.GiveBirth does it, so the child drifts far from its species.
-        /// </summary>
-        static Creature BirthOfDrifter(World.World world, Creature mother)
-        {
-            mother.Owner = Ownership.PlayerOwned;
-            mother.MutationRate = 10;
-            Creature child = world.creatureList.GetCreatureFromQueue().InitialiseSingleParent(world.cData, mother);
-            child.AddToWorld(world, mother);
-            child._position = mother._position;
-            child.UpdateLocalVegeNodes(world.vegeGrid, world.terrain.AbsoluteTerrainWidth, false);
-            world.creatureList.Add(child, mother.species);
-            return child;
-        }
-
-        [Fact]
-        public void DriftedMembersSplitIntoChildSpeciesOfTheOldOne()
-        {
-            World.World world = game.LoadWorld(7, WorldCreaturesOption.Initialise_Blank_Slate, 6);
-            Species founders = world.speciesList.Single();
-            Creature[] blanks = founders.creatures.ToArray();
-            Creature[] drifters = { BirthOfDrifter(world, blanks[0]), BirthOfDrifter(world, blanks[0]) };
-
-            world.speciesList.CheckSingleSpeciesForSpeciation(world.totalSimulationTime);
-
-            Assert.Equal(blanks, founders.creatures);
-            Assert.True(world.speciesList.Count > 1);
-            foreach (Creature drifter in drifters)
-            {
-                Species split = drifter.species;
-                Assert.NotSame(founders, split);
-                Assert.Same(founders, split.Parent);
-                Assert.True(world.speciesList.Contains(split));
-                // A child species is named by changing one syllable of its parent's name.
-                Assert.NotEqual(founders.Name.ToString(), split.Name.ToString());
-                int[] mine = { split.Name.syllable1, split.Name.syllable2, split.Name.syllable3, split.Name.syllable4, split.Name.syllable5 };
-                int[] theirs = { founders.Name.syllable1, founders.Name.syllable2, founders.Name.syllable3, founders.Name.syllable4, founders.Name.syllable5 };
-                Assert.Equal(1, mine.Where((s, i) => s != theirs[i]).Count());
-                Assert.Equal(Ownership.PlayerOwned, split.Owner);
-            }
-            // One player-owned mother among wild founders.
-            Assert.Equal(Ownership.PartiallyPlayerOwned, founders.Owner);
-        }
-
-        [Fact]
-        public void SpeciesWhoseLastMemberDiesIsExtinctAndFossilisedOnce()
-        {
-            World.World world = game.LoadWorld(7, WorldCreaturesOption.Initialise_Blank_Slate, 3);
-            Species founders = world.speciesList.Single();
-            Creature drifter = BirthOfDrifter(world, founders.creatures[0]);
-            world.speciesList.CheckSingleSpeciesForSpeciation(world.totalSimulationTime);
-            Species lone = drifter.species;
-            Assert.NotSame(founders, lone);
-
-            WorldSetup.Kill(founders.creatures[1]);
-            game.Frames(2);
-            Assert.True(world.speciesList.Contains(founders));
-            Assert.False(world.speciesList.Extinct.Contains(founders));
-
-            WorldSetup.Kill(drifter);
-            game.Frames(2);
-            Assert.Equal(CreatureFSM.Dead, drifter.FiniteStateMachine);
-            Assert.False(world.speciesList.Contains(lone));
-            Assert.True(world.speciesList.Extinct.Contains(lone));
-            Assert.True(lone.isExtinct);
-            Assert.True(lone.timeExtinction > 0);
-
-            world.FossiliseSpecies();
-            world.FossiliseSpecies();
-            Fossil fossil = world.fossilList.Single();
-            Assert.Same(fossil, lone.fossils.Single());
-            Assert.Same(lone, fossil.Species);
-            Assert.Equal(drifter.GeneticValues, fossil.Genome.GeneticValues);
-            Assert.Equal(0, founders.fossils.Count);
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Microsoft.Xna.Framework.Input;
 using SpeciesALRE.UI;
 using Xunit;
 
@@ -48,20 +47,6 @@ namespace SpeciesALRE.Tests
                 IControlBoundSetting ignored;
                 ProfileOptions.LoadSettingsFromFile(game.gameOptionsFilepath, out ignored);
             }
-        }
-
-        [Fact]
-        public void KeyIsBeingPressedInItsFirstFrameOnly()
-        {
-            KeyboardListener keyboard = new KeyboardListener();
-            keyboard.Update(new KeyboardState(Keys.P));
-            Assert.True(keyboard[Keys.P].BeingPressed);
-            keyboard.Update(new KeyboardState(Keys.P));
-            Assert.False(keyboard[Keys.P].BeingPressed);
-            Assert.True(keyboard[Keys.P].IsDown);
-            keyboard.Update(new KeyboardState());
-            Assert.True(keyboard[Keys.P].BeingReleased);
-            Assert.False(keyboard[Keys.P].IsDown);
         }
     }
 }

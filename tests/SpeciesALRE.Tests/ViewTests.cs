@@ -204,6 +204,43 @@ namespace SpeciesALRE.Tests
         }
 
         [Fact]
+        public void AnOptionsDropDownPickOpensNoDropDownUnderItAndTheNextClickChangesOnlyWhatItIsOn()
+        {
+            ComboBox resolution = Get<ComboBox>("OptionsResolution"), vSync = Get<ComboBox>("OptionsVSync");
+            ValueSpinner terrain = Get<ValueSpinner>("OptionsTerrainLODLevel");
+            int line = (int)UIManager.genericSpriteFont.MeasureString("A").Y + 4;
+            try
+            {
+                ToMainMenu();
+                Press("MainMenuOptionsButton");
+                vSync.SelectedItem = "Yes";
+                float detail = terrain.Value;
+
+                // The fourth row of the open list lies over VSync's box.
+                Vector2 box = resolution.ToScreenPosition + new Vector2(10, line / 2);
+                ClickAt(box);
+                ClickAt(box + new Vector2(0, line * 4));
+                game.Frames(1);
+                Assert.Equal(3, resolution.SelectedIndex);
+                Assert.False(resolution.CurrentlySelectingSomething || vSync.CurrentlySelectingSomething);
+
+                // Terrain Detail's up arrow, under where VSync's list would be.
+                Vector2 arrow = terrain.ToScreenPosition + new Vector2((int)(terrain.width * Game1.screenWidth) + line / 4, line / 4);
+                ClickAt(arrow);
+                Assert.Equal(detail + 0.5f, terrain.Value);
+                Assert.Equal(0, vSync.SelectedIndex);
+
+                // A text that is not an option leaves the pick.
+                resolution.SelectedItem = "1 x 1";
+                Assert.Equal(3, resolution.SelectedIndex);
+            }
+            finally
+            {
+                Press("OptionsBackButton");
+            }
+        }
+
+        [Fact]
         public void PausedButtonsResumeOpenTheirViewsAndQuitToTheMenu()
         {
             InGame();

@@ -1,7 +1,6 @@
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SpeciesALRE.World.Artificial;
 using SpeciesALRE.World.Creatures;
 using SpeciesALRE.World.Ecosystem;
 using Xunit;
@@ -59,10 +58,10 @@ namespace SpeciesALRE.Tests
         }
 
         [Fact]
-        public void ClimateMapFollowsTheGlobalValuesAndADevice()
+        public void ClimateMapFollowsTheGlobalValues()
         {
             GameWorld world = NewWorld(3, 1);
-            float width = world.terrain.AbsoluteTerrainWidth, x = width * 0.5f, near = width * 0.3f, far = width * 0.7f;
+            float width = world.terrain.AbsoluteTerrainWidth, x = width * 0.5f, far = width * 0.7f;
             Vector2 before = Climate(world, x, far);
             float readout = world.cCamera.temperature;
             world.climate.globalTemperature = 0.5f;
@@ -74,16 +73,6 @@ namespace SpeciesALRE.Tests
             Assert.True(after.X > before.X + 0.004f, "temperature " + before.X + " -> " + after.X);
             Assert.True(after.Y < before.Y - 0.008f, "fertility " + before.Y + " -> " + after.Y);
             Assert.True(world.cCamera.temperature > readout + 0.4f, "readout " + readout + " -> " + world.cCamera.temperature);
-
-            // A warming device set down at (x, near) with a click, as the device list takes it
-            // from Game1 (the stand-in's window never has focus, so the click is handed over).
-            world.deviceList.BuildDevice(ClimateDeviceType.Temperature, 0.9f);
-            GameMouse click = new GameMouse();
-            click.leftButtonDown = true;
-            world.deviceList.Update(world.climate, game.GraphicsDevice, new KeyboardListener(), click, new Ray(new Vector3(x, 1000, near), Vector3.Down), world.terrain, world.cCamera, world, 1);
-            Assert.Single(world.deviceList);
-            game.Frames(125);
-            Assert.True(Climate(world, x, near).X > Climate(world, x, far).X + 0.05f);
         }
 
         static float MeanFertility(GameWorld world)

@@ -1477,6 +1477,8 @@ namespace SpeciesALRE.World.Creatures
 
                         speciesList.Extinct.Add(species);
                         speciesList.Remove(species);
+                        // This body still lies in the world, so the species always gets its fossil.
+                        world.FossiliseSpecies();
                     }
                 }
                 //Check if the creature was in our nursery, remove it.
