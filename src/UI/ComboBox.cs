@@ -119,9 +119,9 @@ namespace SpeciesALRE.UI
                     hoveredIndex = index;
             }
 
-            // Everything happens on release, so a press that opened the list cannot also pick.
             if (isOpen)
                 listOpenThisFrame = true;
+            // Everything happens on release, so a press that opened the list cannot also pick.
             if (wasMouseDown && !isMouseDown)
             {
                 if (isOpen)

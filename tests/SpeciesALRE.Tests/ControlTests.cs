@@ -23,7 +23,6 @@ namespace SpeciesALRE.Tests
         int oldWidth, oldHeight;
 
         static UIManager UI { get { return UIManager.CurrentInstance; } }
-        static int Line { get { return (int)UIManager.genericSpriteFont.MeasureString("A").Y + 4; } }
 
         public ControlTests(GameFixture fixture)
         {
@@ -148,7 +147,7 @@ namespace SpeciesALRE.Tests
             Assert.True(combo.CurrentlySelectingSomething);
 
             // "Maybe" heads the second column, one box width to the right, below the box.
-            float x = 200 + 120 + 10, y = 200 + Line * 1.5f;
+            float x = 200 + 120 + 10, y = 200 + TestGame.Line * 1.5f;
             Frame(x, y, true);
             Assert.Equal(0, combo.SelectedIndex);
             Frame(x, y, false);
@@ -159,7 +158,7 @@ namespace SpeciesALRE.Tests
 
             // Released away from the open list: closes without a pick.
             Click(210, 205);
-            Click(210, 200 + Line * 1.5f + 300);
+            Click(210, 200 + TestGame.Line * 1.5f + 300);
             Assert.False(combo.CurrentlySelectingSomething);
             Assert.Equal(2, combo.SelectedIndex);
         }
@@ -169,7 +168,7 @@ namespace SpeciesALRE.Tests
         {
             ValueSpinner spinner = Spinner();
             Show(spinner);
-            int arrow = Line / 2;
+            int arrow = TestGame.Line / 2;
             float arrowX = 300 + (int)(spinner.width * Game1.screenWidth) + arrow / 2f;
             float upY = 300 + arrow / 2f, downY = upY + arrow;
 

@@ -15,6 +15,9 @@ namespace SpeciesALRE.Tests
 
         public void Start() { Initialize(); }
 
+        /// <summary>The height of a line in a control: the generic font's line and its margin.</summary>
+        public static int Line { get { return (int)UI.UIManager.genericSpriteFont.MeasureString("A").Y + 4; } }
+
         public void Frames(int count)
         {
             TimeSpan step = TimeSpan.FromTicks(166667);

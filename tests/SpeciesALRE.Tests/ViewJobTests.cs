@@ -261,7 +261,7 @@ namespace SpeciesALRE.Tests
             game.Frames(1);
             ClickAt(features.Parent.ToScreenPosition + new Vector2(10, 5));
             Control featureList = UI.ControlAccess["FacialFeatureList"];
-            int line = (int)UIManager.genericSpriteFont.MeasureString("A").Y + 4;
+            int line = TestGame.Line;
             Func<int> count = () => game.editableCreature.Genome.NumberOfFeatures.NumberOfFeatures;
 
             // Its arrows, up to the most features and down to none: the preview follows each step,

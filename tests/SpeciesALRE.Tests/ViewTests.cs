@@ -208,7 +208,7 @@ namespace SpeciesALRE.Tests
         {
             ComboBox resolution = Get<ComboBox>("OptionsResolution"), vSync = Get<ComboBox>("OptionsVSync");
             ValueSpinner terrain = Get<ValueSpinner>("OptionsTerrainLODLevel");
-            int line = (int)UIManager.genericSpriteFont.MeasureString("A").Y + 4;
+            int line = TestGame.Line;
             try
             {
                 ToMainMenu();
