@@ -118,22 +118,27 @@ namespace SpeciesALRE.Tests
         }
 
         [Fact]
-        public void AFertilityDeviceSetDownWithTheMouseMovesTheGroundAroundItTowardsItsTarget()
+        public void AFertilityDeviceSetDownWithTheMouseAmongGrownTreesMovesTheGroundAroundItTowardsItsTarget()
         {
-            game.LoadWorld(1);
-            var world = game.world;
-            Vector2 before = Climate(7000, 7000), elsewhere = Climate(3000, 7000);
+            var world = game.LoadWorld(1);
+            game.Frames(300);
+            // The full-grown tree with the most full-grown trees within a device's reach.
+            var grown = world.vegeGrid.allTrees.Where(t => t.isActive && t.energy >= t.maxEnergy).Select(t => new Vector2(t._position.X, t._position.Z)).ToList();
+            Vector2 spot = grown.OrderByDescending(p => grown.Count(q => (q - p).Length() < 600)).First(), beside = spot + new Vector2(300, 0);
+            float before = Climate(spot.X, spot.Y).Y, besideBefore = Climate(beside.X, beside.Y).Y;
 
             // The device follows the cursor until a click sets it down.
-            world.deviceList.BuildDevice(ClimateDeviceType.Fertility, 0f);
-            world.deviceList.Update(world.climate, game.GraphicsDevice, keyboard, mouse, Above(6000, 6000), world.terrain, world.cCamera, world, 1f);
+            world.deviceList.BuildDevice(ClimateDeviceType.Fertility, 0.1f);
+            world.deviceList.Update(world.climate, game.GraphicsDevice, keyboard, mouse, Above(spot.X + 900, spot.Y), world.terrain, world.cCamera, world, 1f);
             Assert.Empty(world.deviceList);
-            Click(() => world.deviceList.Update(world.climate, game.GraphicsDevice, keyboard, mouse, Above(7000, 7000), world.terrain, world.cCamera, world, 1f));
-            Assert.True(Vector3.Distance(new Vector3(7000, world.terrain.getHeight(7000, 7000), 7000), world.deviceList.Single()._position) < 0.1f);
+            Click(() => world.deviceList.Update(world.climate, game.GraphicsDevice, keyboard, mouse, Above(spot.X, spot.Y), world.terrain, world.cCamera, world, 1f));
+            Assert.True(Vector3.Distance(new Vector3(spot.X, world.terrain.getHeight(spot.X, spot.Y), spot.Y), world.deviceList.Single()._position) < 0.1f);
 
-            game.Frames(70);
-            Assert.True(Climate(7000, 7000).Y < before.Y - 0.02f);
-            Assert.Equal(elsewhere, Climate(3000, 7000));
+            // A third of the way to its target under it within 15 seconds, and the ground beside it
+            // follows.
+            game.Frames(900);
+            Assert.True(Climate(spot.X, spot.Y).Y < before - (before - 0.1f) / 3);
+            Assert.True(Climate(beside.X, beside.Y).Y < besideBefore - 0.05f);
         }
 
         // Carries creatures into the nursery as the Move tool puts them down there.

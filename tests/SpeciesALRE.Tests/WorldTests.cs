@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -75,27 +76,25 @@ namespace SpeciesALRE.Tests
             Assert.True(world.cCamera.temperature > readout + 0.4f, "readout " + readout + " -> " + world.cCamera.temperature);
         }
 
-        static float MeanFertility(GameWorld world)
+        // The mean fertility on the ground under the trees.
+        static float MeanFertility(GameWorld world, IEnumerable<TreeObject> trees)
         {
-            float width = world.terrain.AbsoluteTerrainWidth, sum = 0;
-            for (int i = 1; i < 10; i++)
-                for (int j = 1; j < 10; j++)
-                    sum += Climate(world, width * i / 10, width * j / 10).Y;
-            return sum / 81;
+            return trees.Average(t => Climate(world, t._position.X, t._position.Z).Y);
         }
 
         [Fact]
         public void UpdateEcosystemGrowsTheTreesAndTheyFeedTheGround()
         {
             GameWorld world = NewWorld(5, 1);
-            float energy = world.vegeGrid.allTrees.Where(t => t.isActive).Sum(t => t.energy);
-            float fertility = MeanFertility(world);
-            game.Frames(170);
+            var trees = world.vegeGrid.allTrees.Where(t => t.isActive).ToList();
+            float energy = trees.Sum(t => t.energy);
+            float fertility = MeanFertility(world, trees);
+            game.Frames(340);
             float grown = world.vegeGrid.allTrees.Where(t => t.isActive).Sum(t => t.energy);
             Assert.True(grown > energy * 1.2f, energy + " -> " + grown);
             // Grown trees above the water push the fertility around them towards their own (mostly
             // Oak, 0.65, in this forest); the stand-in's flat land must count as above the water.
-            Assert.True(MeanFertility(world) > fertility + 0.005f, fertility + " -> " + MeanFertility(world));
+            Assert.True(MeanFertility(world, trees) > fertility + 0.005f, fertility + " -> " + MeanFertility(world, trees));
         }
 
         [Fact]

@@ -44,7 +44,7 @@ namespace SpeciesALRE.World.Ecosystem
         // Local changes fade by this fraction per second of simulation time when nothing renews
         // them (about 6 minutes to fade to a third).
         const float localDecayRate = 0.003f;
-        // Radius, in world units, of the area one local change paints.
+        // Radius, in world units, of the area a local change paints unless its caller gives one.
         const float localChangeRadius = 600f;
 
         FlatRenderTarget fertilityTemperatureRenderTarget;
@@ -94,24 +94,26 @@ namespace SpeciesALRE.World.Ecosystem
         #region Local changes
         /// <summary>
         /// Moves the fertility around the position towards the target; rate is the fraction of the
-        /// gap closed at the centre (it falls off to nothing at the edge of the area).
+        /// gap closed at the centre (it falls off to nothing at the edge of the area, radius world
+        /// units out).
         /// </summary>
-        public void ChangeLocalFertility(Vector2 position, float rate, float target)
+        public void ChangeLocalFertility(Vector2 position, float rate, float target, float radius = localChangeRadius)
         {
-            PaintLocalChange(position, rate, target, localFertility, 1);
+            PaintLocalChange(position, rate, target, localFertility, 1, radius);
         }
 
         public void ChangeLocalTemperature(Vector2 position, float rate, float target)
         {
-            PaintLocalChange(position, rate, target, localTemperature, 0);
+            PaintLocalChange(position, rate, target, localTemperature, 0, localChangeRadius);
         }
 
-        void PaintLocalChange(Vector2 position, float rate, float target, float[] layer, int channel)
+        void PaintLocalChange(Vector2 position, float rate, float target, float[] layer, int channel, float changeRadius)
         {
             float texelsPerUnit = MapSize / absoluteTerrainWidth;
             float centreX = position.X * texelsPerUnit;
             float centreRow = MapSize - position.Y * texelsPerUnit;
-            float radius = localChangeRadius * texelsPerUnit;
+            // At least one texel, so the texel under the position is always reached.
+            float radius = Math.Max(changeRadius * texelsPerUnit, 1);
 
             int minX = Math.Max(0, (int)(centreX - radius));
             int maxX = Math.Min(MapSize - 1, (int)(centreX + radius));

@@ -276,8 +276,10 @@ namespace SpeciesALRE.World.Ecosystem
                 t.reproductionTimer += treeSpeedMultiplier;
 
                 // evaporation
+                // Only the ground about the tree is painted, so a forest's trees do not all paint
+                // one spot and outweigh a climate device set down among them.
                 if(t._position.Y > world.waterPlane.waterHeight)
-                    world.climate.ChangeLocalFertility(new Vector2(t._position.X, t._position.Z), 0.06f, t.TreeType.Fertility);
+                    world.climate.ChangeLocalFertility(new Vector2(t._position.X, t._position.Z), 0.06f, t.TreeType.Fertility, 100f);
 
 
                 // try to reproduce
