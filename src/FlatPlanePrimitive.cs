@@ -119,6 +119,7 @@ namespace SpeciesALRE
             // above.
             device.RenderState.AlphaSourceBlend = Blend.SourceAlpha;
             device.RenderState.AlphaDestinationBlend = Blend.InverseSourceAlpha;
+            device.RenderState.SeparateAlphaBlendEnabled = true;
 
             effect.CurrentTechnique = effect.Techniques["LastDrawTechnique"];
 
@@ -142,6 +143,7 @@ namespace SpeciesALRE
             // Setting One/Zero and then SourceAlpha/InverseSourceAlpha leaves blending off but
             // with standard alpha factors ready for the next caller that enables it.
             device.RenderState.AlphaBlendEnable = false;
+            device.RenderState.SeparateAlphaBlendEnabled = false;
             device.RenderState.SourceBlend = Blend.One;
             device.RenderState.DestinationBlend = Blend.Zero;
             device.RenderState.BlendFunction = BlendFunction.Add;

@@ -458,7 +458,6 @@ namespace SpeciesALRE
                 if (Path.GetExtension(file).ToLower() == ".zip")
                 {
                     string zipName = Path.GetFileNameWithoutExtension(file);
-                    // The ZipFile is not disposed, so the archive handle stays open.
                     ZipFile thisZip = ZipFile.Read(file);
                     foreach (ZipEntry entry in thisZip.Entries)
                     {
@@ -477,6 +476,7 @@ namespace SpeciesALRE
                             //overwrite
                             entry.Extract(Content.RootDirectory, ExtractExistingFileAction.OverwriteSilently);
                     }
+                    thisZip.Dispose();
                 }
             }
         }
@@ -589,6 +589,7 @@ namespace SpeciesALRE
 
                         UIManager.selectedCreature = null;
                         GameState = GameStateMode.Game;
+                        loadScreenDrawn = false;
                     }
                     break;
 
@@ -938,9 +939,7 @@ namespace SpeciesALRE
                     }
 
                     FramesElapsed++;
-                    // ElapsedRealTime.Milliseconds is the millisecond component only, not the
-                    // total, so a frame of 1 s or longer counts only its remainder.
-                    MillisecondsElapsed += gameTime.ElapsedRealTime.Milliseconds;
+                    MillisecondsElapsed += gameTime.ElapsedRealTime.TotalMilliseconds;
                     if (MillisecondsElapsed > 500)
                     {
                         // FPS = frames / elapsed seconds over a window of at least 500 ms. For

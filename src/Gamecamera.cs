@@ -322,11 +322,11 @@ namespace SpeciesALRE
                 // RotationMatrix, including the orbit right-offset, see the direction actually
                 // used for the view.
                 cameraMatrices.camRotMatrix.Forward = cameraDirection;
-
-                if (cameraType == CameraType.Orbit)
-                    if (UIManager.ActiveUIView != UIManager.CurrentInstance.UIViews["Creature"])
-                        cameraType = oldCameraType;
             }
+
+            if (cameraType == CameraType.Orbit)
+                if (UIManager.ActiveUIView != UIManager.CurrentInstance.UIViews["Creature"])
+                    cameraType = oldCameraType;
             #endregion
 
             Vector3 effectivePosition = _position;
@@ -554,9 +554,9 @@ namespace SpeciesALRE
             rtsTarget = node.Attributes["Target"].ValueToVector3();
             rtsKeyboardHeight = node.Attributes["KeyboardHeight"].ValueToFloat();
             rtsMouseWheelHeight = node.Attributes["MouseWheelHeight"].ValueToFloat();
-            // The old wheel value is reset to 0 while the live wheel total is not, so the first
-            // RTS update after a load applies the whole current wheel total as a zoom change.
-            rtsOldMouseWheelHeight = 0;
+            // The old wheel value takes the live wheel total, so the first RTS update after a
+            // load keeps the loaded height.
+            rtsOldMouseWheelHeight = Game1.gMouse.mouseState.ScrollWheelValue;
             rtsOffsetHeight = node.Attributes["OffsetHeight"].ValueToFloat();
             Pitch = node.Attributes["Pitch"].ValueToFloat();
             Yaw = node.Attributes["Yaw"].ValueToFloat();

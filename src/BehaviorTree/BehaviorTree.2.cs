@@ -84,13 +84,14 @@ namespace SpeciesALRE.BehaviorTree
         {
             base.Start();
             this.Child.Start();
+            grazeTimer = 0;
         }
 
         protected override void On_Act(Entity entity, World.World world, ref List<Routine> routineTree)
         {
             // The timer advances by the game speed multiplier, so the cap counts simulated time.
-            // At multiplier 2 it trips on tick 901, since 1802 > 1800. It is reset only when it
-            // trips, so time carries over between grazes.
+            // At multiplier 2 it trips on tick 901, since 1802 > 1800. It is reset when it trips
+            // and when a graze starts.
             grazeTimer += world.gameSpeedMultiplier;
             if (grazeTimer > grazeMaxTime)
             {

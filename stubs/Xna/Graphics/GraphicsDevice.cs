@@ -113,6 +113,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public BlendFunction AlphaBlendOperation { get; set; }
         public Blend AlphaSourceBlend { get; set; }
         public Blend AlphaDestinationBlend { get; set; }
+        public bool SeparateAlphaBlendEnabled { get; set; }
         public bool AlphaTestEnable { get; set; }
         public CompareFunction AlphaFunction { get; set; }
         public int ReferenceAlpha { get; set; }
