@@ -109,6 +109,7 @@ namespace SpeciesALRE.Tests
             GameCamera camera = world.cCamera;
             Creature chosen = world.creatureList.First(c => c.isActive);
             Export(chosen, "ViewJobTestsRover");
+            string exportedSpecies = chosen.species.Name.ToString();
 
             // The first row set to "kill creatures with a low genetic distance to the target"
             // before Add, so the rover starts with it.
@@ -128,7 +129,7 @@ namespace SpeciesALRE.Tests
             ChooseTarget("roverTargetButton0", "ViewJobTestsRover");
             Assert.Same(UI.UIViews["Rovers"], UIManager.ActiveUIView);
             Assert.Equal(Genes(chosen.GeneticValues), Genes(first.AI.TargetPrioritiser.TargetGenome.GeneticValues));
-            Assert.Equal(chosen.species.Name.ToString(), Get<Button>("roverTargetButton0").Text);
+            Assert.Equal(exportedSpecies, Get<Button>("roverTargetButton0").Text);
 
             // Set down where the rover lands, the creature nearest the target (itself) is killed,
             // and no other.
