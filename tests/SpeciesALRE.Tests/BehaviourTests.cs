@@ -106,6 +106,12 @@ namespace SpeciesALRE.Tests
             Assert.Same(corpse, eater.Context.OptimalFoodSource);
             Assert.True(eater.Energy.Value > energy + 50, "energy " + energy + " -> " + eater.Energy.Value);
             Assert.True(eater.meatEnergyConsumed > 50);
+
+            // Killed, the well-fed eater's energy goes into its body, and is gone from it.
+            WorldSetup.Kill(eater);
+            game.Frames(3);
+            Assert.Equal(CreatureFSM.Dead, eater.FiniteStateMachine);
+            Assert.Equal(0, eater.Energy.Value);
         }
 
         [Fact]
@@ -145,6 +151,21 @@ namespace SpeciesALRE.Tests
             game.Frames(300);
             Assert.NotSame(sleeper.brain.emotions["Fatigue"], sleeper.brain.emotionController.currentEmotion);
             Assert.False(sleeper.brain.CurrentBrainReport.Contains("Sleep"));
+        }
+
+        [Fact]
+        public void BlindCreatureHeadsForAFarTargetSwayingOnlyALittle()
+        {
+            World.World world = game.LoadWorld(5, WorldCreaturesOption.Initialise_Random, 8);
+            Creature walker = world.creatureList.First();
+            // Towards the middle of the map, 1000 away; the sway is at its widest at this time.
+            float middle = world.terrain.AbsoluteTerrainWidth / 2;
+            Vector3 target = walker._position + new Vector3(0, 0, Math.Sign(middle - walker._position.Z) * 1000);
+            world.totalSimulationTime = MathHelper.TwoPi;
+            // As the walk routine calls it when the creature finds its target by smell.
+            for (int i = 0; i < 100; i++)
+                walker.WalkTowards(target, world, true);
+            Assert.InRange(MathHelper.WrapAngle(walker._rotation - VectorMath.GetAngleToTarget(walker._position, target)), -0.1f, 0.1f);
         }
     }
 }

@@ -55,6 +55,14 @@ namespace SpeciesALRE.Tests
                 Assert.True(value > 0 && Finite(value), stat + " " + value);
                 Assert.True(large.GetStat(stat).FloatValue > value, stat);
             }
+            // A torso bone's surface is that of a round prism, its radius the mean of its
+            // cross-section's: the circumference times the length, and both ends.
+            foreach (Bone bone in small.BodyPlan.Torso.Bones)
+            {
+                Ellipse section = (Ellipse)bone.Shape.CrossSection;
+                float r = (section.Radius1 + section.Radius2) / 2;
+                Assert.Equal(1, bone.Shape.SurfaceArea / (MathHelper.TwoPi * r * (bone.Shape.Length + r)), 4);
+            }
         }
 
         [Fact]
@@ -69,6 +77,9 @@ namespace SpeciesALRE.Tests
             world.creatureList.Add(creature, founder.species);
 
             game.Frames(1);
+            // Posed for its portrait, no torso bone collapses to nothing.
+            game.DisplaySpriteRenderer.Draw(creature, true);
+            Assert.DoesNotContain(new Matrix(), creature.BodyPlan.Torso.aPlayer.BoneTransforms);
             float childHeight = creature.BodyPlan.Torso.OffsetHeight;
             Assert.True(childHeight > 0 && Finite(childHeight), "standing height " + childHeight);
             Assert.True(creature.BodyPlan.HeadHeight > 0 && Finite(creature.BodyPlan.HeadHeight));
@@ -78,6 +89,19 @@ namespace SpeciesALRE.Tests
             game.Frames(1);
             Assert.Equal(2 * childHeight, creature.BodyPlan.Torso.OffsetHeight, 3);
             Assert.Equal(world.terrain.getHeight(creature._position.X, creature._position.Z) + 2 * childHeight, creature.BodyPlan.creatureWorldMatrix.M42, 2);
+        }
+
+        [Fact]
+        public void HeadTurnsStraightToWhatItLooksAtBesideIt()
+        {
+            var world = game.LoadWorld(11);
+            BodyPlan body = world.creatureList[0].BodyPlan;
+            // What it looks at lies 40 away beside it and a little behind (about 20 degrees): not
+            // far enough behind for the head to be pushed further round.
+            body.headAnimationController.TargetLookDirection = body.orientation.Right * 40 + body.orientation.Backward * 15;
+            Vector3 look = Vector3.Normalize(body.headAnimationController.TargetLookDirection);
+            body.headAnimationController.UpdateAnimation(body.Neck.aPlayer, body.creatureWorldMatrix, body.orientation, Vector3.Zero, 0, false);
+            Assert.True(Vector3.Distance(look, body.headAnimationController.TargetLookDirection) < 1e-4f);
         }
 
         [Fact]

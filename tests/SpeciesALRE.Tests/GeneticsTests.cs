@@ -99,6 +99,18 @@ namespace SpeciesALRE.Tests
                 Assert.Equal(ancestor.GetGeneticDifference(descendant.GeneticValues), descendant.GetGeneticDifference(ancestor.GeneticValues));
             }
             Assert.True(0 < totals[0] && totals[0] < totals[1] && totals[1] < totals[2], string.Join(", ", totals));
+
+            // A gene one genome lacks (-1) scores 1, and the genes after it are compared a slot
+            // apart: here the lacking genome holds the rest one slot earlier, so they all match.
+            Genome having = Child(ancestor, 0), lacking = Child(ancestor, 0);
+            int neck = Slot(having, "neckHeight");
+            having.GeneticValues[neck + 1] = -1;
+            lacking.GeneticValues.RemoveAt(neck + 1);
+            lacking.GeneticValues[neck] = -1;
+            lacking.GeneticValues.Add(0);
+            Assert.Equal(1, having.GetGeneticDifference(lacking.GeneticValues));
+            Assert.Equal(1, lacking.GetGeneticDifference(having.GeneticValues));
+            Assert.Equal(1, having.GetGeneticDifference(lacking.GeneticValues, Enumerable.Repeat(true, 77).ToArray()));
         }
 
         /// <summary>

@@ -202,6 +202,11 @@ namespace SpeciesALRE.Tests
             Vector3 lowest = all.OrderBy(c => value(chosen, c)).First().highlightTint.FinalTint;
             Assert.True(lowest.Z > lowest.X);
             Assert.True(all[0].highlightTint.FinalTint.X > all[0].highlightTint.FinalTint.Z, chosen);
+
+            // A statistic they all share colours them all green, the middle of the scale.
+            string shared = menu.OptionList.Take(rows).Skip(3).First(stat => all.All(c => value(stat, c) == value(stat, all[0])));
+            choose(shared);
+            Assert.All(all, c => Assert.Equal(new Vector3(0, 1, 0), c.highlightTint.FinalTint));
         }
 
         [Fact]

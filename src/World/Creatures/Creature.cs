@@ -25,7 +25,8 @@ namespace SpeciesALRE.World.Creatures
         private const float foodEatRateModifier = 20;
 
         public int ID { get { return Genome.ID; } set { Genome.ID = value; } }
-        private static int nextCreatureID = 0;
+        // IDs start at 1: key 0 of a genome's distance cache holds its last computed difference.
+        private static int nextCreatureID = 1;
 
         private CreatureData cData;
         private StatData sData;
@@ -1055,7 +1056,7 @@ namespace SpeciesALRE.World.Creatures
                 }
                 Vector3 unitEscapeVector = Vector3.Cross(targetVector, Vector3.Up) * 0.05f;
                 Single sin = (float)Math.Sin(world.totalSimulationTime * 0.25f);
-                targetLocation = _location + (unitEscapeVector * unitEscapeVector * sin * 0.6f);
+                targetLocation = _location + (unitEscapeVector * sin * 0.6f);
                 
                 // The blind timer counts down by the game speed and is refilled to 500 once it
                 // drops below 1. While it is 61 or lower the creature goes idle instead of moving,
@@ -1445,8 +1446,8 @@ namespace SpeciesALRE.World.Creatures
                 // On death, energy and health are queued to move into biomass, and the new biomass
                 // maximum is set to the sum of all three. MaximumBiomass returns this maximum only
                 // once the creature is dead.
-                this.Energy.QueueChange(EnergyDeltaType.DeathTransferToBiomass, this.Energy.Value);
-                this.Health.QueueChange(HealthDeltaType.DeathTransferToBiomass, this.Health.Value);
+                this.Energy.QueueChange(EnergyDeltaType.DeathTransferToBiomass, -this.Energy.Value);
+                this.Health.QueueChange(HealthDeltaType.DeathTransferToBiomass, -this.Health.Value);
 
                 this.Biomass.QueueChange(BiomassDeltaType.DeathTransferFromEnergy, this.Energy.Value);
                 this.Biomass.QueueChange(BiomassDeltaType.DeathTransferFromHealth, this.Health.Value);
@@ -1585,10 +1586,11 @@ namespace SpeciesALRE.World.Creatures
                 }
                 else
                 {
-                    // Mating prepends the partner's whole gene list to lastMateGenome and never
-                    // clears it, so repeated matings keep growing the list; GiveBirth merges this
-                    // genome with the creature's own when the creature is no longer a virgin.
-                    lastMateGenome.GeneticValues.InsertRange(0,Target.GeneticValues);
+                    // Mating replaces lastMateGenome's gene list with the partner's; GiveBirth
+                    // merges this genome with the creature's own when the creature is no longer a
+                    // virgin.
+                    lastMateGenome.GeneticValues.Clear();
+                    lastMateGenome.GeneticValues.AddRange(Target.GeneticValues);
                     specimen.isVirgin = false;
                     specimen.isMating = false;
                     this.CurrentAction = ActionType.DONE;

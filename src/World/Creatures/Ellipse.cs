@@ -17,7 +17,7 @@ namespace SpeciesALRE.World.Creatures
             // Both radii are averaged into one circle: radii 2 and 4 give radius 3 and area about
             // 28.27.
             float commmonRadius = (radius1 + radius2) * 0.5f;
-            Perimeter = (float)(Math.PI * commmonRadius);
+            Perimeter = (float)(2 * Math.PI * commmonRadius);
             Area = (float)(Math.PI * Math.Pow(commmonRadius, 2));
         }
     }

@@ -96,7 +96,7 @@ namespace SpeciesALRE.World.Creatures
         {
             // Appends whole 5-value blocks until the count exceeds this feature's scale slot, so
             // all four slots exist before they are read or written.
-            while (geneticValues.Count < (61 + (index * 5) + 3))
+            while (geneticValues.Count <= (61 + (index * 5) + 3))
             {
                 geneticValues.Add(0); // index: 0
                 geneticValues.Add(1); // index: 1

@@ -302,22 +302,23 @@ namespace SpeciesALRE.World.Creatures
                     }
                     else //else if the stat is non-discreet, it is the squared euclidean difference.
                     {
-                        float cDiff = Math.Abs(GeneticValues[i] - c2Genetics[i]);
+                        float cDiff = Math.Abs(GeneticValues[i - c1Pre] - c2Genetics[i - c2Pre]);
                         diffToReturn += cDiff * cDiff;
                     }
                 }
-                else if (GeneticValues[i] != -1)
+                else if (GeneticValues[i - c1Pre] != -1)
                 {
                     c2Pre++;
                     diffToReturn++;
                 }
-                else if (c2Genetics[i] != -1)
+                else if (c2Genetics[i - c2Pre] != -1)
                 {
                     c1Pre++;
                     diffToReturn++;
                 }
             }
-		    // The result is always written to key 0, whatever creature is being compared.
+		    // The result is always written to key 0, which no creature's ID takes, whatever is
+		    // being compared.
 		    geneticDistances[0] = diffToReturn;
 		    return diffToReturn;
 	    }
@@ -382,16 +383,16 @@ namespace SpeciesALRE.World.Creatures
                         }
                         else
                         {
-                            float cDiff = Math.Abs(GeneticValues[i] - c2Genetics[i]);
+                            float cDiff = Math.Abs(GeneticValues[i - c1Pre] - c2Genetics[i - c2Pre]);
                             diffToReturn += cDiff * cDiff;
                         }
                     }
-                    else if (GeneticValues[i] != -1)
+                    else if (GeneticValues[i - c1Pre] != -1)
                     {
                         c2Pre++;
                         diffToReturn++;
                     }
-                    else if (c2Genetics[i] != -1)
+                    else if (c2Genetics[i - c2Pre] != -1)
                     {
                         c1Pre++;
                         diffToReturn++;
@@ -527,8 +528,8 @@ namespace SpeciesALRE.World.Creatures
 
         /// <summary>
         /// Each value becomes a decimal string in the invariant culture, padded with leading zeros
-        /// to at least 7 characters. Every character is then swapped for a two-letter pair, so a
-        /// short value takes 14 letters.
+        /// (after any minus sign) to 13 characters, the most a float prints. Every character is
+        /// then swapped for a two-letter pair, so each value takes 26 letters.
         /// </summary>
         public string GenerateGeneticString()
         {
@@ -554,9 +555,10 @@ namespace SpeciesALRE.World.Creatures
                 string currentSegment = geneString.Substring(i, 2);
                 if (currentSegment != "TG")
                 {
-                    currentSegment = geneString.Substring(i, 14);
+                    currentSegment = geneString.Substring(i, 26);
                     string convertedString = convertFromGeneticFloat(currentSegment);
                     tempGenetics.Add(float.Parse(convertedString, CultureInfo.InvariantCulture));
+                    i += 24;
                 }
             }
             return tempGenetics;
@@ -624,9 +626,12 @@ namespace SpeciesALRE.World.Creatures
         {
             string convertedFloat = value.ToString(CultureInfo.InvariantCulture);
 
-            if (convertedFloat.Length < 7)
+            if (convertedFloat.Length < 13)
             {
-                convertedFloat = convertedFloat.PadLeft(7, '0');
+                if (convertedFloat.StartsWith("-"))
+                    convertedFloat = "-" + convertedFloat.Substring(1).PadLeft(12, '0');
+                else
+                    convertedFloat = convertedFloat.PadLeft(13, '0');
             }
 
             // The replacements must go in this order. "E" is replaced first, before digits produce

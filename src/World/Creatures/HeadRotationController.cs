@@ -139,9 +139,8 @@ namespace SpeciesALRE.World.Creatures
 
         private Vector3 ManipulateTargetLookDirection(Matrix creatureWorldMatrix, Matrix orientationMatrix)
         {
-            // This normalizes a copy returned by the property getter, so the stored field is
-            // unchanged.
-            TargetLookDirection.Normalize();
+            // The stored target is normalised, so the thresholds below compare unit lengths.
+            targetLookDirection.Normalize();
 
             // A target more than about 0.6 toward the body's Backward is pushed further that way
             // by twice that axis.

@@ -200,17 +200,18 @@ namespace SpeciesALRE.World.Creatures
                 {
                     ApplyHighlight(HighlightCause.StatHighlight, false);
                     // Values outside the range are recorded into the current min and max, but the
-                    // colour uses the previous frame's range, so a new extreme can give a relative
-                    // value beyond zero to one.
+                    // colour uses the previous frame's range, so a new extreme is clamped to its
+                    // end of it.
                     float stat = parent.GetStat(highlightFilter.CurrentHighlightStat).GetValue(0x05);
                     if (stat < highlightFilter.minHighlight)
                         highlightFilter.minHighlight = stat;
                     if (stat > highlightFilter.maxHighlight)
                         highlightFilter.maxHighlight = stat;
 
-                    // If the previous range is empty, the division gives infinity or NaN, and the
-                    // colour is not meaningful.
-                    float relativeValue = (stat - highlightFilter.oldMinHighlight) / (highlightFilter.oldMaxHighlight - highlightFilter.oldMinHighlight);
+                    // If the previous range is empty (all values alike), the value sits in its
+                    // middle.
+                    float range = highlightFilter.oldMaxHighlight - highlightFilter.oldMinHighlight;
+                    float relativeValue = range > 0 ? MathHelper.Clamp((stat - highlightFilter.oldMinHighlight) / range, 0f, 1f) : 0.5f;
 
                     // Three overlapping tents: 0 maps to blue, 0.5 to green and 1 to red; each
                     // falls to zero a third away from its peak. For example 0.25 gives blue 0.25
@@ -219,8 +220,7 @@ namespace SpeciesALRE.World.Creatures
                     float greenness = (float)MathHelper.Clamp((1f - (Math.Abs(relativeValue - 0.5f)) * 3f), 0f, 1f);
                     float redness = (float)MathHelper.Clamp((1f - (Math.Abs(relativeValue - 1f)) * 3f), 0f, 1f);
 
-                    // A relative value far enough outside zero to one makes every tent zero, so
-                    // the total is zero and the division yields NaN.
+                    // Between zero and one at least one tent is above zero, so the total is too.
                     float total = blueness + greenness + redness;
 
                     blueness = blueness / total;

@@ -232,7 +232,7 @@ namespace SpeciesALRE.World.Creatures
                     lStaticTransformedBones[i] = lTransformedBones[i];
 
                 for (int i = 0; i < rStaticTransformedBones.Length; i++)
-                    rStaticTransformedBones[i] = lTransformedBones[i];
+                    rStaticTransformedBones[i] = rTransformedBones[i];
             }
         }
 

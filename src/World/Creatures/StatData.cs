@@ -362,12 +362,10 @@ namespace SpeciesALRE.World.Creatures
                 new FloatStringPair(float.MaxValue, "Aggressive"),
             });
 
-            // The labels read high as "Brave", although the description says higher values make a
-            // creature more scared.
             AddFloatingGeneticStatType("cowardice", "Cowardice", "Self-preservation instinct. Increases the rate at which a creature gets scared, making them more likely to flee.", 0.1f, 0, 1, new List<FloatStringPair>{
-                new FloatStringPair(0.3f, "Fearful"),
+                new FloatStringPair(0.3f, "Brave"),
                 new FloatStringPair(0.7f, ""),
-                new FloatStringPair(float.MaxValue, "Brave"),
+                new FloatStringPair(float.MaxValue, "Fearful"),
             });
 
             // Unlike the other personality traits, this one has no upper bound of 1, so it can

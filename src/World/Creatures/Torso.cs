@@ -126,6 +126,9 @@ namespace SpeciesALRE.World.Creatures
             animatedBones[0] = Matrix.Identity;
             animatedBones[1] = Matrix.Identity;
             animatedBones[2] = Matrix.Identity;
+            // The bones that never sway stay at Identity, so UpdateTorso keeps their base pose.
+            for (int i = 3; i < animatedBones.Length; i++)
+                animatedBones[i] = Matrix.Identity;
 
             // The chest width scales the root bone, and its inverse on bone 1 cancels that width
             // so the stomach is not widened twice. Height is halved toward 1, so a chest height of
