@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using SpeciesALRE.UI;
 using SpeciesALRE.World;
 using SpeciesALRE.World.Artificial;
@@ -72,6 +73,26 @@ namespace SpeciesALRE.Tests
         }
 
         [Fact]
+        public void ARoverSetDownOnLevelLandAboveTheSeaComesToRestOnIt()
+        {
+            var world = game.LoadWorld(1);
+            // Level land high above the sea, as the world builds its terrain from a height map.
+            int width = world.heightMap.Texture.Width;
+            Texture2D map = new Texture2D(game.GraphicsDevice, width, width, 1, TextureUsage.None, SurfaceFormat.Color);
+            map.SetData(Enumerable.Repeat(Color.White, width * width).ToArray());
+            world.terrain = new QuadTerrain(game.GraphicsDevice, map, game.Content.Load<Effect>(@"Terrain\terrainShader"), world.terrain.flatScale, world.terrain.heightScale);
+            Rover rover = new Rover(Rover.DefaultChassis, Rover.DefaultWheel, Rover.DefaultSuspension, new Vector3(5500, world.terrain.getHeight(5500, 5500) + 30, 5500));
+            world.roverList.Add(rover);
+
+            // Not flung on its first frame; once down, its wheels rest on the ground.
+            game.Frames(1);
+            Assert.True(rover.Chassis.velocity.Length() < 1);
+            game.Frames(60);
+            for (int i = 0; i < 30; i++, game.Frames(1))
+                Assert.All(rover.wheels, w => Assert.True(System.Math.Abs(w.velocity.Y) < 0.1f));
+        }
+
+        [Fact]
         public void AFencePlacedWithTheMouseStandsBetweenPointsAcrossItButNotBesideIt()
         {
             game.LoadWorld(1);
@@ -115,6 +136,13 @@ namespace SpeciesALRE.Tests
             inside._position = centre;
             penned.AddTask(new RoverTask(inside, RoverTaskType.Feed), fences, centre + new Vector3(-400, 0, 0));
             Assert.Same(inside, penned.Peek().Target);
+
+            // A detour whose way on to the target crosses another fence is left aside whole, with
+            // no waypoint round that other fence left behind: the route heads straight for it.
+            fences.AddFence(game.GraphicsDevice, world.terrain, FenceType.BarbedWire, new Vector3(4050, 0, 3000), new Vector3(4400, 0, 3000), false, false);
+            RoverTaskQueue blocked = new RoverTaskQueue();
+            blocked.AddTask(new RoverTask(goal, RoverTaskType.Feed), fences, west);
+            Assert.Same(goal, blocked.Peek().Target);
         }
 
         [Fact]
@@ -182,6 +210,28 @@ namespace SpeciesALRE.Tests
             Assert.Equal(9, nursery.Creatures.Count);
             Assert.False(ten[3].Specimen.isChild);
             Assert.All(nursery.Creatures, c => Assert.True(c.MutationRate >= nursery.AppliedRadiation));
+        }
+
+        [Fact]
+        public void ANurseBotFollowsNoCreatureCarriedOutOfTheNursery()
+        {
+            var world = game.LoadWorld(1);
+            Nursery nursery = world.Nursery;
+            Creature only = world.creatureList.First();
+            CarryIn(nursery, new List<Creature> { only });
+            nursery.TargetGenome = CopyOf(only);
+            NurseBot helper = nursery.NurseBots.First(bot => bot.AI.ArtificialSelectionMode == RoverTaskType.FeedHealAndGrow);
+            game.Frames(60);
+
+            // Carried out, as the Move tool does: the helper ends what it was doing and then stays.
+            nursery.RemoveCreature(only);
+            Carry(only, nursery._position + new Vector3(1500, 0, 0));
+            for (int i = 0; i < 300 && Vector3.Distance(helper._position, only._position) > 130; i++)
+                game.Frames(1);
+            game.Frames(5);
+            Vector3 stopped = helper._position;
+            game.Frames(60);
+            Assert.Equal(stopped, helper._position);
         }
 
         [Fact]

@@ -165,6 +165,8 @@ namespace SpeciesALRE.Tests
                 Assert.Same(founders, child.species);
                 Assert.False(child.GeneticValues.SequenceEqual(mothers[0].GeneticValues));
             }
+            // The species' average holds one value for each gene.
+            Assert.Equal(mothers[0].GeneticValues.Count, founders.globalAverage.Count);
 
             // At warp speed the creatures walk off and soon graze or browse; once the species list
             // is checked, the young that drifted further than the species range from the others
@@ -189,6 +191,8 @@ namespace SpeciesALRE.Tests
             RunUntil(() => world.speciesList.Count == 2, SpeciesCheckFrames);
             Creature first = world.creatureList.First(), last = world.creatureList.Last();
             Assert.NotSame(first.species, last.species);
+            // Moving to the new species is no death.
+            Assert.Equal(0, world.speciesList.Sum(s => s.totalDeadCreatures));
             Species gone = first.species;
 
             // At x10 its body is gone before the next species check: it dies out between two.
@@ -202,6 +206,7 @@ namespace SpeciesALRE.Tests
             Assert.Contains(gone, world.speciesList.Extinct);
             Assert.DoesNotContain(gone, world.speciesList);
             Assert.Same(world.fossilList.Single(), gone.fossils.Single());
+            Assert.Equal(1, gone.totalDeadCreatures);
             Assert.Equal(genes, gone.fossils.Single().Genome.GeneticValues);
             Assert.Equal(GameStateMode.Game, game.GameState);
 

@@ -82,8 +82,8 @@ namespace SpeciesALRE.World.Artificial
             float delta;
             if (Type == ClimateDeviceType.Temperature)
             {
-                // X of the sampled pair is temperature and Y is fertility, matching the method
-                // name.
+                // X of the sampled pair is temperature and Y is fertility, as ClimateSystem writes
+                // them, whatever the order in the method's name.
                 delta = ClimateTarget - v.ToVector2().X;
                 // The temperature branch scales the particle build-up by gameSpeedMultiplier and
                 // the fertility branch does not. The gap to the target sets how often plumes
@@ -137,8 +137,8 @@ namespace SpeciesALRE.World.Artificial
                     currentEffect.FogColor = fogColour;
                     currentEffect.FogStart = cCamera.farClipPlane * 0.625f;
                     currentEffect.FogEnd = cCamera.farClipPlane * 0.9f;
-                    currentEffect.AmbientLightColor = HighlightTint;
                     currentEffect.EnableDefaultLighting();
+                    currentEffect.AmbientLightColor = HighlightTint;
                     // Light 0 follows the sun. Light 1 is a dim bluish fill from the opposite
                     // side, and light 2 lights from straight above.
                     currentEffect.DirectionalLight0.Direction = -sunlightVector;

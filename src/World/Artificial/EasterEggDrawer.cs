@@ -60,10 +60,10 @@ namespace SpeciesALRE.World.Artificial
                         effect.FogStart = cCamera.farClipPlane * 0.625f;
                         effect.FogEnd = cCamera.farClipPlane * 0.9f;
 
-                        effect.AmbientLightColor = Color.Black.ToVector3();
-                        // Enables the default lights first so the three light directions and
-                        // colours set next are not replaced.
+                        // Enables the default lights first so the ambient colour and the three
+                        // light directions and colours set next are not replaced.
                         effect.EnableDefaultLighting();
+                        effect.AmbientLightColor = Color.Black.ToVector3();
                         effect.DirectionalLight0.Direction = -sunlightVector;
                         effect.DirectionalLight1.Direction = sunlightVector;
                         effect.DirectionalLight2.Direction = Vector3.Down;

@@ -193,8 +193,8 @@ namespace SpeciesALRE.World.Artificial
                     effect.FogStart = cCamera.farClipPlane * 0.625f;
                     effect.FogEnd = cCamera.farClipPlane * 0.9f;
 
-                    effect.AmbientLightColor = Color.Black.ToVector3();
                     effect.EnableDefaultLighting();
+                    effect.AmbientLightColor = Color.Black.ToVector3();
 
                     // Light 0 shines along the sun ray, light 1 is a dim fill from the opposite
                     // side, and light 2 lights from above.

@@ -80,7 +80,8 @@ namespace SpeciesALRE.World.Artificial
             if (creatureList.Count < 10 && ArtificialSelectionMode == RoverTaskType.Kill)
                 return false;
 
-            prioritiser.DeterminePriorityTarget(creatureList, bot._position, null);
+            if (prioritiser.DeterminePriorityTarget(creatureList, bot._position, null) == null)
+                return false;
 
             taskQueue.AddTask(new RoverTask(prioritiser.Target, newTask), null, bot._position);
 

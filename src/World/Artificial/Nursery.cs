@@ -202,7 +202,6 @@ namespace SpeciesALRE.World.Artificial
                 averageChanged = false;
                 if (creatures.Count > 0)
                 {
-                    // The maintainer's lists may be longer than a genome; the genome keeps its length.
                     List<float> average = averageGenome.GeneticValues;
                     for (int i = 0; i < average.Count; i++)
                         average[i] = averageGenes.globalAverage[i];

@@ -81,8 +81,8 @@ namespace SpeciesALRE.World.Artificial
         }
 
         /// <summary>
-        /// The current target is excluded so a different one is picked. The target is not cleared
-        /// first, so when no creature qualifies, the previous target is returned.
+        /// The current target is excluded so a different one is picked. The target is cleared
+        /// first, so when no creature qualifies, null is returned.
         /// </summary>
         public virtual Entity DeterminePriorityTarget( IEnumerable<Creature> creatures, Vector3 currentPosition, FenceList fenceList )
         {
@@ -90,6 +90,7 @@ namespace SpeciesALRE.World.Artificial
 
             // If the current target is not a Creature, nothing is excluded.
             this.excludeTarget = this.Target as Creature;
+            this.target = null;
 
             foreach ( Creature c in creatures )
             {
@@ -147,7 +148,7 @@ namespace SpeciesALRE.World.Artificial
             float maxOptimality = float.MinValue;
 
             this.excludeTarget = this.Target as TreeObject;
-            // Unlike the creature version, the target is cleared, so this returns null when no
+            // As in the creature version, the target is cleared, so this returns null when no
             // active tree qualifies.
             this.target = null;
 

@@ -236,8 +236,8 @@ namespace SpeciesALRE.World.Artificial
                     pEffect.FogStart = cCamera.farClipPlane * 0.625f;
                     pEffect.FogEnd = cCamera.farClipPlane * 0.9f;
 
-                    pEffect.AmbientLightColor = Color.Black.ToVector3();
                     pEffect.EnableDefaultLighting();
+                    pEffect.AmbientLightColor = Color.Black.ToVector3();
 
                     pEffect.DirectionalLight0.Direction = -sunlightVector;
                     pEffect.DirectionalLight1.Direction = sunlightVector;
@@ -264,8 +264,8 @@ namespace SpeciesALRE.World.Artificial
                     pEffect.FogStart = cCamera.farClipPlane * 0.625f;
                     pEffect.FogEnd = cCamera.farClipPlane * 0.9f;
 
-                    pEffect.AmbientLightColor = Color.Black.ToVector3();
                     pEffect.EnableDefaultLighting();
+                    pEffect.AmbientLightColor = Color.Black.ToVector3();
 
                     pEffect.DirectionalLight0.Direction = -sunlightVector;
                     pEffect.DirectionalLight1.Direction = sunlightVector;
@@ -315,8 +315,8 @@ namespace SpeciesALRE.World.Artificial
                     pEffect.FogStart = cCamera.farClipPlane * 0.625f;
                     pEffect.FogEnd = cCamera.farClipPlane * 0.9f;
 
-                    pEffect.AmbientLightColor = Color.Black.ToVector3();
                     pEffect.EnableDefaultLighting();
+                    pEffect.AmbientLightColor = Color.Black.ToVector3();
 
                     pEffect.DirectionalLight0.Direction = -sunlightVector;
                     pEffect.DirectionalLight1.Direction = sunlightVector;
@@ -905,7 +905,9 @@ namespace SpeciesALRE.World.Artificial
                     }
                     else
                     {
-                        terrainPlane = new Plane(Vector3.Up, currentTerrainPosition.Y);
+                        // D is the negated height, as the three-point plane gives it, so that
+                        // after the flip both planes sit at the ground.
+                        terrainPlane = new Plane(Vector3.Up, -currentTerrainPosition.Y);
                     }
                     terrainPlane.Normal = -terrainPlane.Normal; // flip normal
                 }
@@ -988,6 +990,8 @@ namespace SpeciesALRE.World.Artificial
             public RoverChassis(Vector3 position)
             {
                 this.position = position;
+                transform = Matrix.CreateTranslation(position);
+                inverseTransform = Matrix.Invert(transform);
             }
 
 
@@ -1002,8 +1006,8 @@ namespace SpeciesALRE.World.Artificial
 
             public Vector3 position = Vector3.Zero;
             /// <summary>
-            /// A placeholder until the first StepPhysics call, which rebuilds transform and
-            /// inverseTransform from position.
+            /// The constructor sets both from the position, as the wheels read them before the
+            /// first StepPhysics call, which rebuilds them from then on.
             /// </summary>
             public Matrix transform = Matrix.CreateTranslation(5500f, 1300f, 5500f);
             public Matrix inverseTransform = Matrix.Invert(Matrix.CreateTranslation(5500f, 1300f, 5500f));

@@ -33,7 +33,7 @@ namespace SpeciesALRE.World.Artificial
         /// Irradiate raises the mutation rate by the background rate. On a tree, Kill empties it
         /// and every other type fills it to its full energy. A creature task lapses once the
         /// creature is dead or gone, a tree task once the tree is inactive, and a task with no
-        /// target (a nurse bot finding no creature) at once.
+        /// target at once.
         /// </summary>
         public RoverTask(Entity target, RoverTaskType taskType)
             : this(target, null, null)

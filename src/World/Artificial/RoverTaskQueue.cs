@@ -56,13 +56,15 @@ namespace SpeciesALRE.World.Artificial
 
         /// <summary>
         /// Returns true only when a detour waypoint was enqueued. A detour is committed only if the
-        /// leg from the detour point to the end crosses no fence; earlier legs are routed by the
-        /// inner call first, keeping queue order start to end. Also true once the search has given
-        /// up (MaximumRoutingCalls).
+        /// leg from the detour point to the end crosses no fence; that leg is only tested, so a
+        /// detour left aside enqueues nothing. The leg to the detour point is routed by the inner
+        /// call first, keeping queue order start to end. Also true once the search has given up
+        /// (MaximumRoutingCalls).
         /// </summary>
         public bool CreateFenceWaypoints(Vector3 startPosition, Vector3 endPosition, FenceList fenceList, bool spinLeft)
         {
-            // Once the search has given up, every leg counts as routed, so no caller adds a detour.
+            // Once the search has given up, every leg counts as routed; AddTask then drops the
+            // detours found.
             if (++routingCalls > MaximumRoutingCalls)
                 return true;
             bool useFence = false;
@@ -98,7 +100,7 @@ namespace SpeciesALRE.World.Artificial
                         middle._position = middleOne;
                     else
                         middle._position = middleTwo;
-                    if (CreateFenceWaypoints(middle._position, endPosition, fenceList, spinLeft) == false)
+                    if (!fenceList.FenceBetween(middle._position, endPosition))
                     {
                         CreateFenceWaypoints(startPosition, middle._position, fenceList, spinLeft);
                         // The waypoint's action does nothing and it never reports invalid, so it

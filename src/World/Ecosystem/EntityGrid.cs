@@ -390,8 +390,9 @@ namespace SpeciesALRE.World.Ecosystem
                         currentTree.CreateInstanceTransformArray(instancesRequired * 2);
                     }
 
-                    // update numberOfTrees at draw
-                    currentTree.NumberOfTreesAtDraw += treeInstance.Value.Count;
+                    // update numberOfTrees at draw: the instances compiled so far, so a compile
+                    // that follows another without a reset does not count them twice
+                    currentTree.NumberOfTreesAtDraw = instancesRequired;
 
                     // Add instances;
                     foreach (InstancedVertex instancedVertex in treeInstance.Value)
@@ -495,9 +496,9 @@ namespace SpeciesALRE.World.Ecosystem
         {
             Vector2 pos = position / terrainScale * fertTempWidth;
 
-            // Unlike GetFertilityTemperatureAtLocation this is not clamped, so positions at or
-            // past the map edges can index outside the array.
-            Rg32 fertility = fertilityTemperatureStorage[(int)(pos.X) + (int)(fertTempWidth - pos.Y) * fertTempWidth];
+            // The column and the flipped row are kept within the map, so a position on its edges
+            // reads the edge texel.
+            Rg32 fertility = fertilityTemperatureStorage[(int)MathHelper.Clamp(pos.X, 0, fertTempWidth - 1) + (int)MathHelper.Clamp(fertTempWidth - pos.Y, 0, fertTempWidth - 1) * fertTempWidth];
             Vector2 temp = fertility.ToVector2();
 
             Vector2 biomeColourPixel = new Vector2(MathHelper.Clamp(((float)temp.Y * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f),

@@ -358,8 +358,8 @@ namespace SpeciesALRE.World.Ecosystem
             _rotation = (randomVariable * 6.28f);
 
             // Reads energy last so updateEnergy sees the loaded maxima and rebuilds size and
-            // matrix; it calls Activate or Deactivate against the loaded isActive and so changes
-            // the parent node's lists.
+            // matrix. The loaded isActive already matches the energy, so it neither activates nor
+            // deactivates the tree; EntityGridNode.Load fills the node's lists.
             updateEnergy(energyFromNode);
 
             if (isActive)

@@ -19,6 +19,9 @@ namespace SpeciesALRE.World.Speciation
         /// </summary>
         public void AddGeneticValues(List<float> creatureGenome)
         {
+            // A null genome adds no creature, so it leaves the totals and tallies as they are.
+            if (creatureGenome == null)
+                return;
             if (globalTotal == null)
             {
                 // The first genome seeds the total, so its continuous values become the starting
@@ -33,7 +36,7 @@ namespace SpeciesALRE.World.Speciation
                         else DiscreetValues.Add(KVP, 1);
                     }
                 }
-                globalTotal = GeneticValues2.ToList();
+                globalTotal = GeneticValues2.Take(creatureGenome.Count).ToList();
             }
             else if (creatureGenome == null)
             {
@@ -81,7 +84,7 @@ namespace SpeciesALRE.World.Speciation
                     }
                     else break;
                 }
-                globalTotal = GeneticValues1.ToList();
+                globalTotal = GeneticValues1.Take(gv1_count).ToList();
             }
         }
 
@@ -120,7 +123,7 @@ namespace SpeciesALRE.World.Speciation
                 }
                 else break;
             }
-            globalTotal = GeneticValues1.ToList();
+            globalTotal = GeneticValues1.Take(gv1_count).ToList();
         }
 
         /// <summary>
@@ -177,14 +180,17 @@ namespace SpeciesALRE.World.Speciation
                 }
                 else
                 {
-                    // Until an average exists it shares the total list itself, so the next
-                    // averaging pass writes into globalTotal too.
-                    globalAverage = globalTotal;
+                    // The average gets a list of its own, the length of the total, and is then
+                    // worked out as above.
+                    globalAverage = globalTotal.ToList();
+                    if (globalAverage.Count > 0)
+                        CalculateGeneticAverage(creaturesCount);
                 }
             }
             else
             {
-                globalAverage = globalTotal;
+                globalAverage = globalTotal.ToList();
+                CalculateGeneticAverage(creaturesCount);
             }
         }
     }

@@ -235,15 +235,21 @@ using System.Xml;
                         generations[c.generation]--;
 
                     // Counts dead creatures by how many children each birthed, grouped by the
-                    // whole number of children.
-                    if (!survivalRates.ContainsKey((int)c.Specimen.childrenBirthed))
-                        survivalRates.Add((int)c.Specimen.childrenBirthed, 1f);
-                    else
-                        survivalRates[(int)c.Specimen.childrenBirthed]++;
-                    this.totalSurvival += c.Specimen.childrenBirthed;
-                    this.totalDeadCreatures++;
+                    // whole number of children; a living creature that leaves in a split is not
+                    // counted.
+                    if (c.FiniteStateMachine == CreatureFSM.Dead)
+                    {
+                        if (!survivalRates.ContainsKey((int)c.Specimen.childrenBirthed))
+                            survivalRates.Add((int)c.Specimen.childrenBirthed, 1f);
+                        else
+                            survivalRates[(int)c.Specimen.childrenBirthed]++;
+                        this.totalSurvival += c.Specimen.childrenBirthed;
+                        this.totalDeadCreatures++;
+                    }
 
                     this.averageCreature.CalculateGeneticAverage(this.creatures.Count);
+                    if (this.creatures.Count > 0)
+                        this.averageGeneration = this.totalGeneration / this.creatures.Count;
                 }
             }
 

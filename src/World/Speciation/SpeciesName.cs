@@ -137,30 +137,29 @@ namespace SpeciesALRE.World.Speciation
             fileRead = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content\\Libraries\\syllableDictionary1.txt"));
             line = fileRead.ReadToEnd();
 
-            // Splitting only on CRLF means files with LF line endings give a single entry, and a
-            // trailing newline adds an empty syllable.
-            familyStart = line.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+            // Lines may end in CRLF or LF, and a trailing newline adds no empty syllable.
+            familyStart = line.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             fileRead.Close();
 
             fileRead = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content\\Libraries\\syllableDictionary2.txt"));
             line = fileRead.ReadToEnd();
 
-            familyEnd = line.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+            familyEnd = line.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             fileRead.Close();
 
             fileRead = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content\\Libraries\\syllableDictionary3.txt"));
             line = fileRead.ReadToEnd();
 
-            specStart = line.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+            specStart = line.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             fileRead.Close();
 
             fileRead = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content\\Libraries\\syllableDictionary4.txt"));
             line = fileRead.ReadToEnd();
 
-            specEnd = line.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+            specEnd = line.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             fileRead.Close();
         }
