@@ -148,6 +148,10 @@ namespace SpeciesALRE.Tests
         public void AnExportedCreatureImportedThreeTimesPutsThreeOfItIntoTheWorld()
         {
             NewWorld(13);
+            // Just after a check of the species list (every 2 s), so that none splits the imported
+            // species before it is counted below.
+            for (int i = 0; i < 130 && !((game.totalRealSeconds + 0.5f) / 2f % 1f > 0.1f && (game.totalRealSeconds + 0.5f) / 2f % 1f < 0.2f); i++)
+                game.Frames(1);
             Creature source = game.world.creatureList.First(c => c.isActive);
             Export(source, "PersistenceTestsSpecimen", false);
             string path = UI.saveCreaturesDirectory + "\\PersistenceTestsSpecimen";
