@@ -79,8 +79,8 @@ namespace SpeciesALRE.World.Speciation
                             }
                             else GeneticValues1[i - l1Offset] += GeneticValues2[i - l2Offset];
                         }
-                        else if (GeneticValues1[i] != -1) l2Offset++;
-                        else if (GeneticValues2[i] != -1) l1Offset++;
+                        else if (GeneticValues1[i - l1Offset] != -1) l2Offset++;
+                        else if (GeneticValues2[i - l2Offset] != -1) l1Offset++;
                     }
                     else break;
                 }
@@ -118,8 +118,8 @@ namespace SpeciesALRE.World.Speciation
                         }
                         else GeneticValues1[i - l1Offset] -= GeneticValues2[i - l2Offset];
                     }
-                    else if (GeneticValues1[i] != -1) l2Offset++;
-                    else if (GeneticValues2[i] != -1) l1Offset++;
+                    else if (GeneticValues1[i - l1Offset] != -1) l2Offset++;
+                    else if (GeneticValues2[i - l2Offset] != -1) l1Offset++;
                 }
                 else break;
             }
