@@ -63,7 +63,8 @@ namespace SpeciesALRE.UI
 
         /// <summary>
         /// Rebuilds the list from scratch. The label at index i matches filePaths[i], and this
-        /// matching lets SelectedIndex pick both the label and its path.
+        /// matching lets SelectedIndex pick both the label and its path; a selection past the new
+        /// list's end moves to its last row.
         /// </summary>
         public void PopulateFileExplorer(string directory, string extentionFilter)
         {
@@ -82,6 +83,9 @@ namespace SpeciesALRE.UI
                     filePaths.Add(file);
                 }
             }
+
+            if (selectedIndex >= filePaths.Count)
+                selectedIndex = Math.Max(filePaths.Count - 1, 0);
         }
 
         public void AddLabelListItem(string text, float xPosition, bool newLine)
@@ -134,8 +138,8 @@ namespace SpeciesALRE.UI
                 selectionIndex++;
             }
 
-            // Draws a yellow bar over the selected row. The selected index must stay within
-            // Controls after a repopulate, or indexing throws.
+            // Draws a yellow bar over the selected row. A repopulate keeps the selected index
+            // within Controls.
             if (Controls.Count > 0)
                 UIManager.spriteBatch.Draw(UIManager.GroupBoxHeaderDesigns[0],
                     new Rectangle((int)ToScreenPosition.X, (int)Controls[selectedIndex].ToScreenPosition.Y,

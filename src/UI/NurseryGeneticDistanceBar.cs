@@ -48,10 +48,9 @@ namespace SpeciesALRE.UI
             foreach (float distance in currentDistances)
             {
                 dist = (float)distance;
-                // An exact match (distance 0) gives 1, placing the icon at the full width.
-                // Squaring pulls distant creatures toward the left edge. If every distance is 0,
-                // maxDistance is 0 and the division yields NaN.
-                alpha = 1 - (dist / maxDistance);
+                // An exact match (distance 0) gives 1, placing the icon at the full width, also
+                // when every distance is 0. Squaring pulls distant creatures toward the left edge.
+                alpha = maxDistance > 0 ? 1 - (dist / maxDistance) : 1;
                 alpha = alpha * alpha;
                 spriteBatch.Draw(fossilIcon, new Vector2(ToScreenPosition.X + (sizeWidth * alpha), ToScreenPosition.Y), Color.White);
             }

@@ -69,10 +69,11 @@ namespace SpeciesALRE.UI
                             List<Rectangle> destinationRectangles = new List<Rectangle>();
                             List<Rectangle?> sourceRectangles = new List<Rectangle?>();
                             
-                            // The pan sets the tile grid's offset. The start is then stepped back
-                            // by whole tiles until it is at or before the control's left and top
-                            // edges, so the first tile covers the corner. Example: size 0.5,
-                            // screen 1280, ratio 0.5 gives a 1280-pixel tile step.
+                            // The pan sets the tile grid's offset. The start is then stepped by
+                            // whole tiles until it is at or before the control's left and top
+                            // edges and less than a tile before them, so the first tile covers the
+                            // corner. Example: size 0.5, screen 1280, ratio 0.5 gives a 1280-pixel
+                            // tile step.
                             int destinationBaseX = (int)((this.ToScreenPosition.X - this.ZoomPan.Left)/zoomRatio.X);
                             int destinationBaseY = (int)((this.ToScreenPosition.Y - this.ZoomPan.Top)/zoomRatio.Y);
 
@@ -80,6 +81,10 @@ namespace SpeciesALRE.UI
                                 destinationBaseX -= (int)( this.size.X * Game1.screenWidth / zoomRatio.X );
                             while ( destinationBaseY > this.ToScreenPosition.Y )
                                 destinationBaseY -= (int)( this.size.Y * Game1.screenHeight / zoomRatio.Y );
+                            while ( destinationBaseX + (int)( this.size.X * Game1.screenWidth / zoomRatio.X ) <= this.ToScreenPosition.X )
+                                destinationBaseX += (int)( this.size.X * Game1.screenWidth / zoomRatio.X );
+                            while ( destinationBaseY + (int)( this.size.Y * Game1.screenHeight / zoomRatio.Y ) <= this.ToScreenPosition.Y )
+                                destinationBaseY += (int)( this.size.Y * Game1.screenHeight / zoomRatio.Y );
 
                             // Walks tiles until past the control's right and bottom edges; each
                             // tile is clipped below.

@@ -393,7 +393,13 @@ namespace SpeciesALRE.UI
                         // view saved before driving.
                         if (i == selectedRoverIndex)
                             cCamera.cameraType = cCamera.rememberedCameraType;
+                        else if (i < selectedRoverIndex)
+                            selectedRoverIndex--;
                         roverList.RemoveAt(i);
+                        // The later rovers move up a row each, so their rows (already written to
+                        // them this frame) take their settings.
+                        for (int j = i; j < roverList.Count && j < buttons.Count; j++)
+                            PullSettingsFromRover(j);
                     }
                 }
             }
@@ -409,9 +415,10 @@ namespace SpeciesALRE.UI
             if (AddRoverButton.OnRelease())
             {
                 RoverList.Add(new Rover(Rover.DefaultChassis, Rover.DefaultWheel, Rover.DefaultSuspension, new Vector3(5500, 1300, 5500)));
-                // The new rover takes on its row's current settings straight away. The row index
-                // is RoverList.Count - 1.
-                PushSettingsToRover(RoverList.Count - 1);
+                // The new rover takes on its row's current settings straight away, if it has a row.
+                // The row index is RoverList.Count - 1.
+                if (RoverList.Count <= buttons.Count)
+                    PushSettingsToRover(RoverList.Count - 1);
             }
         }
 
@@ -498,6 +505,7 @@ namespace SpeciesALRE.UI
             else if (roverList[i].AI.Prioritiser == roverList[i].AI.PopulationControlPrioritiser)
             {
                 targetTypeDropDowns[i].SelectedIndex = 2;
+                higherLowerDropdowns[i].SelectedIndex = highLowDropdowns[i].SelectedIndex;
                 totalCreatureCountSpinners[i].Value = roverList[i].AI.PopulationControlPrioritiser.TargetPopulation;
             }
         }

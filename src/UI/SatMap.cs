@@ -142,7 +142,7 @@ namespace SpeciesALRE.UI
                         //then, set it to the terrain position ratio to world position
 
                         
-                        newTarget = ((mousePosition + new Vector2(ZoomPan.Left, ZoomPan.Top))*zoomPanRatio - ToScreenPosition) / Game1.screenHeight / Size.Y * (world.terrain.TerrainWidth * world.terrainScale);
+                        newTarget = (mousePosition*zoomPanRatio + new Vector2(ZoomPan.Left, ZoomPan.Top) - ToScreenPosition) / Game1.screenHeight / Size.Y * (world.terrain.TerrainWidth * world.terrainScale);
                         // Y is left at 0 here, because the camera update sets the target's height
                         // from the terrain.
                         world.cCamera.rtsTarget = new Vector3(newTarget.X, 0, newTarget.Y);

@@ -143,9 +143,9 @@ namespace SpeciesALRE.UI
         /// <param name="pan">Panning of the sound</param>
         public void PlayOnce3D(SFX soundEffect, AudioListener listener, AudioEmitter emitter, float volume, float pitch, float pan)
         {
-            // A fresh instance replaces whatever was stored under this key, including a playing
-            // loop. The old instance is not stopped and stays reachable only until it is
-            // collected.
+            // A fresh instance replaces whatever was stored under this key; a playing loop stored
+            // there is stopped first.
+            if (loopingInstances.ContainsKey(soundEffect) && loopingInstances[soundEffect].IsLooped) loopingInstances[soundEffect].Stop();
             loopingInstances[soundEffect] = soundEffects[soundEffect].CreateInstance();
             loopingInstances[soundEffect].Volume = volume;
             loopingInstances[soundEffect].Pitch = pitch;
@@ -172,8 +172,8 @@ namespace SpeciesALRE.UI
         /// <param name="volume">Volume of the sound</param>
         public void PlayLoop(SFX soundEffect, float volume)
         {
-            // Creating a new instance on each call means a repeated PlayLoop leaves the earlier
-            // loop running and no longer reachable through this dictionary.
+            // A new instance is created on each call, so an earlier loop is stopped first.
+            if (loopingInstances.ContainsKey(soundEffect) && loopingInstances[soundEffect].IsLooped) loopingInstances[soundEffect].Stop();
             loopingInstances[soundEffect] = soundEffects[soundEffect].CreateInstance();
             // IsLooped must be set before the first Play; XNA throws if it is changed on an
             // instance that has already played.

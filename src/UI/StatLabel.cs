@@ -150,7 +150,7 @@ namespace SpeciesALRE.UI {
             altText.Position = new Vector2(ToScreenPosition.X - 200, ToScreenPosition.Y + UIManager.genericSpriteFont.MeasureString(text).Y);
 
             if (altText.Position.Y + altText.Size.Y > Game1.screenHeight) {
-                float largerOffsetDifference = (altText.Position.Y + altText.Size.Y);
+                float largerOffsetDifference = (altText.Position.Y + altText.Size.Y) - Game1.screenHeight;
 
                 // If it would run past the bottom of the screen, it is flipped so that it ends at
                 // the label's top edge.

@@ -100,6 +100,9 @@ namespace SpeciesALRE.UI
 
             if (((Button)ControlAccess["EditorBackButton"]).OnRelease())
             {
+                // The nursery's Edit Target paused the game; going back to it resumes the game, as
+                // CREATE does.
+                if (selectingNurseryTarget) game.GameState = GameStateMode.Game;
                 if (selectingNurseryTarget) ActiveUIView = UIViews["Nursery"];
                 else if (selectingRoverTarget) ActiveUIView = UIViews["Rovers"];
                 else ActiveUIView = UIViews["Paused"];
@@ -468,7 +471,8 @@ namespace SpeciesALRE.UI
 
                 string selectedfilepath = ((FileExplorer)ControlAccess["ExportFileExplorer"]).FilePaths[((FileExplorer)ControlAccess["ExportFileExplorer"]).SelectedIndex];
                 string leadin = selectedfilepath.Substring(0, selectedfilepath.Length - 4);
-                ((PictureBox)ControlAccess["ExportOldScreenshotPicBox"]).Image = Texture2D.FromFile(GraphicsDevice, leadin + "_Thumb.png");
+                if (File.Exists(leadin + "_Thumb.png"))
+                    ((PictureBox)ControlAccess["ExportOldScreenshotPicBox"]).Image = Texture2D.FromFile(GraphicsDevice, leadin + "_Thumb.png");
 
             }
 

@@ -136,6 +136,12 @@ namespace SpeciesALRE.Tests
                 Assert.Single(world.fenceList.Fences, f => f.Type == FenceType.BarbedWire);
                 Assert.Single(world.roverList);
                 Assert.Single(world.deviceList);
+
+                // The rover list takes the loaded rover's "population when higher than", as a
+                // rover starts (it used to write its own "lower than" back into it).
+                Press("RoverButton");
+                game.Frames(1);
+                Assert.Equal(TargetMode.High, world.roverList[0].AI.Prioritiser.HighLowTargetMode);
             }
             finally
             {
@@ -156,6 +162,16 @@ namespace SpeciesALRE.Tests
             Export(source, "PersistenceTestsSpecimen", false);
             string path = UI.saveCreaturesDirectory + "\\PersistenceTestsSpecimen";
             Assert.True(File.Exists(path + ".txt") && File.Exists(path + "_Thumb.png"));
+
+            // A creature file without its picture (copied into the folder by hand), chosen in the
+            // export list, is offered for overwriting (it used to throw), and gets a picture.
+            File.Copy(path + ".txt", path + "NoPicture.txt");
+            Press("ExportCreatureButton");
+            FileExplorer saves = Get<FileExplorer>("ExportFileExplorer");
+            ClickAt(saves.Controls[saves.FilePaths.FindIndex(p => p.EndsWith("NoPicture.txt"))].ToScreenPosition + new Vector2(4, 0.012f * Game1.screenHeight));
+            Assert.Equal("OVERWRITE", Get<Button>("ExportNewSaveButton").Text);
+            Press("ExportNewSaveButton");
+            Assert.True(File.Exists(path + "NoPicture_Thumb.png"));
 
             Assert.Equal("Specimens Available", ChooseImport("PersistenceTestsSpecimen"));
             Get<ValueSpinner>("importSpinner").Value = 3;

@@ -233,6 +233,18 @@ namespace SpeciesALRE.Tests
             Vector2 target = (new Vector2(Game1.gMouse.mousePositionX, Game1.gMouse.mousePositionY) - map.ToScreenPosition) / scale;
             Assert.InRange(Camera.rtsTarget.X, target.X - 1, target.X + 1);
             Assert.InRange(Camera.rtsTarget.Z, target.Y - 1, target.Y + 1);
+
+            // Zoomed in a notch about the mouse, the ground under it stays under it (within two
+            // pixels, as the zoom is kept in whole ones), and the camera stays on it (it used to go
+            // elsewhere).
+            Microsoft.Xna.Framework.Input.ButtonState up = Microsoft.Xna.Framework.Input.ButtonState.Released;
+            Game1.gMouse.mouseState = (MouseState)Activator.CreateInstance(typeof(MouseState), BindingFlags.NonPublic | BindingFlags.Instance, null,
+                new object[] { Game1.gMouse.mousePositionX, Game1.gMouse.mousePositionY, up, up, up, Game1.gMouse.mouseState.ScrollWheelValue + 120 }, null);
+            Game1.gMouse.leftButtonDown = true;
+            game.Frames(1);
+            Assert.True(map.ZoomPan.Width < Game1.screenWidth);
+            Assert.InRange(Camera.rtsTarget.X, target.X - 2 / scale, target.X + 2 / scale);
+            Assert.InRange(Camera.rtsTarget.Z, target.Y - 2 / scale, target.Y + 2 / scale);
         }
 
         [Fact]

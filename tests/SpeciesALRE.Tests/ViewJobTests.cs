@@ -172,16 +172,27 @@ namespace SpeciesALRE.Tests
             game.Frames(1);
             Assert.Equal(chased + Vector3.Up * 55, camera.orbitTarget);
 
-            // The other rover deleted: the index is past the list's end until the panel sets it
-            // again, and the camera waits (it used to index out of the list).
+            // The other rover deleted: the second moves up to the first row, which takes its
+            // settings, and is still the one chased (the row used to write the deleted rover's
+            // settings into it, and the chase to go past the list's end).
             Press(Row<Button>("DeleteButtons", 0));
             Assert.Same(second, Assert.Single(world.roverList));
             game.Frames(2);
             Assert.Equal(CameraType.RoverChase, camera.cameraType);
+            Assert.Equal(0, game.selectedRoverIndex);
+            Assert.Same(second.AI.StatPrioritiser, second.AI.Prioritiser);
+            Assert.Equal("mass", second.AI.StatPrioritiser.TargetStatistic);
             Press(Row<Button>("DeleteButtons", 0));
             Assert.Empty(world.roverList);
             game.Frames(1);
             Assert.Equal(CameraType.RTS, camera.cameraType);
+
+            // With a rover for every row, Add adds one more, which has no row (it used to index
+            // past the rows).
+            int rows = ((List<Button>)Field(Get<RoverButtonList>("RoverButtonList"), "buttons")).Count;
+            for (int i = 0; i <= rows; i++)
+                Press(add);
+            Assert.Equal(rows + 1, world.roverList.Count);
         }
 
         [Fact]
@@ -333,6 +344,23 @@ namespace SpeciesALRE.Tests
                 Press("ImportLoadButton");
                 Assert.Equal(Genes(chosen.GeneticValues), Genes(world.Nursery.TargetGenome.GeneticValues));
                 File.Delete(empty + "\\Two.txt");
+
+                // The later of two files chosen, then the other deleted outside the game: the list
+                // opens again on the file left, and DELETE removes it (both used to index past the
+                // list).
+                world.ExportCreature(empty + "\\Three", chosen, 1);
+                world.ExportCreature(empty + "\\Four", chosen, 1);
+                Press("NurseryButton");
+                Press("NurserySelectTargetButton");
+                FileExplorer files = Get<FileExplorer>("ImportFileExplorer");
+                ClickAt(files.Controls[1].ToScreenPosition + new Vector2(4, 0.012f * Game1.screenHeight));
+                Press("ImportBackButton");
+                File.Delete(files.FilePaths[0]);
+                Press("NurseryButton");
+                Press("NurserySelectTargetButton");
+                Press("ImportDeleteFileButton");
+                Assert.Empty(Directory.GetFiles(empty, "*.txt"));
+                Press("ImportBackButton");
 
                 // A rover's target chosen from an empty list.
                 Press("RoverButton");
