@@ -165,7 +165,8 @@ namespace SpeciesALRE.Tests
 
             // A creature file without its picture (copied into the folder by hand), chosen in the
             // export list, is offered for overwriting (it used to throw), and gets a picture.
-            File.Copy(path + ".txt", path + "NoPicture.txt");
+            File.Copy(path + ".txt", path + "NoPicture.txt", true);
+            File.Delete(path + "NoPicture_Thumb.png");
             Press("ExportCreatureButton");
             FileExplorer saves = Get<FileExplorer>("ExportFileExplorer");
             ClickAt(saves.Controls[saves.FilePaths.FindIndex(p => p.EndsWith("NoPicture.txt"))].ToScreenPosition + new Vector2(4, 0.012f * Game1.screenHeight));
