@@ -145,7 +145,7 @@ namespace SpeciesALRE.UI
         {
             // A fresh instance replaces whatever was stored under this key; a playing loop stored
             // there is stopped first.
-            if (loopingInstances.ContainsKey(soundEffect) && loopingInstances[soundEffect].IsLooped) loopingInstances[soundEffect].Stop();
+            if (loopingInstances.ContainsKey(soundEffect) && loopingInstances[soundEffect].IsLooped) StopLoop(soundEffect);
             loopingInstances[soundEffect] = soundEffects[soundEffect].CreateInstance();
             loopingInstances[soundEffect].Volume = volume;
             loopingInstances[soundEffect].Pitch = pitch;
@@ -173,7 +173,7 @@ namespace SpeciesALRE.UI
         public void PlayLoop(SFX soundEffect, float volume)
         {
             // A new instance is created on each call, so an earlier loop is stopped first.
-            if (loopingInstances.ContainsKey(soundEffect) && loopingInstances[soundEffect].IsLooped) loopingInstances[soundEffect].Stop();
+            if (loopingInstances.ContainsKey(soundEffect) && loopingInstances[soundEffect].IsLooped) StopLoop(soundEffect);
             loopingInstances[soundEffect] = soundEffects[soundEffect].CreateInstance();
             // IsLooped must be set before the first Play; XNA throws if it is changed on an
             // instance that has already played.
