@@ -123,9 +123,8 @@ namespace SpeciesALRE.BehaviorTree
                 {
                     if (ping.Reciever.CanHearPosition(ping.Sender._position))
                     {
-                        foreach (var eAlpha in emotions.Values)
+                        foreach (var e in emotions.Values)
                         {
-                            var e = eAlpha;
                             e.InterpretVisualPing(ping, creature);
                         }
                     }
@@ -139,19 +138,16 @@ namespace SpeciesALRE.BehaviorTree
                 {
                     if (ping.Reciever.CanHearPosition(ping.Sender._position))
                     {
-                        foreach (var eAlpha in emotions.Values)
+                        foreach (var e in emotions.Values)
                         {
-                            var e = eAlpha;
                             e.InterpretAudiblePing(ping, creature);
                         }
                     }
                 }
             }
 
-            foreach (var eAlpha in emotions.Values)
+            foreach (var e in emotions.Values)
             {
-                var e = eAlpha;
-
                 // highestEmotion is not reset at the start, so it carries over from the last tick
                 // and only changes when some emotion is strictly higher.
                 if (e.Value > highestEmotion.Value)
@@ -220,9 +216,8 @@ namespace SpeciesALRE.BehaviorTree
 
                     foreach (var ping in scannedPings)
                     {
-                        foreach (var eAlpha in emotions.Values)
+                        foreach (var e in emotions.Values)
                         {
-                            var e = eAlpha;
                             e.InterpretVisualPing(ping, creature);
                         }
                     }
