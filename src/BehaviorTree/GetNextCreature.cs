@@ -11,8 +11,8 @@ using SpeciesALRE.World;
 namespace SpeciesALRE.BehaviorTree {
   public class GetNextCreature : Leaf {
     Func<List<Creature>> Target { get; set; }
-    public GetNextCreature(Func<List<Creature>> TargetTreeList) {
-      this.Target = TargetTreeList;
+    public GetNextCreature(Func<List<Creature>> TargetCreatureList) {
+      this.Target = TargetCreatureList;
     }
 
     protected override void On_Act(Entity entity, World.World world, ref List<Routine> routineTree) {
