@@ -10,10 +10,7 @@ namespace SpeciesALRE.BehaviorTree
     /// </summary>
     public class FindOptimalFoodSource : Decorator
     {
-        /// <summary>
-        /// Hides the base field so that this class has a typed Creature reference.
-        /// </summary>
-        private new Creature parent;
+        private Creature parent;
         
         public FindOptimalFoodSource(Creature parent)
         {

@@ -16,9 +16,6 @@ namespace SpeciesALRE.BehaviorTree
             set { Child = value; }
         }
         
-        /// <summary>
-        /// This field is never read in the code shown here.
-        /// </summary>
         private float distance;
 
         public Scan(Creature parent, float seconds)
