@@ -273,7 +273,7 @@ namespace SpeciesALRE.UI
                          ((FileExplorer)ControlAccess["ImportFileExplorer"]).FilePaths[((FileExplorer)ControlAccess["ImportFileExplorer"]).SelectedIndex]);
 
                     // The path of the first (and only) file in the collection of selected files
-                    world.roverList[(int)game.selectedRoverIndex].AI.TargetPrioritiser.TargetGenome = importedGenome;
+                    world.roverList[game.selectedRoverIndex].AI.TargetPrioritiser.TargetGenome = importedGenome;
                     ((Button)ControlAccess["roverTargetButton" + game.selectedRoverIndex]).Text = importedGenome.name.ToString();
 
                     game.GameState = GameStateMode.Game;
