@@ -55,8 +55,7 @@ namespace SpeciesALRE.UI
                 else
                 {
                     ((Button)ControlAccess["EditorCreateButton"]).OldState = ButtonState.Up;
-                    Genome editedGenome = game.creatureEditorGenome;
-                    world.Nursery.TargetGenome = editedGenome;
+                    world.Nursery.TargetGenome = game.creatureEditorGenome;
                     game.GameState = GameStateMode.Game;
                     ActiveUIView = UIViews["Nursery"];
 
@@ -360,8 +359,7 @@ namespace SpeciesALRE.UI
             ((Label)ControlAccess["creatureCapLabel"]).Visible = false;
             ((ValueSpinner)ControlAccess["creatureCapMenu"]).Visible = false;
 
-            ValueSpinner MutationRateMenu = (ValueSpinner)ControlAccess["MutationRateMenu"];
-            MutationRateMenu.ToolTip = mutationRateMenuToolTip;
+            ((ValueSpinner)ControlAccess["MutationRateMenu"]).ToolTip = mutationRateMenuToolTip;
 
 
 
