@@ -57,8 +57,7 @@ namespace SpeciesALRE.UI
 
             if ( comboBox != null )
             {
-                // A non-string selected item makes this cast throw.
-                this.value = (string)comboBox.SelectedItem;
+                this.value = comboBox.SelectedItem;
             }
             else
                 throw new NotImplementedException( "Control type " + this.control.GetType().Name + " does not provide Integers" );
