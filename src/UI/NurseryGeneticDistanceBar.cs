@@ -42,15 +42,13 @@ namespace SpeciesALRE.UI
         {
             base.Draw();
 
-            float dist;
             float alpha;
 
             foreach (float distance in currentDistances)
             {
-                dist = (float)distance;
                 // An exact match (distance 0) gives 1, placing the icon at the full width, also
                 // when every distance is 0. Squaring pulls distant creatures toward the left edge.
-                alpha = maxDistance > 0 ? 1 - (dist / maxDistance) : 1;
+                alpha = maxDistance > 0 ? 1 - (distance / maxDistance) : 1;
                 alpha = alpha * alpha;
                 spriteBatch.Draw(fossilIcon, new Vector2(ToScreenPosition.X + (sizeWidth * alpha), ToScreenPosition.Y), Color.White);
             }
