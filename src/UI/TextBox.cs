@@ -39,22 +39,22 @@ namespace SpeciesALRE.UI
                 if (oldPressedKeys != pressedKeys)
                 {
                     //Some keys have just been pressed
-                    foreach (Keys X in pressedKeys)
+                    foreach (Keys key in pressedKeys)
                     {
-                        string charStr = TextInputController.ConvertKeyToChar(X, kState.IsKeyDown(Keys.LeftShift) || kState.IsKeyDown(Keys.RightShift));
+                        string charStr = TextInputController.ConvertKeyToChar(key, kState.IsKeyDown(Keys.LeftShift) || kState.IsKeyDown(Keys.RightShift));
                         
                         // Enter is dropped unless it is allowed, and the characters that are
                         // invalid in Windows file names are dropped unless symbols are allowed.
-                        if (X != Keys.Enter || AllowEnter)
+                        if (key != Keys.Enter || AllowEnter)
                         
                             if ((charStr != @"/" && charStr != @"\" && charStr != ":" && charStr != "*" && charStr != "?" && charStr != "\"" && charStr != ">" && charStr != "<" && charStr != "|") || AllowSymbolCharacters)
-                                if (!oldPressedKeys.Contains(X))
+                                if (!oldPressedKeys.Contains(key))
                                 {
                                     // Whatever ConvertKeyToChar returns is appended before the
                                     // Backspace check. The later Substring then removes one
                                     // trailing character.
                                     Text += charStr;
-                                    if (X == Keys.Back)
+                                    if (key == Keys.Back)
                                     {
                                         if (Text.Length > 0)
                                             Text = Text.Substring(0, Text.Length - 1);
