@@ -1574,36 +1574,36 @@ namespace SpeciesALRE
             {
                 // Size falls with depth: (1 - z) * 150 - 0.1, capped at 0.7 then doubled, so
                 // 0..1.4. Bars draw only above 0.2, which limits them to near creatures.
-                float size = (float)MathHelper.Max(MathHelper.Min((1 - bar.Value.Z) * 150 - 0.1f, 0.7f), 0) * 2;
+                float size = MathHelper.Max(MathHelper.Min((1 - bar.Value.Z) * 150 - 0.1f, 0.7f), 0) * 2;
                 if (size > 0.2)
                 { 
-                    if ((float)bar.Key[5] == 0){
+                    if (bar.Key[5] == 0){
                         // Each bar is a background drawn at max/50 scale with the current value
                         // overlaid. Energy sits 4 * size pixels below health.
-                        spriteBatch.Draw(blankSprite, new Vector2((float)bar.Value.X + 1, (float)bar.Value.Y + 1), null, Color.DarkRed, 0f, new Vector2(0, 0), new Vector2(size * (float)bar.Key[1] / 50, size * (float)1), SpriteEffects.None, 1);
-                        spriteBatch.Draw(blankSprite, new Vector2((float)bar.Value.X + 1, (float)bar.Value.Y + 1), null, Color.LimeGreen, 0f, new Vector2(0, 0), new Vector2(size * (float)bar.Key[0] / 50, size * (float)1), SpriteEffects.None, 1);
-                        spriteBatch.Draw(blankSprite, new Vector2((float)bar.Value.X + 1, (float)bar.Value.Y + 1 + 4 * size), null, Color.DarkSlateBlue, 0f, new Vector2(0, 0), new Vector2(size * (float)bar.Key[3] / 50, size * (float)1), SpriteEffects.None, 1);
-                        spriteBatch.Draw(blankSprite, new Vector2((float)bar.Value.X + 1, (float)bar.Value.Y + 1 + 4 * size), null, Color.Cyan, 0f, new Vector2(0, 0), new Vector2(size * (float)bar.Key[2] / 50, size * (float)1), SpriteEffects.None, 1);
-                        Color c = Color.Coral; if ((float)bar.Key[4] > (float)bar.Key[0]) c = Color.LimeGreen;
+                        spriteBatch.Draw(blankSprite, new Vector2(bar.Value.X + 1, bar.Value.Y + 1), null, Color.DarkRed, 0f, new Vector2(0, 0), new Vector2(size * bar.Key[1] / 50, size * (float)1), SpriteEffects.None, 1);
+                        spriteBatch.Draw(blankSprite, new Vector2(bar.Value.X + 1, bar.Value.Y + 1), null, Color.LimeGreen, 0f, new Vector2(0, 0), new Vector2(size * bar.Key[0] / 50, size * (float)1), SpriteEffects.None, 1);
+                        spriteBatch.Draw(blankSprite, new Vector2(bar.Value.X + 1, bar.Value.Y + 1 + 4 * size), null, Color.DarkSlateBlue, 0f, new Vector2(0, 0), new Vector2(size * bar.Key[3] / 50, size * (float)1), SpriteEffects.None, 1);
+                        spriteBatch.Draw(blankSprite, new Vector2(bar.Value.X + 1, bar.Value.Y + 1 + 4 * size), null, Color.Cyan, 0f, new Vector2(0, 0), new Vector2(size * bar.Key[2] / 50, size * (float)1), SpriteEffects.None, 1);
+                        Color c = Color.Coral; if (bar.Key[4] > bar.Key[0]) c = Color.LimeGreen;
                         // The foetus-cost segment is right-aligned within the health bar and
                         // clipped to health. It is green when the cost exceeds health, otherwise
                         // coral.
-                        spriteBatch.Draw(blankSprite, new Vector2((float)bar.Value.X + 1 + (size * (float)bar.Key[0] / 50 - (Math.Min(size * (float)bar.Key[4] / 50, size * (float)bar.Key[0] / 50))) * 4, (float)bar.Value.Y + 1), null, c, 0f, new Vector2(0, 0), new Vector2((float)Math.Min(size * (float)bar.Key[4] / 50, size * (float)bar.Key[0] / 50), size * (float)1), SpriteEffects.None, 1);
+                        spriteBatch.Draw(blankSprite, new Vector2(bar.Value.X + 1 + (size * bar.Key[0] / 50 - (Math.Min(size * bar.Key[4] / 50, size * bar.Key[0] / 50))) * 4, bar.Value.Y + 1), null, c, 0f, new Vector2(0, 0), new Vector2(Math.Min(size * bar.Key[4] / 50, size * bar.Key[0] / 50), size * (float)1), SpriteEffects.None, 1);
                     } else
                     { 
                         // Corpse bars use a /25 scale, so they look as long as a live bar for the
                         // same value.
-                        spriteBatch.Draw(blankSprite, new Vector2((float)bar.Value.X + 1, (float)bar.Value.Y + 1), null, Color.DarkRed, 0f, new Vector2(0, 0), new Vector2(size * (float)bar.Key[1] / 25, size * (float)1), SpriteEffects.None, 1);
-                        spriteBatch.Draw(blankSprite, new Vector2((float)bar.Value.X + 1, (float)bar.Value.Y + 1), null, Color.Red, 0f, new Vector2(0, 0), new Vector2(size * (float)bar.Key[0] / 25, size * (float)1), SpriteEffects.None, 1);
+                        spriteBatch.Draw(blankSprite, new Vector2(bar.Value.X + 1, bar.Value.Y + 1), null, Color.DarkRed, 0f, new Vector2(0, 0), new Vector2(size * bar.Key[1] / 25, size * (float)1), SpriteEffects.None, 1);
+                        spriteBatch.Draw(blankSprite, new Vector2(bar.Value.X + 1, bar.Value.Y + 1), null, Color.Red, 0f, new Vector2(0, 0), new Vector2(size * bar.Key[0] / 25, size * (float)1), SpriteEffects.None, 1);
                     }
                 }
             }
             foreach (KeyValuePair<string, Vector3> board in debugTextBoards)
             {
-                float size = (float)MathHelper.Max(MathHelper.Min((1 - board.Value.Z) * 150 - 0.1f, 0.7f), 0);
+                float size = MathHelper.Max(MathHelper.Min((1 - board.Value.Z) * 150 - 0.1f, 0.7f), 0);
                 if (size > 0.1)
                 {
-                    spriteBatch.DrawString(genericFont, board.Key, new Vector2((float)board.Value.X, (float)board.Value.Y), Color.White, 0, (genericFont.MeasureString(board.Key)) / 2, size * 2, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(genericFont, board.Key, new Vector2(board.Value.X, board.Value.Y), Color.White, 0, (genericFont.MeasureString(board.Key)) / 2, size * 2, SpriteEffects.None, 1);
                 }
             }
         }
