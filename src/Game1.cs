@@ -416,9 +416,9 @@ namespace SpeciesALRE
                 // Samples the last pixel of the top-left 16/it by 16/it block for it = 1..4; with
                 // the 16x16 target the indices are 255, 63, 27 and 15. Any nonzero RGB channel at
                 // one of them ends the loop.
-                if (data[(int)(whizBangTexture.Width / (it) * whizBangTexture.Height / (it)) - 1].R != 0 ||
-                    data[(int)(whizBangTexture.Width / it * whizBangTexture.Height / it) - 1].G != 0 ||
-                    data[(int)(whizBangTexture.Width / it * whizBangTexture.Height / it) - 1].B != 0)
+                if (data[whizBangTexture.Width / (it) * whizBangTexture.Height / (it) - 1].R != 0 ||
+                    data[whizBangTexture.Width / it * whizBangTexture.Height / it - 1].G != 0 ||
+                    data[whizBangTexture.Width / it * whizBangTexture.Height / it - 1].B != 0)
                 {
                     worked = false;
                     break;
