@@ -410,7 +410,7 @@ namespace SpeciesALRE
             Color[] data = new Color[whizBangTexture.Width * whizBangTexture.Height];
             whizBangTexture.GetData<Color>(data);
 
-            bool worked = true;
+            bool allSampledPixelsBlack = true;
             for (int it = 1; it < 5; it++)
             {
                 // Samples the last pixel of the top-left 16/it by 16/it block for it = 1..4; with
@@ -420,7 +420,7 @@ namespace SpeciesALRE
                     data[whizBangTexture.Width / it * whizBangTexture.Height / it - 1].G != 0 ||
                     data[whizBangTexture.Width / it * whizBangTexture.Height / it - 1].B != 0)
                 {
-                    worked = false;
+                    allSampledPixelsBlack = false;
                     break;
                 }
             }
@@ -428,7 +428,7 @@ namespace SpeciesALRE
             // The result is inverted: the method reports shader model 3 support exactly when one
             // of the sampled pixels is not black, so a target left fully black reads as
             // unsupported.
-            return !worked;
+            return !allSampledPixelsBlack;
 
         }
 
