@@ -1105,7 +1105,7 @@ namespace SpeciesALRE
                                                     // seeds the target genome.
                                                     foreach (float gene in world.Nursery.TargetGenome.GeneticValues)
                                                     {
-                                                        int geneInt = (int)gene; if (geneInt != 0) nurseryEmpty = false;
+                                                        if ((int)gene != 0) nurseryEmpty = false;
                                                     }
 
                                                     if (nurseryEmpty)
