@@ -473,8 +473,8 @@ namespace SpeciesALRE
             {
                 // The mouse position is clamped 2 pixels inside the viewport, so a mouse at the
                 // very screen edge still counts as over a panel lying along that edge.
-                float correctedMousePositionX = (float)MathHelper.Clamp(Game1.gMouse.mousePositionX, 2, viewportWidth - 2);
-                float correctedMousePositionY = (float)MathHelper.Clamp(Game1.gMouse.mousePositionY, 2, viewportHeight - 2);
+                float correctedMousePositionX = MathHelper.Clamp(Game1.gMouse.mousePositionX, 2, viewportWidth - 2);
+                float correctedMousePositionY = MathHelper.Clamp(Game1.gMouse.mousePositionY, 2, viewportHeight - 2);
 
                 if (correctedMousePositionX > horizontalBar.ToScreenPosition.X
                     && correctedMousePositionX < horizontalBar.ToScreenPosition.X + horizontalBar.sizeWidth)
