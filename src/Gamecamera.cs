@@ -329,9 +329,7 @@ namespace SpeciesALRE
                     cameraType = oldCameraType;
             #endregion
 
-            Vector3 effectivePosition = _position;
-
-            float camTerrainHeight = world.terrain.getHeight(effectivePosition.X, effectivePosition.Z);
+            float camTerrainHeight = world.terrain.getHeight(_position.X, _position.Z);
             // Treating water as ground keeps the camera from sinking below the water surface.
             camTerrainHeight = MathHelper.Max(camTerrainHeight, world.waterPlane.waterHeight + 1);
 
