@@ -99,10 +99,10 @@ namespace SpeciesALRE
                 pass.Begin();
                 device.Vertices[0].SetSource(vertexBuffer, 0, VertexPositionTexture.SizeInBytes);
                 device.VertexDeclaration = vertexDeclaration;
-                // Despite the name this is the vertex count, 24 here; a triangle list of 24
+                // vertexCount is 24 here; a triangle list of 24
                 // vertices gives 24 / 3 = 8 primitives.
-                int vertexStride = vertexBuffer.SizeInBytes / VertexPositionTexture.SizeInBytes;
-                device.DrawPrimitives(PrimitiveType.TriangleList, 0, vertexStride / 3);
+                int vertexCount = vertexBuffer.SizeInBytes / VertexPositionTexture.SizeInBytes;
+                device.DrawPrimitives(PrimitiveType.TriangleList, 0, vertexCount / 3);
                 pass.End();
             }
             effect.End();
@@ -130,8 +130,8 @@ namespace SpeciesALRE
                 pass.Begin();
                 device.Vertices[0].SetSource(vertexBuffer, 0, VertexPositionTexture.SizeInBytes);
                 device.VertexDeclaration = vertexDeclaration;
-                int vertexStride = vertexBuffer.SizeInBytes / VertexPositionTexture.SizeInBytes;
-                device.DrawPrimitives(PrimitiveType.TriangleList, 0, vertexStride / 3);
+                int vertexCount = vertexBuffer.SizeInBytes / VertexPositionTexture.SizeInBytes;
+                device.DrawPrimitives(PrimitiveType.TriangleList, 0, vertexCount / 3);
                 pass.End();
             }
             effect.End();
@@ -175,8 +175,8 @@ namespace SpeciesALRE
                 pass.Begin();
                 device.Vertices[0].SetSource(vertexBuffer, 0, VertexPositionTexture.SizeInBytes);
                 device.VertexDeclaration = vertexDeclaration;
-                int vertexStride = vertexBuffer.SizeInBytes / VertexPositionTexture.SizeInBytes;
-                device.DrawPrimitives(PrimitiveType.TriangleList, 0, vertexStride / 3);
+                int vertexCount = vertexBuffer.SizeInBytes / VertexPositionTexture.SizeInBytes;
+                device.DrawPrimitives(PrimitiveType.TriangleList, 0, vertexCount / 3);
                 pass.End();
             }
             effect.End();
