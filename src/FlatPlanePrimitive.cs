@@ -87,9 +87,7 @@ namespace SpeciesALRE
 
 
             // This pass ignores worldMatrix and always draws at the identity transform.
-            Matrix myWorld = Matrix.Identity;
-
-            effect.Parameters["World"].SetValue(myWorld);
+            effect.Parameters["World"].SetValue(Matrix.Identity);
             effect.Parameters["View"].SetValue(camera.viewMatrix);
             effect.Parameters["Projection"].SetValue(camera.projectionMatrix);
             effect.Begin();
