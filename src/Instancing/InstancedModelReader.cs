@@ -6,8 +6,7 @@ namespace SpeciesALRE.Instancing {
   public class InstancedModelReader : Microsoft.Xna.Framework.Content.ContentTypeReader<InstancedModel> {
     protected override InstancedModel Read(ContentReader input, InstancedModel existingInstance) {
       // The existing instance is ignored, so each read builds a new model from the stream.
-      InstancedModel result = new InstancedModel(input);
-      return result;
+      return new InstancedModel(input);
     }
   }
 }
