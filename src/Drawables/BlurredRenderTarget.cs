@@ -10,12 +10,12 @@ namespace SpeciesALRE.Drawables
 
         public static Effect blurEffect;
 
-        public BlurredRenderTarget(GraphicsDevice GraphicsDevice, int width, int height, int numberOfLevels, SurfaceFormat surfaceFormat, RenderTargetBackupMode ContentLossResistant)
+        public BlurredRenderTarget(GraphicsDevice GraphicsDevice, int width, int height, int numberOfLevels, SurfaceFormat surfaceFormat, RenderTargetBackupMode backupMode)
         {
             renderTarget = new RenderTarget2D(GraphicsDevice, width, height, numberOfLevels, surfaceFormat);
             blurredRenderTarget = new RenderTarget2D(GraphicsDevice, width, height, numberOfLevels, surfaceFormat);
 
-            backupMode = ContentLossResistant;
+            this.backupMode = backupMode;
 
             // The CPU copy holds one Color per pixel and is allocated only when backups are
             // enabled.
