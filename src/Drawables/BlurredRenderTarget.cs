@@ -132,9 +132,7 @@ namespace SpeciesALRE.Drawables
         {
             // Fixed sigma of 2. Because the weights are normalised later, only the curve's shape
             // matters, not its leading factor.
-            float blurAmount = 2f;
-
-            float theta = blurAmount;
+            float theta = 2f;
 
             return (float)((1.0 / Math.Sqrt(2 * Math.PI * theta)) *
                            Math.Exp(-(n * n) / (2 * theta * theta)));
