@@ -9,7 +9,7 @@ namespace Particles {
     /// </summary>
     class EmberParticleSystem : ParticleSystem {
         /// <summary>
-        /// 43: Destination factor One adds the ember colour onto what is already drawn instead of
+        /// Destination factor One adds the ember colour onto what is already drawn instead of
         /// scaling it down, so overlapping embers brighten.
         /// </summary>
         public EmberParticleSystem(Game game, ContentManager content)
