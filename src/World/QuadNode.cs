@@ -80,8 +80,8 @@ namespace SpeciesALRE.World
             // Number of shared vertex buffers, assumed square: (tiles per side)^2. Example: height
             // map 1025 high with VertBuffSize 257 gives (1024/256)^2 = 16 buffers, so sqrtNOVB is
             // 4.
-            int numberOfVertBuffpat = (int)Math.Pow((heightMap.Height - 1) / (VertBuffSize - 1), 2);
-            int sqrtNOVB = (int)Math.Sqrt(numberOfVertBuffpat);
+            int numberOfVertBuffs = (int)Math.Pow((heightMap.Height - 1) / (VertBuffSize - 1), 2);
+            int sqrtNOVB = (int)Math.Sqrt(numberOfVertBuffs);
             int indexCount = 0;
             // NodeLevel is the number of nodes per side at this depth, 2^nodeDepth; depth 0 is 1,
             // depth 3 is 8.
