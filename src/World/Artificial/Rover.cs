@@ -70,7 +70,7 @@ namespace SpeciesALRE.World.Artificial
         float turnInput = 0f;
         bool brake = false;
 
-        float i = 0;
+        float drawTimer = 0;
 
         int AIreverse = 0;
         #endregion
@@ -217,7 +217,7 @@ namespace SpeciesALRE.World.Artificial
             GameCamera cCamera, QuadTerrain terrain, Color fogColour, Vector3 sunlightVector)
         {
             // Increases by 0.05 on every Draw call.
-            i += 0.05f;
+            drawTimer += 0.05f;
              
             // Draw the rover itself
             foreach (ModelMesh mesh in chassisModel.Meshes)
