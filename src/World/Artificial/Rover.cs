@@ -616,8 +616,8 @@ namespace SpeciesALRE.World.Artificial
             /// <summary>
             /// Backing field for index.
             /// </summary>
-            int dp;
-            public int index { get => dp; private set => dp = value; }
+            int wheelIndex;
+            public int index { get => wheelIndex; private set => wheelIndex = value; }
 
             public float mass = 1.25f;
 
