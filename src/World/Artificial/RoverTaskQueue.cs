@@ -72,8 +72,8 @@ namespace SpeciesALRE.World.Artificial
             {
                 if (fence.IsBetween(startPosition, endPosition))
                 {
-                    Vector3 fenceEnd = fence._position;
-                    Vector3 fenceBegin = fence._position + fence.direction;
+                    Vector3 fenceBegin = fence._position;
+                    Vector3 fenceEnd = fence._position + fence.direction;
 
                     var dir = new Vector2(fence.direction.X, fence.direction.Z);
                     var delta = new Vector2(endPosition.X - startPosition.X, endPosition.Z - startPosition.Z);
@@ -85,13 +85,13 @@ namespace SpeciesALRE.World.Artificial
                     Vector3 middleOne, middleTwo;
                     if (Vector2.Dot(result, dir) > 0)
                     {
-                        middleOne = fenceEnd - Vector3.Normalize(fence.direction) * 500;
-                        middleTwo = fenceBegin + Vector3.Normalize(fence.direction) * 500;
+                        middleOne = fenceBegin - Vector3.Normalize(fence.direction) * 500;
+                        middleTwo = fenceEnd + Vector3.Normalize(fence.direction) * 500;
                     }
                     else
                     {
-                        middleOne = fenceBegin + Vector3.Normalize(fence.direction) * 500;
-                        middleTwo = fenceEnd - Vector3.Normalize(fence.direction) * 500;
+                        middleOne = fenceEnd + Vector3.Normalize(fence.direction) * 500;
+                        middleTwo = fenceBegin - Vector3.Normalize(fence.direction) * 500;
                     }
 
                     Waypoint middle = new Waypoint();
