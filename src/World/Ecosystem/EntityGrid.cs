@@ -444,10 +444,10 @@ namespace SpeciesALRE.World.Ecosystem
 
         //
         // Indexing 2D array
-        public EntityGridNode GetVegetationNodeAtLocation(Vector2 position, float terrainScale)
+        public EntityGridNode GetVegetationNodeAtLocation(Vector2 position, float terrainWidth)
         {
-            int x = (int)(position.X / terrainScale * nodesPerSide);
-            int y = (int)(position.Y / terrainScale * nodesPerSide);
+            int x = (int)(position.X / terrainWidth * nodesPerSide);
+            int y = (int)(position.Y / terrainWidth * nodesPerSide);
 
             // Handle outOfBounds error
             while (x <= 0)
@@ -466,9 +466,9 @@ namespace SpeciesALRE.World.Ecosystem
         //
         // World / ecosystem Data interaction from index
 
-        public Rg32 GetFertilityTemperatureAtLocation(Vector2 position, float terrainScale)
+        public Rg32 GetFertilityTemperatureAtLocation(Vector2 position, float terrainWidth)
         {
-            Vector2 pos = position / terrainScale * fertTempWidth;
+            Vector2 pos = position / terrainWidth * fertTempWidth;
 
             // Handle outOfBounds error
             int x = (int)MathHelper.Clamp(pos.X, 1, fertTempWidth - 1);
@@ -492,9 +492,9 @@ namespace SpeciesALRE.World.Ecosystem
             // The biome index is the red channel divided by ten, e.g. R = 30 gives biome 3.
             return (int)(biome.R * 0.1f);
         }
-        public int GetBiomeAtLocation(Vector2 position, float terrainScale)
+        public int GetBiomeAtLocation(Vector2 position, float terrainWidth)
         {
-            Vector2 pos = position / terrainScale * fertTempWidth;
+            Vector2 pos = position / terrainWidth * fertTempWidth;
 
             // The column and the flipped row are kept within the map, so a position on its edges
             // reads the edge texel.
