@@ -61,8 +61,8 @@ namespace SpeciesALRE.World
         //This is a bit slow, so it should only be executed when the entity actually changes nodes
         public void UpdateLocalVegeNodes(EntityGrid VegeGrid, float totalTerrainWidth, bool forceUpdate)
         {
-            currentNodeX = (int)((float)_position.X / (float)totalTerrainWidth * VegeGrid.nodesPerSide);
-            currentNodeY = (int)((float)_position.Z / (float)totalTerrainWidth * VegeGrid.nodesPerSide);
+            currentNodeX = (int)(_position.X / totalTerrainWidth * VegeGrid.nodesPerSide);
+            currentNodeY = (int)(_position.Z / totalTerrainWidth * VegeGrid.nodesPerSide);
 
             while (currentNodeX <= 0) currentNodeX++;
             while (currentNodeY <= 0) currentNodeY++;
@@ -121,8 +121,8 @@ namespace SpeciesALRE.World
             {
                 // Subtracting 0.5 moves the cell by half a node, so the 2x2 block of nodes at this
                 // index and the index plus 1 surrounds the position.
-                currentHalfNodeX = (int)((float)_position.X / (float)totalTerrainWidth * VegeGrid.nodesPerSide - 0.5f);
-                currentHalfNodeY = (int)((float)_position.Z / (float)totalTerrainWidth * VegeGrid.nodesPerSide - 0.5f);
+                currentHalfNodeX = (int)(_position.X / totalTerrainWidth * VegeGrid.nodesPerSide - 0.5f);
+                currentHalfNodeY = (int)(_position.Z / totalTerrainWidth * VegeGrid.nodesPerSide - 0.5f);
                 while (currentHalfNodeX <= 0) currentHalfNodeX++;
                 while (currentHalfNodeY <= 0) currentHalfNodeY++;
                 while (currentHalfNodeX >= VegeGrid.grid.GetLength(0) - 1) currentHalfNodeX--;
