@@ -195,8 +195,8 @@ namespace SpeciesALRE.World.Ecosystem
 
             // Maps world position to grid cell, e.g. x = 300 on a 1000-wide terrain with 20 nodes
             // per side gives cell 6.
-            int baseX = (int)(((float)newSeedPosition.X / (float)totalTerrainWidth) * (parentNode.parentGrid.nodesPerSide));
-            int baseZ = (int)(((float)newSeedPosition.Z / (float)totalTerrainWidth) * (parentNode.parentGrid.nodesPerSide));
+            int baseX = (int)((newSeedPosition.X / totalTerrainWidth) * (parentNode.parentGrid.nodesPerSide));
+            int baseZ = (int)((newSeedPosition.Z / totalTerrainWidth) * (parentNode.parentGrid.nodesPerSide));
 
             while (!(baseX > 0)) baseX++;
             while (!(baseZ > 0)) baseZ++;
@@ -289,7 +289,7 @@ namespace SpeciesALRE.World.Ecosystem
                 if (energy > currentMaxEnergy)
                     currentMaxEnergy = energy;
 
-                foliageAmount = (float)(energy / currentMaxEnergy);
+                foliageAmount = energy / currentMaxEnergy;
 
                 size = (currentMaxEnergy / maxEnergy) * TreeType.Size;
                 FoliageHeight = size * TreeType.FoliageHeight;
