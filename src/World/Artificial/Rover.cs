@@ -292,7 +292,7 @@ namespace SpeciesALRE.World.Artificial
                         // requires a non-zero X in optimalWheelPosition, which holds for all four
                         // wheels (±22.5).
                         pEffect.World = Matrix.CreateFromYawPitchRoll(-steerDir.X * wheelCopy.SteerAmount, 0.0f, yaw) *
-                                        Matrix.CreateRotationY(MathHelper.PiOver2 * wheelCopy.optimalWheelPosition.X / (float)Math.Abs(wheelCopy.optimalWheelPosition.X)) *
+                                        Matrix.CreateRotationY(MathHelper.PiOver2 * wheelCopy.optimalWheelPosition.X / Math.Abs(wheelCopy.optimalWheelPosition.X)) *
                                         Matrix.CreateTranslation(0f, 10f, 0f)
                                         * chassis.rotationMatrix * Matrix.CreateTranslation(wheelCopy.wheelPosition);
                     }
@@ -347,7 +347,7 @@ namespace SpeciesALRE.World.Artificial
                         // when the spring is fully compressed.
                         pEffect.World = Matrix.CreateRotationX(-MathHelper.PiOver2) * Matrix.CreateRotationY(MathHelper.PiOver2) * reverseX *
                                         Matrix.CreateScale(Vector3.One * 0.35f + suspensionScale / 3f) *
-                                        Matrix.CreateRotationY(MathHelper.PiOver2 * wheelCopy.optimalWheelPosition.X / (float)Math.Abs(wheelCopy.optimalWheelPosition.X)) *
+                                        Matrix.CreateRotationY(MathHelper.PiOver2 * wheelCopy.optimalWheelPosition.X / Math.Abs(wheelCopy.optimalWheelPosition.X)) *
                                         Matrix.CreateTranslation(0f, 10f, 0f)
                                         * chassis.rotationMatrix * Matrix.CreateTranslation(wheelCopy.wheelPosition);
                     }
@@ -941,7 +941,7 @@ namespace SpeciesALRE.World.Artificial
 
                     // Moves to the hit point, then spends the remaining travel along the reflected
                     // direction. Speed is preserved in velocity.
-                    Vector3 newWheelPosition = roverWheel + velocityNormal * (float)f + (float)howMuchVelocityConsumed * velocityReflection;
+                    Vector3 newWheelPosition = roverWheel + velocityNormal * (float)f + howMuchVelocityConsumed * velocityReflection;
 
                     wheelPosition = newWheelPosition;
                     velocity = velocityReflection * vLength;
