@@ -105,7 +105,7 @@ namespace SpeciesALRE.World.Artificial
             else
             {
                 delta = ClimateTarget - v.ToVector2().Y;
-                particleTimer += (float)Math.Abs(delta);
+                particleTimer += Math.Abs(delta);
                 if (particleTimer > 0.5f)
                 {
                     if (delta > 0)
