@@ -485,8 +485,8 @@ namespace SpeciesALRE.World.Ecosystem
             Vector2 temp = fertTemp.ToVector2();
             // Fertility (Y) picks the biome map column and inverted temperature (X) the row; both
             // are clamped to 0.9..10.9, so only pixels 0..10 are read.
-            Vector2 biomeColourPixel = new Vector2(MathHelper.Clamp(((float)temp.Y * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f),
-                                              MathHelper.Clamp(((float)(1 - temp.X) * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f));
+            Vector2 biomeColourPixel = new Vector2(MathHelper.Clamp((temp.Y * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f),
+                                              MathHelper.Clamp(((1 - temp.X) * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f));
             Color biome = (eData.biomeMapStorage[(int)(biomeColourPixel.X) + (int)(biomeColourPixel.Y) * eData.biomeMap.Width]);
 
             // The biome index is the red channel divided by ten, e.g. R = 30 gives biome 3.
@@ -501,8 +501,8 @@ namespace SpeciesALRE.World.Ecosystem
             Rg32 fertility = fertilityTemperatureStorage[(int)MathHelper.Clamp(pos.X, 0, fertTempWidth - 1) + (int)MathHelper.Clamp(fertTempWidth - pos.Y, 0, fertTempWidth - 1) * fertTempWidth];
             Vector2 temp = fertility.ToVector2();
 
-            Vector2 biomeColourPixel = new Vector2(MathHelper.Clamp(((float)temp.Y * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f),
-                                              MathHelper.Clamp(((float)(1 - temp.X) * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f));
+            Vector2 biomeColourPixel = new Vector2(MathHelper.Clamp((temp.Y * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f),
+                                              MathHelper.Clamp(((1 - temp.X) * eData.biomeMap.Width - 0.5f), 0.9f, 10.9f));
             Color biome = (eData.biomeMapStorage[(int)(biomeColourPixel.X) + (int)(biomeColourPixel.Y) * eData.biomeMap.Width]);
 
             return (int)(biome.R*0.1f);
