@@ -126,7 +126,7 @@ namespace SpeciesALRE.World.Artificial
 
         public RoverTask Peek()
         {
-            return (RoverTask)taskQueue.Peek();
+            return taskQueue.Peek();
         }
 
         /// <summary>
