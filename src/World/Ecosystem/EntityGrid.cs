@@ -459,8 +459,7 @@ namespace SpeciesALRE.World.Ecosystem
             while (y >= grid.GetLength(1) - 1)
                 y--;
 
-            EntityGridNode node = grid[x, y];
-            return node;
+            return grid[x, y];
         }
 
         //
@@ -476,8 +475,7 @@ namespace SpeciesALRE.World.Ecosystem
             // clamped to at least 1 so the flipped row stays within bounds.
             int y = (int)(fertTempWidth - MathHelper.Clamp(pos.Y, 1, fertTempWidth - 1));
             
-            Rg32 fertility = fertilityTemperatureStorage[x + y * fertTempWidth];
-            return fertility;
+            return fertilityTemperatureStorage[x + y * fertTempWidth];
         }
 
         public int GetBiomeFromFertTemp(Rg32 fertTemp)
