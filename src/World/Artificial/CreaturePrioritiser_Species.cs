@@ -21,9 +21,7 @@ namespace SpeciesALRE.World.Artificial
         {
             Creature creature = (Creature)c;
 
-            float result = creature.species == targetSpecies ? 1 : 0;
-            
-            return result;
+            return creature.species == targetSpecies ? 1 : 0;
         }
     }
 }
