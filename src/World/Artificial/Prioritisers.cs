@@ -217,9 +217,7 @@ namespace SpeciesALRE.World.Artificial
 
         public override float GetOptimalityValue( Entity c )
         {
-            float optimality = 1; // Everything's important!
-
-            return optimality;
+            return 1; // Everything's important!
         }
     }
 }
