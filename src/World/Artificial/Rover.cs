@@ -941,9 +941,7 @@ namespace SpeciesALRE.World.Artificial
 
                     // Moves to the hit point, then spends the remaining travel along the reflected
                     // direction. Speed is preserved in velocity.
-                    Vector3 newWheelPosition = roverWheel + velocityNormal * (float)f + howMuchVelocityConsumed * velocityReflection;
-
-                    wheelPosition = newWheelPosition;
+                    wheelPosition = roverWheel + velocityNormal * (float)f + howMuchVelocityConsumed * velocityReflection;
                     velocity = velocityReflection * vLength;
 
                 }
