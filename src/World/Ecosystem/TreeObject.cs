@@ -121,14 +121,12 @@ namespace SpeciesALRE.World.Ecosystem
             // per unit of walking.
             float distTermPreMulti = Vector3.Distance(predator._position, _position) / predator.Phenotype.WalkSpeed * predator.Phenotype.energyWalkLoss;
 
-            float distTerm = distTermPreMulti;
-
             // Expected share of the food, split among the creatures already heading here plus this
             // one; with 3 rivals the gain is divided by 4.
             float connectednessTerm = InitialEnergyValue / (float)(NumberOfCreaturesTryingToEatMe + 1); // Division already based on connectedness
             connectednessTerm *= predator.Personality.Motivation;
 
-            float terms = distTerm;
+            float terms = distTermPreMulti;
             // Higher motivation raises the gain and shrinks the travel cost, so motivated
             // creatures accept farther trees.
             terms /= predator.Personality.Motivation;
