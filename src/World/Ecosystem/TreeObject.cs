@@ -188,8 +188,8 @@ namespace SpeciesALRE.World.Ecosystem
             Vector3 newSeedPosition = _position + new Vector3(((GameRandom.NextFloat() - 0.5f) * randomWidth), 0, ((GameRandom.NextFloat() - 0.5f) * randomWidth));
 
             // Seeds stay within the middle 90% of the terrain on each axis.
-            newSeedPosition.X = MathHelper.Clamp(newSeedPosition.X, totalTerrainWidth * 0.05f, totalTerrainWidth * 0.95f);
-            newSeedPosition.Z = MathHelper.Clamp(newSeedPosition.Z, totalTerrainWidth * 0.05f, totalTerrainWidth * 0.95f);
+            newSeedPosition.X = MathHelper.Clamp(newSeedPosition.X, totalTerrainWidth * MapBoundaries.LowerEdge, totalTerrainWidth * MapBoundaries.UpperEdge);
+            newSeedPosition.Z = MathHelper.Clamp(newSeedPosition.Z, totalTerrainWidth * MapBoundaries.LowerEdge, totalTerrainWidth * MapBoundaries.UpperEdge);
 
             // Maps world position to grid cell, e.g. x = 300 on a 1000-wide terrain with 20 nodes
             // per side gives cell 6.
