@@ -771,23 +771,23 @@ namespace SpeciesALRE.World.Artificial
                 {
                     // Soft walls at 5% and 95% of the terrain width. For example, with width 10000
                     // and a wheel at X 400, the push is (500 - 400) × 0.01 = +1.
-                    if (wheelPosition.X < world.terrain.AbsoluteTerrainWidth * 0.05f)
+                    if (wheelPosition.X < world.terrain.AbsoluteTerrainWidth * MapBoundaries.LowerEdge)
                     {
-                        force.X -= (wheelPosition.X - world.terrain.AbsoluteTerrainWidth * 0.05f) * 0.01f;
+                        force.X -= (wheelPosition.X - world.terrain.AbsoluteTerrainWidth * MapBoundaries.LowerEdge) * 0.01f;
                     }
 
-                    if (wheelPosition.X > world.terrain.AbsoluteTerrainWidth * 0.95f)
+                    if (wheelPosition.X > world.terrain.AbsoluteTerrainWidth * MapBoundaries.UpperEdge)
                     {
-                        force.X -= (wheelPosition.X - world.terrain.AbsoluteTerrainWidth * 0.95f) * 0.01f;
+                        force.X -= (wheelPosition.X - world.terrain.AbsoluteTerrainWidth * MapBoundaries.UpperEdge) * 0.01f;
                     }
 
-                    if (wheelPosition.Z < world.terrain.AbsoluteTerrainWidth * 0.05f)
+                    if (wheelPosition.Z < world.terrain.AbsoluteTerrainWidth * MapBoundaries.LowerEdge)
                     {
-                        force.Z -= (wheelPosition.Z - world.terrain.AbsoluteTerrainWidth * 0.05f) * 0.01f;
+                        force.Z -= (wheelPosition.Z - world.terrain.AbsoluteTerrainWidth * MapBoundaries.LowerEdge) * 0.01f;
                     }
-                    if (wheelPosition.Z > world.terrain.AbsoluteTerrainWidth * 0.95f)
+                    if (wheelPosition.Z > world.terrain.AbsoluteTerrainWidth * MapBoundaries.UpperEdge)
                     {
-                        force.Z -= (wheelPosition.Z - world.terrain.AbsoluteTerrainWidth * 0.95f) * 0.01f;
+                        force.Z -= (wheelPosition.Z - world.terrain.AbsoluteTerrainWidth * MapBoundaries.UpperEdge) * 0.01f;
                     }
                 }
 
