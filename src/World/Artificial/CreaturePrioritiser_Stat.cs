@@ -16,7 +16,7 @@ namespace SpeciesALRE.World.Artificial
         {
             Creature creature = (Creature)c;
 
-            return creature.GetStat(targetStatistic).GetValue(0x05);
+            return creature.GetStat(targetStatistic).GetValue(5);
         }
     }
 }
