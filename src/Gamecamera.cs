@@ -371,8 +371,8 @@ namespace SpeciesALRE
             // -0.5 to 1.5 of the width. With walls it stays within 5% of the edges.
             if (world.currentBackgroundSetting.HasInvisibleWalls)
             {
-                min = 0.05f;
-                max = 0.95f;
+                min = MapBoundaries.LowerEdge;
+                max = MapBoundaries.UpperEdge;
             }
 
             if (_position.X < world.terrain.AbsoluteTerrainWidth * min) _position = new Vector3(world.terrain.AbsoluteTerrainWidth * min,
