@@ -1032,7 +1032,7 @@ namespace SpeciesALRE.World.Creatures
         /// <returns></returns>
         public bool WalkTowards(Vector3 _location, World world, bool isBlind)
         {
-            float distanceToTarget;
+            float angleToTarget;
             Vector3 headPosition = Vector3.Transform(this.BodyPlan.Head.Bones[0].skeletalLocation, this.BodyPlan.creatureWorldMatrix);
             perceptionDistanceSquared =
                 (new Vector2(_location.X, _location.Z) -
@@ -1079,11 +1079,11 @@ namespace SpeciesALRE.World.Creatures
             {
 
 
-                // Despite its name, this value is the heading angle towards the target, and it is
-                // passed to MoveInDirection as the rotation to face.
-                distanceToTarget = VectorMath.GetAngleToTarget(_position, targetLocation);
+                // angleToTarget is the heading angle towards the target, and it is passed to
+                // MoveInDirection as the rotation to face.
+                angleToTarget = VectorMath.GetAngleToTarget(_position, targetLocation);
                
-                MoveInDirection(distanceToTarget, world, false);
+                MoveInDirection(angleToTarget, world, false);
 
                 if (LOD.LODLevel < LODLevel.NotRendered)
                 {
@@ -1119,16 +1119,16 @@ namespace SpeciesALRE.World.Creatures
 
         public bool RunTowards(Vector3 _location, World world)
         {
-            float distanceToTarget;
+            float angleToTarget;
             Vector3 headPosition = Vector3.Transform(this.BodyPlan.Head.Bones[0].skeletalLocation, this.BodyPlan.creatureWorldMatrix);
             perceptionDistanceSquared =
                 (new Vector2(_location.X,_location.Z) -
                 new Vector2(headPosition.X, headPosition.Z)).LengthSquared();
             perceptionDistanceUpToDate = true;
 
-            distanceToTarget = VectorMath.GetAngleToTarget(_position, _location);
+            angleToTarget = VectorMath.GetAngleToTarget(_position, _location);
             
-            MoveInDirection(distanceToTarget, world, true);
+            MoveInDirection(angleToTarget, world, true);
 
             if (LOD.LODLevel < LODLevel.NotRendered)
             {
@@ -1151,7 +1151,7 @@ namespace SpeciesALRE.World.Creatures
 
         public bool RunAwayFrom(Vector3 _location, World world, float distanceToPutBetween)
         {
-            float distanceToTarget;
+            float angleToTarget;
             Vector3 headPosition = Vector3.Transform(this.BodyPlan.Head.Bones[0].skeletalLocation, this.BodyPlan.creatureWorldMatrix);
             perceptionDistanceSquared = 
                 (new Vector2(_location.X, _location.Z) - 
@@ -1159,8 +1159,8 @@ namespace SpeciesALRE.World.Creatures
             perceptionDistanceUpToDate = true;
             // Subtracting pi turns the heading towards the threat into the heading directly away
             // from it.
-            distanceToTarget = VectorMath.GetAngleToTarget(_position, _location) - (float)Math.PI;
-            MoveInDirection(distanceToTarget, world,true);
+            angleToTarget = VectorMath.GetAngleToTarget(_position, _location) - (float)Math.PI;
+            MoveInDirection(angleToTarget, world,true);
 
             if (LOD.LODLevel < LODLevel.NotRendered)
             {
@@ -1566,9 +1566,9 @@ namespace SpeciesALRE.World.Creatures
         #region Mating Methods and Variables
         public void Mate(Creature Target, float gameSpeedMultiplier)
         {
-            float distanceToTarget = VectorMath.GetAngleToTarget(_position, Target._position);
+            float angleToTarget = VectorMath.GetAngleToTarget(_position, Target._position);
 
-            cTurnTowardsTargetRot(distanceToTarget,gameSpeedMultiplier);
+            cTurnTowardsTargetRot(angleToTarget,gameSpeedMultiplier);
 
              PerceptionCircle.Update(Target._position, Target.SelectionCircleSize, true, false);
 
@@ -1611,8 +1611,8 @@ namespace SpeciesALRE.World.Creatures
 
             float attackDistance = 10;
 
-            float distanceToTarget = VectorMath.GetAngleToTarget(_position, Target._position);
-            cTurnTowardsTargetRot(distanceToTarget, gameSpeedMultiplier);
+            float angleToTarget = VectorMath.GetAngleToTarget(_position, Target._position);
+            cTurnTowardsTargetRot(angleToTarget, gameSpeedMultiplier);
 
             Vector3 difference = _position - Target._position;
             // When both creatures share a position, a fixed direction is used, because normalising
