@@ -1249,37 +1249,37 @@ namespace SpeciesALRE.World.Creatures
             // one full turn either way; the smallest absolute value gives the shortest way to
             // turn. For example, a target of 3.0 and a heading of -3.0 give 6.0, -0.28 and 12.28,
             // so the creature turns by -0.28 across the pi boundary.
-            float oString = targetModulo - rotationModulo;
-            float oString2 = targetModulo - rotationModulo - MathHelper.TwoPi;
-            float oString3 = targetModulo - rotationModulo + MathHelper.TwoPi;
-            float zeroString = (float)Math.Abs(oString);
+            float difference = targetModulo - rotationModulo;
+            float differenceLess2Pi = targetModulo - rotationModulo - MathHelper.TwoPi;
+            float differencePlus2Pi = targetModulo - rotationModulo + MathHelper.TwoPi;
+            float distance = (float)Math.Abs(difference);
 
-            float zeroString2 = (float)Math.Abs(oString2);
+            float distanceLess2Pi = (float)Math.Abs(differenceLess2Pi);
 
-            float zeroString3 = (float)Math.Abs(oString3);
+            float distancePlus2Pi = (float)Math.Abs(differencePlus2Pi);
 
             float choice = 0;
 
-            if (zeroString3 < zeroString2)
+            if (distancePlus2Pi < distanceLess2Pi)
             {
-                if (zeroString < zeroString3)
+                if (distance < distancePlus2Pi)
                 {
-                    choice = oString;
+                    choice = difference;
                 }
                 else
                 {
-                    choice = oString3;
+                    choice = differencePlus2Pi;
                 }
             }
             else
             {
-                if (zeroString < zeroString2)
+                if (distance < distanceLess2Pi)
                 {
-                    choice = oString;
+                    choice = difference;
                 }
                 else
                 {
-                    choice = oString2;
+                    choice = differenceLess2Pi;
                 }
             }
             // A dead band of 0.1 radians stops the creature from turning back and forth around the
