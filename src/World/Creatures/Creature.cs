@@ -1635,17 +1635,16 @@ namespace SpeciesALRE.World.Creatures
                 perceptionDistanceUpToDate = true;
 
                 #region Perform attack
-                Creature obj = Target;
                 this.CurrentAction = ActionType.ATTACK;
                     // Damage is divided by the target's armour plus 0.2, so zero armour still
                     // gives a finite result. For example, 10 damage against 0.8 armour deals 10.
-                    float deltaDamage = phenotype.AttackDamage.Value * WorldOptions.DamageModifier / (obj.phenotype.Skin.Armour + 0.2f);
+                    float deltaDamage = phenotype.AttackDamage.Value * WorldOptions.DamageModifier / (Target.phenotype.Skin.Armour + 0.2f);
                     // Damage that removes health is added to the victim's biomass in the same
                     // amount.
-                    obj.Biomass.QueueChange(BiomassDeltaType.Damage, deltaDamage);
-                    obj.Health.QueueChange(HealthDeltaType.Damage, -deltaDamage);
+                    Target.Biomass.QueueChange(BiomassDeltaType.Damage, deltaDamage);
+                    Target.Health.QueueChange(HealthDeltaType.Damage, -deltaDamage);
 
-                    obj.CurrentAction = ActionType.OW;
+                    Target.CurrentAction = ActionType.OW;
 
                     _position -= difference * attackDistance;
                     attackTimer = 1;
