@@ -281,25 +281,25 @@ namespace SpeciesALRE.World.Creatures
             {
                 Force force = f;
 
-                Vector3 testvar1 = force.location;
+                Vector3 locationDirection = force.location;
                 // A zero vector is replaced by Forward rather than normalised.
                 if (force.location != Vector3.Zero)
-                    testvar1.Normalize();
-                else testvar1 = Vector3.Forward;
-                Vector3 testvar2 = force.magnitude;
+                    locationDirection.Normalize();
+                else locationDirection = Vector3.Forward;
+                Vector3 forceDirection = force.magnitude;
                 if (force.magnitude != Vector3.Zero)
-                    testvar2.Normalize();
-                else testvar2 = Vector3.Forward;
+                    forceDirection.Normalize();
+                else forceDirection = Vector3.Forward;
                 // Flips the direction so that its components sum to zero or less.
-                if (Vector3.Dot(testvar2, Vector3.One) > 0)
-                    testvar2 = Vector3.Negate(testvar2);
+                if (Vector3.Dot(forceDirection, Vector3.One) > 0)
+                    forceDirection = Vector3.Negate(forceDirection);
                 // Only the component along the force's location direction counts as compression.
-                compressiveForce += Vector3.Dot(force.magnitude, testvar1);
-                Vector3 normal = Vector3.Cross(testvar1, testvar2);
+                compressiveForce += Vector3.Dot(force.magnitude, locationDirection);
+                Vector3 normal = Vector3.Cross(locationDirection, forceDirection);
                 // Perpendicular to the location within the plane of location and force. Torque
                 // uses the force component along this tangent, times the location's projection
                 // onto the bone axis.
-                Vector3 tangent = Vector3.Cross(testvar1, normal);
+                Vector3 tangent = Vector3.Cross(locationDirection, normal);
                 float moment = Vector3.Dot(Rotation.Forward, force.location);
                 float frictionForce = Vector3.Dot(force.magnitude, tangent);
                 torqueForce += moment * frictionForce;
@@ -444,8 +444,8 @@ namespace SpeciesALRE.World.Creatures
                     {
                         // Uses the fourth root to compress the range, so torque 10000 gives size
                         // 0.1.
-                        float durr = (float)Math.Sqrt(Math.Sqrt((double)(Math.Abs(torqueForce)))) * 0.01f;
-                        Matrix q = mesh1.ParentBone.Transform * Matrix.CreateScale(new Vector3(durr, durr, durr)) *
+                        float torqueArrowSize = (float)Math.Sqrt(Math.Sqrt((double)(Math.Abs(torqueForce)))) * 0.01f;
+                        Matrix q = mesh1.ParentBone.Transform * Matrix.CreateScale(new Vector3(torqueArrowSize, torqueArrowSize, torqueArrowSize)) *
                             Matrix.CreateRotationX((float)-Math.PI / 2) * Matrix.CreateRotationZ(-(float)Math.PI / 2);
                         // Mirrored for positive torque, so the arrow's handedness shows the sign.
                         if (torqueForce > 0)
