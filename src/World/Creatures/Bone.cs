@@ -277,10 +277,8 @@ namespace SpeciesALRE.World.Creatures
             }
             torqueForce = 0;
             compressiveForce = 0;
-            foreach (Force f in Forces)
+            foreach (Force force in Forces)
             {
-                Force force = f;
-
                 Vector3 locationDirection = force.location;
                 // A zero vector is replaced by Forward rather than normalised.
                 if (force.location != Vector3.Zero)
@@ -311,8 +309,7 @@ namespace SpeciesALRE.World.Creatures
             // example, 10 N at z=1 and 30 N at z=3 give (10+90)/40 = 2.5.
             foreach (Force f in Forces)
             {
-                Force force = f;
-                float tmpMag = force.magnitude.Length();
+                float tmpMag = f.magnitude.Length();
                 apparentForce.magnitude += f.magnitude;
                 apparentForce.location += f.location * tmpMag;
                 totalMag += tmpMag;
