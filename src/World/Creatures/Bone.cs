@@ -389,12 +389,12 @@ namespace SpeciesALRE.World.Creatures
                     effect.DiffuseColor = debugColour;
                     // The colour is white at zero stress. Stress 50 gives ratio 1 and colour (0.5,
                     // 0.5, 1), tending to blue. Stress -50 gives (1, 0.5, 0.5), tending to red.
-                    float diffRatio = (float)compressiveStress * 0.02f;
-                    float diffR = (float)(Math.Max(diffRatio, 0) + 1);
-                    float diffG = -(float)(Math.Min(diffRatio, 0) - 1);
+                    float diffRatio = compressiveStress * 0.02f;
+                    float diffR = Math.Max(diffRatio, 0) + 1;
+                    float diffG = -(Math.Min(diffRatio, 0) - 1);
                     float diffRatio2 = 1f / diffG;
                     float diffRatio3 = 1f / diffR;
-                    effect.DiffuseColor = new Vector3(diffRatio3, (float)Math.Min(diffRatio2, diffRatio3), diffRatio2);
+                    effect.DiffuseColor = new Vector3(diffRatio3, Math.Min(diffRatio2, diffRatio3), diffRatio2);
                 }
                 mesh1.Draw();
                 foreach (BasicEffect effect in mesh1.Effects)
@@ -416,9 +416,9 @@ namespace SpeciesALRE.World.Creatures
                     foreach (BasicEffect effect in mesh1.Effects)
                     {
                         // Arrow size grows linearly with force, at 0.001 units per unit of force.
-                        float forceMulX = (float)(force.magnitude.Length() * 0.001f);
-                        float forceMulY = (float)(force.magnitude.Length() * 0.001f);
-                        float forceMulZ = (float)(force.magnitude.Length() * 0.001f);
+                        float forceMulX = force.magnitude.Length() * 0.001f;
+                        float forceMulY = force.magnitude.Length() * 0.001f;
+                        float forceMulZ = force.magnitude.Length() * 0.001f;
                         effect.World = Matrix.CreateScale(new Vector3(
                                 forceMulX, forceMulY, force.magnitude.Length() * 0.001f)) *
                             Matrix.CreateWorld(

@@ -1252,11 +1252,11 @@ namespace SpeciesALRE.World.Creatures
             float difference = targetModulo - rotationModulo;
             float differenceLess2Pi = targetModulo - rotationModulo - MathHelper.TwoPi;
             float differencePlus2Pi = targetModulo - rotationModulo + MathHelper.TwoPi;
-            float distance = (float)Math.Abs(difference);
+            float distance = Math.Abs(difference);
 
-            float distanceLess2Pi = (float)Math.Abs(differenceLess2Pi);
+            float distanceLess2Pi = Math.Abs(differenceLess2Pi);
 
-            float distancePlus2Pi = (float)Math.Abs(differencePlus2Pi);
+            float distancePlus2Pi = Math.Abs(differencePlus2Pi);
 
             float choice = 0;
 

@@ -45,7 +45,7 @@ namespace SpeciesALRE.World.Creatures
             // leave the value unchanged. Mutate does not clamp, so the value can step past a bound
             // until Clamp is called.
             if ( this.mutationRate * mutationRateModifier > GameRandom.NextFloat() )
-                Initialise( this.Value + ( (int)( GameRandom.Next( 3 ) - 1 ) ) );
+                Initialise( this.Value + ( GameRandom.Next( 3 ) - 1 ) );
         }
 
         public void Clamp()

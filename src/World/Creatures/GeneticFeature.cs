@@ -86,7 +86,7 @@ namespace SpeciesALRE.World.Creatures
                 if (GameRandom.Next(2) == 0)
                     location.Initialise(location.Value + (int)((GameRandom.Next(3) - 1) * 10f));
                 else
-                    location.Initialise(location.Value + (int)(GameRandom.Next(3) - 1));
+                    location.Initialise(location.Value + (GameRandom.Next(3) - 1));
 
                 // If the model mutated out of its own category's range, it snaps to that
                 // category's first model.

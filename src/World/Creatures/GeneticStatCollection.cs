@@ -14,7 +14,7 @@ namespace SpeciesALRE.World.Creatures
         {
             get
             {
-                return (IGeneticStat)(object)internalList[index];
+                return (IGeneticStat)internalList[index];
             }
         }
 
@@ -29,13 +29,13 @@ namespace SpeciesALRE.World.Creatures
             {
 
                 // Simple interpretations.
-                FloatingGeneticStat tempFloatingGeneticStat = (IGeneticStat)this[i] as FloatingGeneticStat;
+                FloatingGeneticStat tempFloatingGeneticStat = this[i] as FloatingGeneticStat;
                 if (tempFloatingGeneticStat != null)
                 {
                     tempFloatingGeneticStat.Initialise(geneticValues[i]);
                     continue;
                 }
-                MappedGeneticStat tempMappedGeneticStat = (IGeneticStat)this[i] as MappedGeneticStat;
+                MappedGeneticStat tempMappedGeneticStat = this[i] as MappedGeneticStat;
                 if (tempMappedGeneticStat != null)
                 {
                     tempMappedGeneticStat.Initialise((int)geneticValues[i]);
@@ -44,14 +44,14 @@ namespace SpeciesALRE.World.Creatures
                 
                 
                 // Hack-job complex interpretations.
-                BooleanGeneticStat tempBooleanGeneticStat = (IGeneticStat)this[i] as BooleanGeneticStat;
+                BooleanGeneticStat tempBooleanGeneticStat = this[i] as BooleanGeneticStat;
                 if (tempBooleanGeneticStat != null)
                 {
                     // Only exactly 1 means true. Any other value, for example 0.999, gives false.
                     tempBooleanGeneticStat.Initialise(geneticValues[i] == 1 ? true : false);
                     continue;
                 }
-                DiscreetGeneticStat tempDiscreteGeneticStat = (IGeneticStat)this[i] as DiscreetGeneticStat;
+                DiscreetGeneticStat tempDiscreteGeneticStat = this[i] as DiscreetGeneticStat;
                 if (tempDiscreteGeneticStat != null)
                 {
                     tempDiscreteGeneticStat.Initialise((int)geneticValues[i]);
@@ -115,7 +115,7 @@ namespace SpeciesALRE.World.Creatures
             // needs at least length slots.
             for (int i = 0; i < length; i++)
             {
-                array[i] = (IGeneticStat)this[arrayIndex + i];
+                array[i] = this[arrayIndex + i];
             }
         }
 

@@ -12,25 +12,25 @@ namespace SpeciesALRE.World.Creatures
         /// Slot 0 within this gene; slots 1 to 3 below must stay in step with the length of 4
         /// passed to SetLengthAndAppendCurrentGene.
         /// </summary>
-        private BooleanGeneticStat hasTail { get { return (BooleanGeneticStat)GetBooleanStat(0); } set { SetStat(0, value); } }
+        private BooleanGeneticStat hasTail { get { return GetBooleanStat(0); } set { SetStat(0, value); } }
         /// <summary>
         /// Wether this creature has a tail.
         /// </summary>
         public bool HasTail { get { return hasTail.Value; } private set { hasTail.Initialise(value); } }
         
-        private FloatingGeneticStat tailLength { get { return (FloatingGeneticStat)GetFloatingStat(1); } set { SetStat(1, value); } }
+        private FloatingGeneticStat tailLength { get { return GetFloatingStat(1); } set { SetStat(1, value); } }
         /// <summary>
         /// By default, the tail length of the creature.
         /// </summary>
         public float TailLength { get { return tailLength.Value; } private set { tailLength.Initialise(value); } }
         
-        private FloatingGeneticStat tailThickness { get { return (FloatingGeneticStat)GetFloatingStat(2); } set { SetStat(2, value); } }
+        private FloatingGeneticStat tailThickness { get { return GetFloatingStat(2); } set { SetStat(2, value); } }
         /// <summary>
         /// Tail thickness multiplier for the creature.
         /// </summary>
         public float TailThickness { get { return tailThickness.Value; } private set { tailThickness.Initialise(value); } }
         
-        private FloatingGeneticStat tailCurvature { get { return (FloatingGeneticStat)GetFloatingStat(3); } set { SetStat(3, value); } }
+        private FloatingGeneticStat tailCurvature { get { return GetFloatingStat(3); } set { SetStat(3, value); } }
         /// <summary>
         /// Tail curvature starting direction.
         /// </summary>

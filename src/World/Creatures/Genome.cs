@@ -537,7 +537,7 @@ namespace SpeciesALRE.World.Creatures
             geneticStringBuilder.Remove(0, geneticStringBuilder.Length);
 
             foreach (float val in GeneticValues)
-                geneticStringBuilder.Append(convertToGeneticFloat((float)val));
+                geneticStringBuilder.Append(convertToGeneticFloat(val));
             return geneticStringBuilder.ToString();
         }
 

@@ -216,9 +216,9 @@ namespace SpeciesALRE.World.Creatures
                     // Three overlapping tents: 0 maps to blue, 0.5 to green and 1 to red; each
                     // falls to zero a third away from its peak. For example 0.25 gives blue 0.25
                     // and green 0.25, normalised to half each.
-                    float blueness = (float)MathHelper.Clamp((1f - (Math.Abs(relativeValue - 0f)) * 3f), 0f, 1f);
-                    float greenness = (float)MathHelper.Clamp((1f - (Math.Abs(relativeValue - 0.5f)) * 3f), 0f, 1f);
-                    float redness = (float)MathHelper.Clamp((1f - (Math.Abs(relativeValue - 1f)) * 3f), 0f, 1f);
+                    float blueness = MathHelper.Clamp((1f - (Math.Abs(relativeValue - 0f)) * 3f), 0f, 1f);
+                    float greenness = MathHelper.Clamp((1f - (Math.Abs(relativeValue - 0.5f)) * 3f), 0f, 1f);
+                    float redness = MathHelper.Clamp((1f - (Math.Abs(relativeValue - 1f)) * 3f), 0f, 1f);
 
                     // Between zero and one at least one tent is above zero, so the total is too.
                     float total = blueness + greenness + redness;

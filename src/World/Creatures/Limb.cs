@@ -397,7 +397,7 @@ namespace SpeciesALRE.World.Creatures
                     // Sways the shoulders up and down on opposite sides while a grounded leg
                     // steps. A torso 2 wide and 3 high at Rotation 0 gives an amplitude of
                     // 2·25·105·0.01 = 52.5.
-                    LimbMotionOffset = MathHelper.Min(torsoWidth, torsoHeight) * 25f * ((90f - (float)Math.Abs(Rotation))+15f) *  0.01f * (float)Math.Sin(-CurrentAnimationProgress * MathHelper.Pi * 2f);
+                    LimbMotionOffset = MathHelper.Min(torsoWidth, torsoHeight) * 25f * ((90f - Math.Abs(Rotation))+15f) *  0.01f * (float)Math.Sin(-CurrentAnimationProgress * MathHelper.Pi * 2f);
 
                     lTransformedBones[0] *= Matrix.CreateTranslation(Vector3.Up * LimbMotionOffset);
                     rTransformedBones[0] *= Matrix.CreateTranslation(Vector3.Down * LimbMotionOffset);

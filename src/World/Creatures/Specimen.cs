@@ -326,7 +326,7 @@ namespace SpeciesALRE.World.Creatures
     {
       externalTemperature = World.TemperatureToDegrees(temp);
       float hp = phenotype.hPMax.Value;
-      float temperatureDelta = (float)(phenotype.Skin.OptimalTemperature - externalTemperature);
+      float temperatureDelta = phenotype.Skin.OptimalTemperature - externalTemperature;
       float rawEnergyLoss = temperatureDelta * hp;
 
       float lossAsPercentage = rawEnergyLoss / 50000f; //This is a magic number. Sue me.

@@ -40,7 +40,7 @@ Uncomfortable creatures will migrate out of area's that are too hot, cold, wet o
         {
             // A positive difference means colder than the optimum. Exactly at the optimum counts
             // as "Hot".
-            float temperatureDifference = (float)creature.Phenotype.Skin.OptimalTemperature - creature.Specimen.externalTemperature;
+            float temperatureDifference = creature.Phenotype.Skin.OptimalTemperature - creature.Specimen.externalTemperature;
 
             if (temperatureDifference > 0)
             {
