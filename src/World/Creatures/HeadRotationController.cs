@@ -87,20 +87,20 @@ namespace SpeciesALRE.World.Creatures
 
                 // The neck turns toward the maximum on the side given by the Y sign; at exactly
                 // zero the target is the current rotation, so it holds still.
-                float zValue = targetNeckDirection.Value.Y;
+                float yValue = targetNeckDirection.Value.Y;
                 float maxTurnRotation = maxRight;
-                if (zValue > 0)
+                if (yValue > 0)
                     maxTurnRotation = maxLeft;
-                else if (zValue == 0)
+                else if (yValue == 0)
                     maxTurnRotation = currentNeckRotation;
 
                 // The turn rate scales with |Y| beyond a dead zone: |Y| <= 1 gives no turn, |Y| =
                 // 6 gives 0.05, and the clamp caps it at 0.15.
-                zValue = Math.Abs(zValue * 0.01f) - 0.01f;
-                if (zValue < 0)
-                    zValue = 0;
+                yValue = Math.Abs(yValue * 0.01f) - 0.01f;
+                if (yValue < 0)
+                    yValue = 0;
 
-                currentNeckRotation = MathHelper.Lerp(currentNeckRotation, maxTurnRotation, MathHelper.Clamp(zValue, -0.15f, 0.15f));
+                currentNeckRotation = MathHelper.Lerp(currentNeckRotation, maxTurnRotation, MathHelper.Clamp(yValue, -0.15f, 0.15f));
             }
             else
             {
