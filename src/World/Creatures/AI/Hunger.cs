@@ -36,10 +36,10 @@ Hungry Creatures will seek out food based on their preferred diet and aggression
         {
             // Both factors are 0 when full and 1 when empty. For example, half energy and full
             // health give 0.4, so with gluttony 1 the baseline is 0.4² × 2 = 0.32.
-            float yFactor = (1 - (creature.Energy.Value / creature.Energy.Maximum));
+            float energyFactor = (1 - (creature.Energy.Value / creature.Energy.Maximum));
             float healthFactor = (1 - (creature.Health.Value / creature.Health.Maximum));
 
-            float total = (yFactor * 0.8f) + (healthFactor * 0.2f);
+            float total = (energyFactor * 0.8f) + (healthFactor * 0.2f);
 
             baselineValue = (total * total) * creature.Personality.Gluttony * 2;
         }
