@@ -85,8 +85,7 @@ namespace SpeciesALRE.World.Creatures.AI
         protected override void Fade(Creature creature, float gameSpeedMultiplier)
         {
             // *.997 on a 60fps scale
-            float multiplier = (float)Math.Pow(0.996999979019165d, gameSpeedMultiplier);
-            floatingValue *= multiplier;
+            floatingValue *= (float)Math.Pow(0.996999979019165d, gameSpeedMultiplier);
         }
     }
 }

@@ -42,8 +42,7 @@ Exhausted creatures will fall unconsious in order to speed up digestion and heal
 
         protected override void Fade(Creature creature, float gameSpeedMultiplier)
         {
-            float yIndexer = (float)System.Math.Pow(0.995f, gameSpeedMultiplier);
-            floatingValue *= yIndexer;
+            floatingValue *= (float)System.Math.Pow(0.995f, gameSpeedMultiplier);
         }
     }
 }

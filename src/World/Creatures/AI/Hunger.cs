@@ -60,8 +60,7 @@ Hungry Creatures will seek out food based on their preferred diet and aggression
         {
             // Fades per frame scaled by game speed. At a speed of 2 the value is multiplied by
             // 0.995² ≈ 0.990, the same as two frames at speed 1.
-            float decay = (float)Math.Pow(0.995f, gameSpeedMultiplier);
-            floatingValue *= decay;
+            floatingValue *= (float)Math.Pow(0.995f, gameSpeedMultiplier);
         }
     }
 }
