@@ -244,8 +244,7 @@ namespace SpeciesALRE.World.Creatures
         /// </summary>
         public static bool indexIsDiscreet(int i)
         {
-            bool toReturn = discreentIndexLookupTable[i];
-            return toReturn;
+            return discreentIndexLookupTable[i];
         }
         
         /// <summary>
@@ -336,7 +335,6 @@ namespace SpeciesALRE.World.Creatures
             }
             else
             {
-                List<float> c2Genetics = c2.GeneticValues;     
                 dif = GetGeneticDifference(c2.GeneticValues);
 
                 if (!c2.Genome.GeneticDistances.ContainsKey(this.ID))
@@ -347,9 +345,7 @@ namespace SpeciesALRE.World.Creatures
 
         public float GetGeneticDifference(Creature c2, bool[] activeGenePressures)
         {
-            List<float> c2Genetics = c2.GeneticValues;   
-
-            return GetGeneticDifference(c2Genetics, activeGenePressures);
+            return GetGeneticDifference(c2.GeneticValues, activeGenePressures);
         }
 
        

@@ -330,9 +330,7 @@ namespace SpeciesALRE.World.Creatures
       float rawEnergyLoss = temperatureDelta * hp;
 
       float lossAsPercentage = rawEnergyLoss / 50000f; //This is a magic number. Sue me.
-      float finalValue = lossAsPercentage * WorldOptions.ClimateLossModifier;
-
-      return finalValue;
+      return lossAsPercentage * WorldOptions.ClimateLossModifier;
     }
 
     internal void GrowOutOfChildhood(Phenotype phenotype, BodyPlan bodyPlan, float headScale)

@@ -607,9 +607,7 @@ namespace SpeciesALRE.World.Creatures
             {
                 // This sums the frontal areas of the three torso sections, scaled, plus a floor of
                 // 0.2 so that dividing by it never divides by zero.
-                float dragValue = 0.2f + ((genome.Torso.ChestHeight * genome.Torso.ChestWidth + genome.Torso.StomachHeight * genome.Torso.StomachWidth + genome.Torso.HipHeight * genome.Torso.HipWidth) * 0.8f);
-
-                return dragValue;
+                return 0.2f + ((genome.Torso.ChestHeight * genome.Torso.ChestWidth + genome.Torso.StomachHeight * genome.Torso.StomachWidth + genome.Torso.HipHeight * genome.Torso.HipWidth) * 0.8f);
             });
 
             AddDerivedStatType("walkStamina", "Walk Stamina", "Reduces the amount of energy this creature loses when walking.", 1, new List<FloatStringPair>{

@@ -377,9 +377,7 @@ namespace SpeciesALRE.World.Creatures
         {
             // The torso's own height is the starting value. Only non-legged limbs can raise it,
             // because they rest the body on the limb's full length.
-            float bodyHeightValue = Math.Max(Math.Max(chestHeight, stomachHeight), hipHeight) * 4 * gSize;
-
-            float bodyEffectiveHeight = bodyHeightValue;
+            float bodyEffectiveHeight = Math.Max(Math.Max(chestHeight, stomachHeight), hipHeight) * 4 * gSize;
 
             foreach (Limb l in limbArray)
             {
