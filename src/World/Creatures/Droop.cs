@@ -25,7 +25,7 @@ namespace SpeciesALRE.World.Creatures
             {
                 // Magnitude is scaled down by 50000 before the curve: a magnitude of 50000 gives 1
                 // - e^-1 ≈ 0.63 of the target angle in radians.
-                Amount = function(Magnitude / 50000) * MathHelper.ToRadians(Target);
+                Amount = FractionOfTarget(Magnitude / 50000) * MathHelper.ToRadians(Target);
                 if (Amount >= Maximum)
                 {
                     Amount = (float)Maximum;
@@ -38,7 +38,7 @@ namespace SpeciesALRE.World.Creatures
                 }
             }
             else
-                Amount = function(Magnitude / 50000) * MathHelper.ToRadians(Target);
+                Amount = FractionOfTarget(Magnitude / 50000) * MathHelper.ToRadians(Target);
 
             return false;
         }
@@ -47,7 +47,7 @@ namespace SpeciesALRE.World.Creatures
         /// Rises from 0 at x = 0 toward 1 and is always below 1. Negative x gives the same value as
         /// positive x.
         /// </summary>
-        public float function(double x)
+        public float FractionOfTarget(double x)
         {
             return (float)(1 - 1 / Math.Exp(Math.Abs(x)));
         }
