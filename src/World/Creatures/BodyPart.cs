@@ -7,7 +7,7 @@ namespace SpeciesALRE.World.Creatures
         private bool Expressed { get; set; }
         public Bone[] Bones { get; internal set; }
 
-        public float Density { get { return 0.9196f; } }
+        public float Density { get { return Bone.DENSITY; } }
         public float SurfaceArea { get; private set; }
         public float Volume { get; private set; }
         public float Mass { get; private set; }

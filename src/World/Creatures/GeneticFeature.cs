@@ -127,7 +127,7 @@ namespace SpeciesALRE.World.Creatures
             float rootVal = (float)GameRandom.NextDouble();
             // Squaring skews scale towards small values. The range is 0.1 to just under 1.1.
             Scale = rootVal * rootVal + 0.1f;
-            Location = GameRandom.Next(50);
+            Location = GameRandom.Next(Head.NumberOfFeatureLocations);
             base.Randomise();
         }
 

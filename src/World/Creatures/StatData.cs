@@ -502,7 +502,7 @@ namespace SpeciesALRE.World.Creatures
                 // A size of 1 leaves the cost unchanged, while a size of 3 doubles it. The cost
                 // then times 5 is returned.
                 cost *= (genome.GSize.Size + 1) / 2;
-                return cost * 5;
+                return cost * Phenotype.childhoodCostMultiplier;
             });
 
             AddDerivedStatType("walkSpeed", "Walk Speed", "General Speed. Influenced by the creatures leg setup.", 1, new List<FloatStringPair>{
@@ -775,7 +775,7 @@ namespace SpeciesALRE.World.Creatures
                 // result is in units 5000 times the head scale.
                 float reachValue = bodyPlan.Head.actualScale + 1;
 
-                reachValue *= 5000;
+                reachValue *= Phenotype.reachMultiplier;
 
 
                 return reachValue;
@@ -823,7 +823,7 @@ namespace SpeciesALRE.World.Creatures
             {
 
                 // Adulthood comes at 30% of the lifespan.
-                return 0.30f * phenotype.LifeSpan;
+                return Phenotype.childhoodLengthRatio * phenotype.LifeSpan;
 
             });
             #endregion
