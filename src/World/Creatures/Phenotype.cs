@@ -218,7 +218,7 @@ namespace SpeciesALRE.World.Creatures
                     {
                         //EYES!
                         aperture = Features[i].PrimaryBaseStat * Features[i].Gene.Scale * Math.Max(Features[i].Drawable.Normal.X, 0) * 0.9f + 0.1f;
-                        length = Features[i].SecondaryBaseStat * Features[i].Gene.Scale * Math.Abs(Features[i].Drawable.Normal.Z) * 0.7f + childhoodLengthRatio;//this is all pretty arbitrary
+                        length = Features[i].SecondaryBaseStat * Features[i].Gene.Scale * Math.Abs(Features[i].Drawable.Normal.Z) * 0.7f + 0.3f;//this is all pretty arbitrary
                         eyesightRange += aperture * 2;
                         eyeNum += 1;
                     }
