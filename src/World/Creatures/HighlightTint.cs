@@ -202,7 +202,7 @@ namespace SpeciesALRE.World.Creatures
                     // Values outside the range are recorded into the current min and max, but the
                     // colour uses the previous frame's range, so a new extreme is clamped to its
                     // end of it.
-                    float stat = parent.GetStat(highlightFilter.CurrentHighlightStat).GetValue(0x05);
+                    float stat = parent.GetStat(highlightFilter.CurrentHighlightStat).GetValue(5);
                     if (stat < highlightFilter.minHighlight)
                         highlightFilter.minHighlight = stat;
                     if (stat > highlightFilter.maxHighlight)
