@@ -83,21 +83,14 @@ namespace SpeciesALRE.World.Creatures
 
         private Dictionary<string, IStat> statCollection = new Dictionary<string, IStat>();
 
-        #region Round2 Chagens
         public bool toBeDrawn = false;
         //Flag added for making sure creatures are removed after SpatialHashing's cleaning pass
         public bool needsDeletion = false;
         public bool isSelected = false;
         public LevelOfDetail LOD = new LevelOfDetail();
         public float attackTimer = 1;
-        #endregion
-        #region Bug Fix Round
         public Microsoft.Xna.Framework.Vector3 groundNormal = Microsoft.Xna.Framework.Vector3.Up;
-        #endregion
-        #region Single Writer Multi Reader Round
         public HighlightTint highlightTint = new HighlightTint();
-        #endregion
-        #region Input/Output Pass
         public float beingLifted = 0;
         /// <summary>
         /// Use this when the user is taking a picture
@@ -111,7 +104,6 @@ namespace SpeciesALRE.World.Creatures
         public BehaviorSprite CurrentPictureBoard = BehaviorSprite.Wander;
 
 
-        #endregion
 
         #region Timers and Counters
 
